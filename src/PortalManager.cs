@@ -1,0 +1,829 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+[Serializable]
+public class PortalManager : MonoBehaviour
+{
+	public GameObject textToDisplay;
+
+	public string portalDestination;
+
+	public string readableDestination;
+
+	public bool alternativePortal;
+
+	public string chat;
+
+	public string loseChat;
+
+	public string transporterDescription;
+
+	public int requiredThropies;
+
+	public int requiredTicket;
+
+	public Texture lockedTexture;
+
+	public float animationRate = 0.5f;
+
+	public float textRate = 0.05f;
+
+	public AudioClip[] enterSFX;
+
+	public GUISkin skin;
+
+	public bool isMainManager;
+
+	public GameObject[] kartPrefab;
+
+	public Transform alternativePosition;
+
+	public Transform portalPosition;
+
+	public int portalId;
+
+	public int mainPortalId;
+
+	public bool unlocked = true;
+
+	public bool playable = true;
+
+	public bool played;
+
+	public bool isBossLevel;
+
+	public bool isTransporter;
+
+	public bool isChampionship;
+
+	public bool instancePlayer;
+
+	public Camera awakeCutScene;
+
+	public GameObject awakeAnimation;
+
+	public AudioSource awakeAudioSource;
+
+	public Camera endCutScene;
+
+	public GameObject endAnimation;
+
+	public AudioSource endAudioSource;
+
+	public Camera alternativeCutScene;
+
+	public GameObject alternativeAnimation;
+
+	public AudioSource alternativeAudioSource;
+
+	public GameObject[] alternativeDisabler;
+
+	public bool enableAlternative;
+
+	public bool awakeInstance;
+
+	public AnimationController animatorController;
+
+	public GameObject animationForBoss;
+
+	public GameObject loseBossController;
+
+	public GameObject bossObject;
+
+	public GameObject[] objectToEnable;
+
+	public GameObject[] objectToDisable;
+
+	public GameObject[] disableAfterEnd;
+
+	public Challenges typez;
+
+	public int[] challengeData = new int[30];
+
+	public string[] championshipLevels = new string[5];
+
+	public int[] championshipData = new int[20];
+
+	private bool showHint;
+
+	private bool cantEnter;
+
+	private bool alreadyEntered;
+
+	private bool playNow = true;
+
+	private Kart rs;
+
+	private CoreGUI crg;
+
+	private dt pm;
+
+	private SmoothFollow cam;
+
+	private GM gm;
+
+	private Minimap minimap;
+
+	private PetrMoneybag pet;
+
+	private LiteAnimation[] lac;
+
+	private int[] charInfo = new int[40];
+
+	private bool[] playedTracks = new bool[50];
+
+	private bool[] playedBoss = new bool[15];
+
+	private Animator _anim;
+
+	private AudioListener camListener;
+
+	private bool[] unlchz = new bool[40];
+
+	private bool[] unlchr = new bool[20];
+
+	private bool isChallengeMode;
+
+	private bool championshipUnlocked;
+
+	public virtual void Awake()
+	{
+		pet = (PetrMoneybag)FindObjectOfType(typeof(PetrMoneybag));
+		gm = (GM)FindObjectOfType(typeof(GM));
+		lac = (LiteAnimation[])FindObjectsOfType(typeof(LiteAnimation));
+		((Behaviour)pet).enabled = false;
+		((Behaviour)gm).enabled = false;
+		camListener = (AudioListener)((Component)Camera.main).GetComponent(typeof(AudioListener));
+		((Behaviour)camListener).enabled = false;
+		foreach (LiteAnimation sceneAnimation in lac)
+		{
+			((Behaviour)sceneAnimation).enabled = false;
+		}
+		if (PlayerPrefs.HasKey("chinf"))
+		{
+			charInfo = PlayerPrefsX.GetIntArray("chinf");
+		}
+		if (PlayerPrefs.HasKey("chrbbs"))
+		{
+			playedBoss = PlayerPrefsX.GetBoolArray("chrbbs");
+		}
+		if (!PlayerPrefs.HasKey("chrbbs"))
+		{
+			PlayerPrefsX.SetBoolArray("chrbbs", playedBoss);
+		}
+		if (PlayerPrefs.HasKey("chrchl"))
+		{
+			unlchz = PlayerPrefsX.GetBoolArray("chrchl");
+		}
+		else
+		{
+			PlayerPrefsX.SetBoolArray("chrchl", unlchz);
+		}
+		unlchr = PlayerPrefsX.GetBoolArray("chrbnx");
+		PlayerPrefs.DeleteKey("chrchx");
+		PlayerPrefs.DeleteKey("chrchm");
+		PlayerPrefs.DeleteKey("chrcooh");
+		if (isMainManager && !GameObject.FindWithTag("Player"))
+		{
+			Vector3 a = portalPosition.position;
+			if (PlayerPrefs.HasKey("altv"))
+			{
+				a = alternativePosition.position;
+			}
+			if ((bool)endAnimation.GetComponent(typeof(LiteAnimation)))
+			{
+				((Behaviour)(LiteAnimation)endAnimation.GetComponent(typeof(LiteAnimation))).enabled = false;
+			}
+			GameObject gameObject = UnityEngine.Object.Instantiate(kartPrefab[charInfo[0]], a, portalPosition.rotation) as GameObject;
+			rs = (Kart)gameObject.GetComponent(typeof(Kart));
+			SendKRT((Kart)gameObject.GetComponent(typeof(Kart)));
+			if (instancePlayer)
+			{
+				LiteAnimation[] array = lac;
+				foreach (LiteAnimation liteAnimation in array)
+				{
+					liteAnimation.ply = ((Component)rs).transform;
+				}
+			}
+			UnityEngine.Object.Destroy(FindObjectOfType(typeof(Ranker)));
+			charInfo[3] = mainPortalId;
+			PlayerPrefsX.SetIntArray("chinf", charInfo);
+		}
+		cam = (SmoothFollow)FindObjectOfType(typeof(SmoothFollow));
+		minimap = (Minimap)FindObjectOfType(typeof(Minimap));
+		crg = (CoreGUI)FindObjectOfType(typeof(CoreGUI));
+		pm = (dt)FindObjectOfType(typeof(dt));
+		if (PlayerPrefs.HasKey("chfrk"))
+		{
+			playedTracks = PlayerPrefsX.GetBoolArray("chfrk");
+		}
+		else
+		{
+			PlayerPrefsX.SetBoolArray("chfrk", playedTracks);
+		}
+		if (!isTransporter && !isBossLevel && !isChampionship)
+		{
+			textToDisplay.SetActive(false);
+			if (charInfo[1] < requiredThropies)
+			{
+				Renderer renderer = ((Component)((Component)this).transform.FindChild("PortalWave")).renderer;
+				UnityEngine.Object.Destroy(((Component)renderer).GetComponent(typeof(UVMover)));
+				renderer.material.mainTexture = lockedTexture;
+				renderer.material.shader = Shader.Find("Diffuse");
+				unlocked = false;
+				playable = false;
+			}
+			if (playedTracks[portalId] && charInfo[5] < 6)
+			{
+				Renderer renderer2 = ((Component)((Component)this).transform.FindChild("PortalWave")).renderer;
+				UnityEngine.Object.Destroy(((Component)renderer2).GetComponent(typeof(UVMover)));
+				renderer2.material.mainTexture = lockedTexture;
+				renderer2.material.shader = Shader.Find("Diffuse");
+				unlocked = true;
+				playable = false;
+				played = true;
+			}
+			if (!unlchz[portalId] && charInfo[5] >= 6 && portalId != 30)
+			{
+				isChallengeMode = true;
+			}
+			if (unlchz[portalId])
+			{
+				isChallengeMode = true;
+				LockPortal(true);
+			}
+		}
+		if (isChampionship)
+		{
+			textToDisplay.SetActive(false);
+			if (typez == Challenges.Hummingbird)
+			{
+				if (unlchz[0] && unlchz[5] && unlchz[12] && unlchz[18] && unlchz[24])
+				{
+					LockPortal(false);
+				}
+				else
+				{
+					LockPortal(true);
+				}
+			}
+			if (typez == Challenges.GreenDiamond)
+			{
+				if (unlchz[1] && unlchz[7] && unlchz[11] && unlchz[16] && unlchz[26])
+				{
+					LockPortal(false);
+				}
+				else
+				{
+					LockPortal(true);
+				}
+			}
+			if (typez == Challenges.Flow)
+			{
+				if (unlchz[2] && unlchz[8] && unlchz[19] && unlchz[23] && unlchz[27])
+				{
+					LockPortal(false);
+				}
+				else
+				{
+					LockPortal(true);
+				}
+			}
+			if (typez == Challenges.Firefly)
+			{
+				if (unlchz[3] && unlchz[5] && unlchz[10] && unlchz[15] && unlchz[20])
+				{
+					LockPortal(false);
+				}
+				else
+				{
+					LockPortal(true);
+				}
+			}
+			if (typez == Challenges.Blu)
+			{
+				if (unlchz[4] && unlchz[9] && unlchz[14] && unlchz[22] && unlchz[25])
+				{
+					LockPortal(false);
+				}
+				else
+				{
+					LockPortal(true);
+				}
+			}
+			if (typez == Challenges.Shappire)
+			{
+				if (unlchz[13] && unlchz[17] && unlchz[21] && unlchz[28] && unlchz[29])
+				{
+					LockPortal(false);
+				}
+				else
+				{
+					LockPortal(true);
+				}
+			}
+			if (unlchr[portalId])
+			{
+				LockPortal(true);
+			}
+		}
+		if (isTransporter)
+		{
+			if (charInfo[5] < requiredTicket)
+			{
+				unlocked = false;
+			}
+			else if (charInfo[5] >= requiredTicket)
+			{
+				unlocked = true;
+			}
+		}
+		if (isBossLevel)
+		{
+			playNow = false;
+			if (charInfo[1] < requiredThropies)
+			{
+				unlocked = false;
+				playable = false;
+				((Component)this).gameObject.SetActive(false);
+			}
+			if (charInfo[1] == requiredThropies)
+			{
+				unlocked = true;
+				playable = true;
+				((Component)this).gameObject.SetActive(true);
+				_anim = (Animator)((Component)this).GetComponent(typeof(Animator));
+			}
+			if (charInfo[5] >= requiredTicket)
+			{
+				unlocked = true;
+				playable = false;
+				((Component)this).gameObject.SetActive(true);
+				_anim = (Animator)((Component)this).GetComponent(typeof(Animator));
+				((Behaviour)this).enabled = false;
+			}
+		}
+	}
+
+	public virtual void Start()
+	{
+		if (isMainManager)
+		{
+			cam.target = ((Component)rs).transform.FindChild("AudioPosser");
+			if (PlayerPrefs.HasKey("altv"))
+			{
+				StartCoroutine(PlayAlternativeAnimation());
+				PlayerPrefs.DeleteKey("altv");
+			}
+			else
+			{
+				StartCoroutine(PlayCutScene(true));
+			}
+		}
+	}
+
+	public virtual void OnTriggerEnter(Collider col)
+	{
+		if (col.gameObject.tag == "Player")
+		{
+			if (!isTransporter && !isBossLevel && !isChampionship && !isChallengeMode)
+			{
+				if (charInfo[1] >= requiredThropies && !playedTracks[portalId])
+				{
+					showHint = true;
+					textToDisplay.SetActive(true);
+				}
+				else if (charInfo[1] < requiredThropies)
+				{
+					cantEnter = true;
+				}
+				if (playedTracks[portalId])
+				{
+					alreadyEntered = true;
+				}
+			}
+			if (!unlchz[portalId] && isChallengeMode)
+			{
+				showHint = true;
+				textToDisplay.SetActive(true);
+			}
+			if (isChampionship && !unlchr[portalId] && championshipUnlocked)
+			{
+				showHint = true;
+				textToDisplay.SetActive(true);
+			}
+			if (isBossLevel || isTransporter)
+			{
+				showHint = true;
+			}
+		}
+	}
+
+	public virtual void OnTriggerExit(Collider col)
+	{
+		if (col.gameObject.tag == "Player")
+		{
+			cantEnter = false;
+			showHint = false;
+			alreadyEntered = false;
+			if ((bool)textToDisplay)
+			{
+				textToDisplay.SetActive(false);
+			}
+		}
+	}
+
+	public virtual void OnGUI()
+	{
+		GUI.skin = skin;
+		if (showHint)
+		{
+			if (!isTransporter && !isBossLevel && !isChallengeMode && !isChampionship)
+			{
+				ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 150, Screen.height - 50, 1500f, 1500f), "Drive towards the portal to join the race.", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+			}
+			if (isTransporter)
+			{
+				if (charInfo[5] < requiredTicket)
+				{
+					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 150, Screen.height - 50, 1500f, 1500f), "You need " + transporterDescription + " to go to " + readableDestination, skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+				}
+				else if (charInfo[5] >= requiredTicket)
+				{
+					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 150, Screen.height - 50, 1500f, 1500f), "[E], [Space], [Enter] to go to " + readableDestination, skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+				}
+			}
+			if (isBossLevel)
+			{
+				ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 150, Screen.height - 50, 1500f, 1500f), "[E], [Space], [Enter] to talk with " + transporterDescription, skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+			}
+			if (isChallengeMode)
+			{
+				if (unlchz[portalId])
+				{
+					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 100, Screen.height - 50, 1500f, 1500f), "No more races for you!", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+				}
+				else
+				{
+					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 200, Screen.height - 50, 1500f, 1500f), "Drive towards the portal to join " + typez.ToString() + " Challenge", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+				}
+			}
+			if (isChampionship)
+			{
+				if (unlchr[portalId])
+				{
+					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 100, Screen.height - 50, 1500f, 1500f), "No more races for you!", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+				}
+				else
+				{
+					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 220, Screen.height - 50, 1500f, 1500f), "Drive towards the portal to join " + typez.ToString() + " Championship", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+				}
+			}
+		}
+		if (alreadyEntered && !isChallengeMode && !isChampionship)
+		{
+			ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 150, Screen.height - 50, 1500f, 1500f), "Come back again for more races.", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+		}
+		if (cantEnter && !isChampionship)
+		{
+			ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 225, Screen.height - 50, 1500f, 1500f), "You need " + requiredThropies.ToString() + " Gold coins, to enter this race", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
+		}
+	}
+
+	public virtual void LockPortal(bool locked)
+	{
+		if (locked)
+		{
+			Renderer renderer = ((Component)((Component)this).transform.FindChild("PortalWave")).renderer;
+			UnityEngine.Object.Destroy(((Component)renderer).GetComponent(typeof(UVMover)));
+			renderer.material.mainTexture = lockedTexture;
+			renderer.material.shader = Shader.Find("Diffuse");
+			unlocked = false;
+			playable = false;
+		}
+		else
+		{
+			championshipUnlocked = true;
+		}
+	}
+
+	public virtual IEnumerator PlayCutScene(bool isAwake)
+	{
+		if (isAwake)
+		{
+			ReEnableThem();
+			((Behaviour)pm).enabled = false;
+			((Behaviour)crg).enabled = false;
+			((Behaviour)minimap).enabled = false;
+			if (!instancePlayer)
+			{
+				((Component)rs).gameObject.SetActive(false);
+			}
+			else
+			{
+				((Behaviour)rs).enabled = false;
+			}
+			((Component)awakeCutScene).gameObject.SetActive(true);
+			((Component)awakeAudioSource).gameObject.SetActive(true);
+			awakeAudioSource.Play();
+			yield return new WaitForSeconds(awakeAnimation.animation.clip.length);
+			((Behaviour)camListener).enabled = true;
+			((Behaviour)gm).enabled = true;
+			((Behaviour)pet).enabled = true;
+			((Behaviour)pm).enabled = true;
+			((Behaviour)crg).enabled = true;
+			((Behaviour)minimap).enabled = true;
+			((Component)rs).gameObject.SetActive(true);
+			((Behaviour)rs).enabled = true;
+			if (lac.Length > 0)
+			{
+				LiteAnimation[] array = lac;
+				foreach (LiteAnimation liteAnimation in array)
+				{
+					((Behaviour)liteAnimation).enabled = true;
+				}
+			}
+			if (((Array)disableAfterEnd).Length > 0)
+			{
+				GameObject[] array2 = disableAfterEnd;
+				foreach (GameObject gameObject in array2)
+				{
+					gameObject.SetActive(!gameObject.activeInHierarchy);
+				}
+			}
+			((Component)awakeCutScene).gameObject.SetActive(false);
+			awakeAudioSource.Stop();
+			if (charInfo[5] < requiredTicket && charInfo[1] == ((PortalManager)bossObject.GetComponent(typeof(PortalManager))).requiredThropies)
+			{
+				StartCoroutine(((PortalManager)bossObject.GetComponent(typeof(PortalManager))).StartBoss());
+			}
+		}
+		else
+		{
+			if (((Array)disableAfterEnd).Length > 0)
+			{
+				GameObject[] array3 = disableAfterEnd;
+				foreach (GameObject gameObject2 in array3)
+				{
+					gameObject2.SetActive(!gameObject2.activeInHierarchy);
+				}
+			}
+			((Behaviour)pm).enabled = false;
+			((Behaviour)minimap).enabled = false;
+			((Behaviour)crg).enabled = false;
+			((Behaviour)camListener).enabled = false;
+			endAnimation.SetActive(true);
+			ReEnableThem();
+			if (!instancePlayer)
+			{
+				((Component)rs).gameObject.SetActive(false);
+			}
+			else
+			{
+				((Behaviour)rs).enabled = false;
+			}
+			((Component)endCutScene).gameObject.SetActive(true);
+			((Component)endAudioSource).gameObject.SetActive(true);
+			endAudioSource.Play();
+			endAnimation.animation.Play();
+			Screen.lockCursor = true;
+			Screen.showCursor = false;
+			showHint = false;
+			yield return new WaitForSeconds(endAnimation.animation.clip.length);
+			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 1f);
+		}
+		yield return 0;
+	}
+
+	public virtual IEnumerator PlayAlternativeAnimation()
+	{
+		GameObject[] array = alternativeDisabler;
+		foreach (GameObject gameObject in array)
+		{
+			gameObject.SetActive(false);
+		}
+		ReEnableThem();
+		((Behaviour)pm).enabled = false;
+		((Behaviour)crg).enabled = false;
+		((Behaviour)minimap).enabled = false;
+		if (enableAlternative)
+		{
+			alternativeAnimation.SetActive(true);
+		}
+		if (!awakeInstance)
+		{
+			((Component)rs).gameObject.SetActive(false);
+		}
+		else
+		{
+			((Behaviour)rs).enabled = false;
+		}
+		((Component)alternativeCutScene).gameObject.SetActive(true);
+		((Component)alternativeAudioSource).gameObject.SetActive(true);
+		alternativeAudioSource.Play();
+		yield return new WaitForSeconds(alternativeAnimation.animation.clip.length);
+		array = alternativeDisabler;
+		foreach (GameObject gameObject2 in array)
+		{
+			gameObject2.SetActive(true);
+		}
+		((Behaviour)camListener).enabled = true;
+		((Behaviour)gm).enabled = true;
+		((Behaviour)pet).enabled = true;
+		((Behaviour)pm).enabled = true;
+		((Behaviour)crg).enabled = true;
+		((Behaviour)minimap).enabled = true;
+		((Component)rs).gameObject.SetActive(true);
+		((Behaviour)rs).enabled = true;
+		if (lac.Length > 0)
+		{
+			LiteAnimation[] array2 = lac;
+			foreach (LiteAnimation liteAnimation in array2)
+			{
+				((Behaviour)liteAnimation).enabled = true;
+			}
+		}
+		((Component)alternativeCutScene).gameObject.SetActive(false);
+		((Component)alternativeAudioSource).gameObject.SetActive(false);
+		yield return 0;
+	}
+
+	public virtual IEnumerator StartBoss()
+	{
+		animationForBoss.gameObject.SetActive(true);
+		((Behaviour)camListener).enabled = false;
+		((Behaviour)gm).enabled = false;
+		((Behaviour)pet).enabled = false;
+		((Behaviour)pm).enabled = false;
+		((Behaviour)crg).enabled = false;
+		((Behaviour)minimap).enabled = false;
+		((Animator)((Component)rs).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
+		((Behaviour)rs).enabled = false;
+		yield return new WaitForSeconds(animationForBoss.animation.clip.length);
+		crg.show = false;
+		((Behaviour)pm).enabled = false;
+		((Behaviour)rs).enabled = false;
+		Screen.lockCursor = false;
+		Screen.showCursor = true;
+		((Behaviour)minimap).enabled = false;
+		showHint = false;
+		animatorController.TalkNow(false);
+		yield return 0;
+	}
+
+	public virtual IEnumerator EndBoss()
+	{
+		AnimationController anim8 = (AnimationController)loseBossController.GetComponentInChildren(typeof(AnimationController));
+		loseBossController.gameObject.SetActive(true);
+		((Behaviour)camListener).enabled = false;
+		((Behaviour)gm).enabled = false;
+		((Behaviour)pet).enabled = false;
+		((Behaviour)pm).enabled = false;
+		((Behaviour)crg).enabled = false;
+		((Behaviour)minimap).enabled = false;
+		((Animator)((Component)rs).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
+		((Behaviour)rs).enabled = false;
+		yield return new WaitForSeconds(loseBossController.animation.clip.length);
+		Screen.lockCursor = false;
+		Screen.showCursor = true;
+		((Behaviour)minimap).enabled = false;
+		showHint = false;
+		anim8.TalkNow(false);
+		yield return 0;
+	}
+
+	public virtual void ReEnableThem()
+	{
+		foreach (GameObject enabledObject in objectToEnable)
+		{
+			enabledObject.SetActive(true);
+			print(enabledObject);
+		}
+		GameObject[] array = objectToDisable;
+		foreach (GameObject gameObject in array)
+		{
+			gameObject.SetActive(false);
+		}
+	}
+
+	public virtual void LateUpdate()
+	{
+		if (showHint && unlocked && playable && playNow && isTransporter && (Input.GetKeyDown("e") || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.JoystickButton14)))
+		{
+			StartCoroutine(PlayCutScene(false));
+			if (alternativePortal)
+			{
+				PlayerPrefsX.SetBool("altv", true);
+			}
+		}
+	}
+
+	public virtual void StartRace()
+	{
+		if (showHint && unlocked && playable && playNow && !isChallengeMode && !isChampionship)
+		{
+			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
+			crg.show = false;
+			((Behaviour)pm).enabled = false;
+			((Behaviour)rs).enabled = false;
+			Screen.lockCursor = true;
+			Screen.showCursor = false;
+			((Behaviour)minimap).enabled = false;
+			showHint = false;
+			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
+		}
+		if (showHint && isChallengeMode && !unlchz[portalId])
+		{
+			if (typez == Challenges.Hummingbird)
+			{
+				challengeData[0] = 0;
+			}
+			if (typez == Challenges.GreenDiamond)
+			{
+				challengeData[0] = 1;
+			}
+			if (typez == Challenges.Flow)
+			{
+				challengeData[0] = 2;
+			}
+			if (typez == Challenges.Firefly)
+			{
+				challengeData[0] = 3;
+			}
+			if (typez == Challenges.Blu)
+			{
+				challengeData[0] = 4;
+			}
+			if (typez == Challenges.Shappire)
+			{
+				challengeData[0] = 5;
+			}
+			PlayerPrefsX.SetIntArray("chrchx", challengeData);
+			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
+			crg.show = false;
+			((Behaviour)pm).enabled = false;
+			((Behaviour)rs).enabled = false;
+			Screen.lockCursor = true;
+			Screen.showCursor = false;
+			((Behaviour)minimap).enabled = false;
+			showHint = false;
+			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
+		}
+		if (showHint && isChampionship && !unlchr[portalId])
+		{
+			if (typez == Challenges.Hummingbird)
+			{
+				championshipData[3] = 8;
+			}
+			if (typez == Challenges.GreenDiamond)
+			{
+				championshipData[3] = 9;
+			}
+			if (typez == Challenges.Flow)
+			{
+				championshipData[3] = 10;
+			}
+			if (typez == Challenges.Firefly)
+			{
+				championshipData[3] = 11;
+			}
+			if (typez == Challenges.Blu)
+			{
+				championshipData[3] = 12;
+			}
+			if (typez == Challenges.Shappire)
+			{
+				championshipData[3] = 13;
+			}
+			PlayerPrefsX.SetIntArray("chrchm", championshipData);
+			PlayerPrefsX.SetStringArray("chrcooh", championshipLevels);
+			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
+			crg.show = false;
+			((Behaviour)pm).enabled = false;
+			((Behaviour)rs).enabled = false;
+			Screen.lockCursor = true;
+			Screen.showCursor = false;
+			((Behaviour)minimap).enabled = false;
+			showHint = false;
+			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
+		}
+	}
+
+	public virtual void SendKRT(Kart rtk)
+	{
+		foreach (PortalManager portalManager in (PortalManager[])FindObjectsOfType(typeof(PortalManager)))
+		{
+			portalManager.SetRS(rtk);
+		}
+	}
+
+	public virtual void SetRS(Kart rtk)
+	{
+		rs = rtk;
+	}
+
+	public virtual void Main()
+	{
+	}
+}
