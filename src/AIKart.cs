@@ -764,6 +764,10 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public virtual bool HasWeapon() {
         return hasItem;
     }
+    public virtual IEnumerator UseWeaponNos(int howMuch) {
+        nos += howMuch;
+        yield return new UnityEngine.WaitForSeconds(0.1f);
+    }
     public virtual IEnumerator EatMyBattery(float duration) {
         TalkNow(false);
         anim.SetBool("Lose", true);

@@ -3,6 +3,34 @@ using UnityEngine.SocialPlatforms;
 using System.Collections;
 using System.IO;
 
+/// <summary>
+/// The kind of scene GM runs; the saved prefs chrac, chrchx and chrchm override the inspector value.
+/// </summary>
+public enum GameType
+{
+	Arcade,
+	TimeTrial,
+	Drift,
+	Challenge,
+	Championship,
+	Portal,
+	Story,
+	Boss
+}
+
+/// <summary>
+/// The career challenges, in the order of the chrchx index that GM.Awake maps to them.
+/// </summary>
+public enum Challenges
+{
+	Hummingbird,
+	GreenDiamond,
+	Flow,
+	Firefly,
+	Blu,
+	Shappire
+}
+
 [System.Serializable]
 public partial class GM:MonoBehaviour
 {
@@ -432,6 +460,16 @@ public partial class GM:MonoBehaviour
 			if (string.IsNullOrEmpty(achievementPrefs[20]) && charInfo[2]>100000) ProcessAchievement("m100");
 		}
 		if (floats[7]<1) GameObject.Find("GI_Light").SetActive(false);
+	}
+	
+	
+	// Night Mode: the night sky and fog colour, the night sound, and the car lights that Start
+	// switches on; Start also swaps in nightReflection.
+	public virtual void InitNight() {
+		RenderSettings.skybox=nightSkyBox;
+		RenderSettings.fogColor=nightFogColor;
+		nightSound.SetActive(true);
+		turnOnLights=true;
 	}
 	
 	

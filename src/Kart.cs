@@ -3,6 +3,36 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/// <summary>
+/// The rechargeable specials, in the order of the ids that SetThePowerUp maps to them.
+/// </summary>
+public enum MainPowerUp
+{
+    Dash,
+    BigNitro,
+    Receive,
+    Dropbox,
+    WindyFX,
+    TripleMissile,
+    CubeTires,
+    BigStickyCake,
+    Fogging,
+    Blizzard,
+    Mouse,
+    Nails,
+    Blindness,
+    PowerInverse,
+    Cannon,
+    EpicDash,
+    Lag
+}
+
+public enum CarState
+{
+    Drive,
+    Brake
+}
+
 [System.Serializable]
 [RequireComponent(typeof(Rigidbody))]
 [AddComponentMenu("CORE/Kart(Main)")]

@@ -2,6 +2,15 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
+public enum MenuTypes
+{
+Settings,
+Start,
+TimeTrial,
+Arcade,
+Exit
+}
+
 [AddComponentMenu("CORE/MenumanGUI")]
 public class MenuMan : MonoBehaviour
 {
@@ -992,7 +1001,7 @@ public IEnumerator CharacterChewser (string from)
 	//Enter in Car visit point.
 	if (Input.GetKeyDown(KeyCode.Alpha3) && !charIsLocked || Input.GetKeyDown(KeyCode.JoystickButton11) && !charIsLocked)
 	{
-		theFader = ScreenFader.DrawCapturedFader();
+		theFader = dt.DrawCapturedFader();
 		Camera.main.nearClipPlane = 0.01f;
 		cam.enabled = false;
 		tv.SetActive(false);
@@ -1006,7 +1015,7 @@ public IEnumerator CharacterChewser (string from)
 	//Exit From Car Visit point;
 	if (booleans[10] && Input.GetKeyDown(KeyCode.Alpha2) && !charIsLocked || Input.GetKeyDown(KeyCode.JoystickButton10) && booleans[10] && !charIsLocked)
 	{
-		theFader = ScreenFader.DrawCapturedFader();
+		theFader = dt.DrawCapturedFader();
 		Camera.main.nearClipPlane = 0.3f;
 		cam.enabled = true;
 		tv.SetActive(true);
@@ -1036,7 +1045,7 @@ public IEnumerator CharacterChewser (string from)
 		Camera.main.nearClipPlane = 0.3f;
 		cam.distance = 15;
 		cam.height = 5;
-		theFader = ScreenFader.DrawCapturedFader();
+		theFader = dt.DrawCapturedFader();
 		yield return null;
 		
 		ReturnForMainState();
@@ -1098,7 +1107,7 @@ public IEnumerator CharacterChewser (string from)
 public IEnumerator GoToTrackChewser (int to, int from)
 {
 	yield return new WaitForSeconds(2f);
-	theFader = ScreenFader.DrawCapturedFader();
+	theFader = dt.DrawCapturedFader();
 	cam.target = positioner[2];
 	booleans[from] = false;
 	booleans[to] = true;
@@ -1110,7 +1119,7 @@ public void TrackChewser (string from)
 {
 	if (Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown(KeyCode.JoystickButton12))
 	{
-		theFader = ScreenFader.DrawCapturedFader();
+		theFader = dt.DrawCapturedFader();
 		standingCharacters[curChar].GetComponent<Animator>().SetBool("Selected", false);
 		if (from == "Arcade") booleans[5] = true;
 		if (from == "Career") booleans[6] = true;
@@ -1143,7 +1152,7 @@ public void TrackChewser (string from)
 	
 	if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.JoystickButton3) || Input.GetKeyDown(KeyCode.JoystickButton14))
 	{
-	theFader = ScreenFader.DrawCapturedFader();
+	theFader = dt.DrawCapturedFader();
 		if (from == "Arcade") { 
 			booleans[8] = false;
 			booleans[11] = false;

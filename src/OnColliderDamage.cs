@@ -1,6 +1,19 @@
 using UnityEngine;
 using System.Collections;
 
+public enum ExplosiveTypes
+{
+	TNT,
+	Nitro,
+	Other,
+	Ice,
+	FryingPan,
+	BouncyJr,
+	Cake,
+	Glue,
+	Oil
+}
+
 [AddComponentMenu("CORE/On Collider Damage")]
 [System.Serializable]
 public class OnColliderDamage : MonoBehaviour 

@@ -2,6 +2,15 @@ using System;
 using UnityEngine;
 using Random = UnityEngine.Random;
 
+public enum PickupableType
+{
+    Pickup,
+    NOS,
+    Battery,
+    GoldCoin,
+    Diamond
+}
+
 [Serializable]
 [AddComponentMenu("CORE/Pickupable")]
 public class Pickupable : MonoBehaviour
