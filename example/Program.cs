@@ -1,7 +1,8 @@
 /*
  * The start: the host's part that Unity plays for the game. It registers the scene builders, loads
- * the saved PlayerPrefs, loads Main, prints the player log as it grows and runs the commands typed
- * on standard input (see Commands) until `quit`, Application.Quit or the end of the input.
+ * the saved PlayerPrefs, loads Main and runs its first frame (so Start comes before any typed
+ * contact), prints the player log as it grows and runs the commands typed on standard input (see
+ * Commands) until `quit`, Application.Quit or the end of the input.
  */
 using System;
 using StandIn;
@@ -16,6 +17,7 @@ public static class Program
 		Engine.SceneBuilder = Scenes.Build;
 		Engine.Logged += Console.WriteLine;
 		Engine.Start("Main");
+		Engine.Frame();
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
 			if (!Commands.Run(line)) break;

@@ -229,7 +229,7 @@ public void Awake ()
     	SetUpLights(false);
     	}
     	else {
-    		halloweenObjects.SetActive(false);
+    		if (halloweenObjects) halloweenObjects.SetActive(false);
     		SetUpLights(true);
     	}
 }
