@@ -7,5 +7,8 @@ public static class Scenes
 	public static void Build(string level)
 	{
 		if (level == "Main") MainScene.Build();
+		else if (level.EndsWith("_portal")) PortalScene.Build(level);
+		else if (level == "Awake") StoryScenes.Awake();
+		else if (level == "Credits") StoryScenes.Credits();
 	}
 }

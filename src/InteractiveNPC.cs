@@ -28,6 +28,7 @@ public class InteractiveNPC : MonoBehaviour
 		this.unlchr = PlayerPrefsX.GetBoolArray("chrbnx");
 		this.unltrx = PlayerPrefsX.GetBoolArray("chrtrx");
 		this.anim = (Animator)this.GetComponent(typeof(Animator));
+		this.word = this.talking;
 		if (this.unlchr[this.playerId])
 		{
 			this.gameObject.SetActive(false);

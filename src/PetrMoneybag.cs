@@ -248,7 +248,7 @@ public class PetrMoneybag : MonoBehaviour {
 				}
 			}	
 			//Rico
-			if (Application.loadedLevelName == "s32_portal" && unlchr[14] )
+			if (Application.loadedLevelName == "s32_portal" && !unlchr[14] )
 				if (GUILayout.Button("Release Rico Phalanx @ $10,000")) {
 					if (gm.charInfo[2] >= 10000) {
 						isTalking = true;
