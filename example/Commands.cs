@@ -134,7 +134,8 @@ public static class Commands
 				? type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => (f.Name, f.GetValue(c)))
 				: type.GetProperties(BindingFlags.Instance | BindingFlags.Public)
 					.Where(p => p.DeclaringType != typeof(Component) && p.DeclaringType != typeof(Object) && p.DeclaringType != typeof(Behaviour) && p.GetIndexParameters().Length == 0)
-					.Select(p => (p.Name, Safe(() => p.GetValue(c))));
+					.Select(p => (p.Name, Safe(() => p.GetValue(c))))
+					.Concat(type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => (f.Name, f.GetValue(c))));
 			foreach (var (name, value) in values) Out.WriteLine("    " + name + " = " + Show(value));
 		}
 	}

@@ -7,5 +7,6 @@ public static class Scenes
 	public static void Build(string level)
 	{
 		if (level == "Main") MainScene.Build();
+		else TrackScene.Build(level);
 	}
 }

@@ -605,7 +605,7 @@ public partial class GM:MonoBehaviour
 		if (csc) {
 			if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown (KeyCode.JoystickButton3))
 			if (csc.animation.isPlaying && !IsInvoking("StartCounting") && !isInvoked) StartCoroutine("StartCounting");
-			if (!csc.animation.isPlaying && !IsInvoking("StartCounting")) StartCoroutine("StartCounting");				
+			if (!csc.animation.isPlaying && !IsInvoking("StartCounting") && !isInvoked) StartCoroutine("StartCounting");				
 		}		
 	
 	
@@ -718,7 +718,7 @@ public partial class GM:MonoBehaviour
 		float[] _lapTimers = new float[lapTimers.Length];
 		for (int i=1;i<_lapTimers.Length;i++) { 		
 			_lapTimers[i]=lapTimers[i];			
-			_lapTimers[i]-=_lapTimers[i-1]; 			
+			_lapTimers[i]-=lapTimers[i-1]; 			
 		}
 		scroller=GUILayout.BeginScrollView(scroller);
 		for (int i=1;i<lapTimers.Length;i++)  {
@@ -974,18 +974,18 @@ public partial class GM:MonoBehaviour
 				charInfo[2]=charInfo[2]+rewards;
 			}
 			
-			if (sceneType==GameType.Arcade) {
-				charInfo=PlayerPrefsX.GetIntArray("chinf");
+			if (sceneType==GameType.Arcade && PlayerPrefs.HasKey("chinf")) {
+				charInfo=PlayerPrefsX.GetIntArray("chinf"); awakeMoney=charInfo[2];
 				charInfo[2]=charInfo[2]+rewards*aiJerkiness*lapCount/10;
 				finalMoney=charInfo[2]-awakeMoney;
 				PlayerPrefsX.SetIntArray("chinf", charInfo);
 			}
 			
 			if (sceneType==GameType.Drift) {
-				charInfo=PlayerPrefsX.GetIntArray("chinf");			
+				if (PlayerPrefs.HasKey("chinf")) { charInfo=PlayerPrefsX.GetIntArray("chinf"); awakeMoney=charInfo[2];			
 				charInfo[2]=(int)(charInfo[2] + (rewards * aiJerkiness * lapCount + player.driftScore/10)/10);
 				finalMoney=charInfo[2]-awakeMoney;
-				PlayerPrefsX.SetIntArray("chinf", charInfo);				
+				PlayerPrefsX.SetIntArray("chinf", charInfo); }				
 				if (player.driftScore>100000 && !unlchr[19]) { unlchr[19]=true;	PlayerPrefsX.SetBoolArray("chrbnx",unlchr); }				
 				if (player.driftScore>25000 && string.IsNullOrEmpty(achievementPrefs[12])) ProcessAchievement("d25");
 				if (player.driftScore>50000 && string.IsNullOrEmpty(achievementPrefs[13])) ProcessAchievement("d50");

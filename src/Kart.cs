@@ -154,6 +154,63 @@ public class Kart : MonoBehaviour
         floats = PlayerPrefsX.GetFloatArray("fxl");
     }
 
+    // the player's input drives the kart; the race parts only run where there is a GM and a checkpoint
+    public void Update()
+    {
+        float inputTorque = Input.GetAxis("Vertical");
+        float inputSteer = inverseMode ? -Input.GetAxis("Horizontal") : Input.GetAxis("Horizontal");
+        engineRPM = ((wheels[0].rpm + wheels[1].rpm) / 2) * gearRatio[currentGear];
+        ShiftGears();
+        if (inputTorque >= 0.1f) audio.pitch = Mathf.Abs(engineRPM / maxEngineRPM) + 1; else audio.pitch = Mathf.Max(Mathf.Abs(engineRPM / voiceDivider), 0.2f);
+        for (int i = 0; i < 2; i++)
+        {
+            if (engineRPM < maxSpeed) wheels[i].motorTorque = ((speed / gearRatio[currentGear]) * acceleration) * inputTorque;
+            else wheels[i].motorTorque = ((speed / gearRatio[currentGear]) / tiredSpeed) - tiredSpeed;
+            wheels[i].steerAngle = handling * inputSteer;
+        }
+        anim.SetFloat("Speed", inputTorque);
+        anim.SetFloat("Direction", inputSteer);
+        lcdDisplay.text = rigidbody.velocity.magnitude.ToString("f0");
+        // driftiness 1 (real drift) .. 20 (real grip) is the wheels' sideways grip
+        foreach (WheelCollider wheel in wheels) { WheelFrictionCurve grip = wheel.sidewaysFriction; grip.stiffness = floats[5] / 20; wheel.sidewaysFriction = grip; }
+
+        curState = Input.GetKey(KeyCode.Space) ? CarState.Brake : CarState.Drive;
+        wheels[2].brakeTorque = wheels[3].brakeTorque = curState == CarState.Brake ? 1000 : 0;
+        if (Input.GetKeyDown(KeyCode.R) && respawnable) StartCoroutine(RespawnMe());
+        if (pm && Input.GetKeyDown(KeyCode.Alpha1)) SwitchCamera("First");
+        if (pm && Input.GetKeyDown(KeyCode.Alpha2)) SwitchCamera("Second");
+        isLookingBack = Input.GetKey(KeyCode.L);
+        hitFXAudioObject.transform.localRotation = Quaternion.Euler(0, isLookingBack ? 180 : 0, 0);
+
+        // nitro
+        if (Input.GetKey(KeyCode.LeftShift) && nos > 0 && !isUsingNitro)
+        {
+            isUsingNitro = useNitro = true;
+            nosObject.SetActive(true);
+            newNitroTrailer = Instantiate(nosObject, nosObject.transform.position, nosObject.transform.rotation) as GameObject;
+            newNitroTrailer.transform.parent = transform;
+            nosObject.audio.clip = sfx[1];
+            nosObject.audio.Play();
+            maxSpeed *= nitroMultiplier;
+        }
+        if (useNitro)
+        {
+            nos -= Time.deltaTime * 40;
+            Camera.main.fieldOfView = Mathf.Lerp(Camera.main.fieldOfView, nextField, Time.deltaTime / dampVel);
+            if (!Input.GetKey(KeyCode.LeftShift) || nos <= 0) ReleaseNitro();
+        }
+
+        if (Input.GetKeyDown(KeyCode.E) && hasItem && canUseWeapon) StartCoroutine(UseWeapon(myWeapon));
+        usablePowerUp = crg.progress >= crg.powerUpTime;
+        if (Input.GetKeyDown(KeyCode.Q) && usablePowerUp) UseSpecial();
+        if (gotHit) transform.position = Vector3.Lerp(transform.position, hitDirection, Time.deltaTime * 2);
+        if (glitching) { hadGlitch = !hadGlitch; bodyMesh.material.shader = hadGlitch ? glsh : awakeShader; }
+        if (!gm || !nextWaypoint) return;
+        if (currentLap > gm.lapCount && !alreadyOn) StartCoroutine(FinishMe());
+        if (gm.sceneType == GameType.Drift) AddDriftScore(Mathf.Abs(Vector3.Dot(rigidbody.velocity, transform.right)));
+        crg.isWrongWay = Vector3.Dot(rigidbody.velocity, nextWaypoint.transform.position - transform.position) < 0;
+    }
+
     public virtual void OnEnable()
     {
         if (crg) crg.enabled = true;
