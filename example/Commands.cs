@@ -1,5 +1,5 @@
 /*
- * The example's typed commands (README lists them): frames, keys, axes, buttons, GUI clicks, the
+ * The example's typed commands (README lists them): frames, keys, axes, buttons, GUI clicks and sliders, the
  * contacts that the physics engine would report, animation-event messages, and views of objects,
  * saved prefs and the GUI. Tests feed the same commands.
  */
@@ -38,13 +38,22 @@ public static class Commands
 					Engine.Frame();
 					if (!HostGui.LastClickTaken) Out.WriteLine("(no \"" + rest + "\" to click in this frame)");
 					break;
+				case "slide":
+					HostGui.Slide(int.Parse(words[1]), Number(words[2]));
+					Engine.Frame();
+					if (!HostGui.LastSlideTaken) Out.WriteLine("(no slider " + words[1] + " in this frame)");
+					break;
 				case "enter": case "exit": Contact(words[0], rest); break;
 				case "hit": Contact("hit", rest); break;
 				case "send": Send(words[1], words[2], words.Length > 3 ? string.Join(" ", words, 3, words.Length - 3) : null); break;
 				case "velocity": Player().rigidbody.velocity = new Vector3(Number(words[1]), Number(words[2]), Number(words[3])); break;
 				case "inspect": Inspect(Find(rest)); break;
 				case "prefs": Out.WriteLine(rest + " = " + PlayerPrefsX.Describe(rest)); break;
-				case "gui": foreach (string text in HostGui.LastFrameTexts) Out.WriteLine("  " + text); break;
+				case "gui":
+					foreach (string text in HostGui.LastFrameTexts) Out.WriteLine("  " + text);
+					for (int i = 0; i < HostGui.LastFrameSliders.Count; i++)
+						Out.WriteLine("  slider " + i + " = " + Show(HostGui.LastFrameSliders[i].value) + " (" + Show(HostGui.LastFrameSliders[i].left) + " to " + Show(HostGui.LastFrameSliders[i].right) + ")");
+					break;
 				case "quit": return false;
 				default: Out.WriteLine("(unknown command: " + words[0] + ")"); break;
 			}

@@ -2,7 +2,8 @@
 // GUISkin, GUIStyle, plus the host's side (StandIn.HostGui).
 // Nothing is drawn. The texts of labels, boxes, buttons, toggles, toolbar entries and window titles are recorded
 // per frame; a window's function runs at once; a button, toggle or toolbar entry answers a click the host queued
-// on exactly its text. Sliders and scroll views return the value they were given.
+// on exactly its text. A slider returns the value it was given, or the one the host set on it (sliders are
+// counted in drawing order each frame); scroll views return the value they were given.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -29,7 +30,7 @@ namespace UnityEngine
         public static void DrawTexture(Rect position, Texture image) { }
         public static bool Button(Rect position, string text) { return StandIn.HostGui.Clickable(text); }
         public static bool Toggle(Rect position, bool value, string text) { return StandIn.HostGui.Clickable(text) ? !value : value; }
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return StandIn.HostGui.Slider(value, leftValue, rightValue); }
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
         {
             StandIn.HostGui.Record(text);
@@ -66,7 +67,7 @@ namespace UnityEngine
         public static void Label(Texture image, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { StandIn.HostGui.Record(text); }
         public static void Box(Texture image, params GUILayoutOption[] options) { }
-        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
+        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return StandIn.HostGui.Slider(value, leftValue, rightValue); }
         public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options)
         {
             int result = selected;
@@ -112,6 +113,8 @@ namespace StandIn
         static HashSet<string> currentSet = new HashSet<string>();
         static HashSet<string> previousSet = new HashSet<string>();
         static List<string> lastFrame = new List<string>();
+        static (int index, float value)? slide, activeSlide;
+        static List<(float value, float left, float right)> sliders = new List<(float, float, float)>(), lastSliders = sliders;
 
         // Queued for the next frame (one click per frame, in order): the first Button, Toggle or Toolbar entry
         // drawn with exactly that text takes it; unconsumed, it is dropped at the end of that frame.
@@ -120,6 +123,23 @@ namespace StandIn
         public static bool LastClickTaken { get; private set; }
         // Every text drawn in the last complete frame, in order of first drawing, each once.
         public static IReadOnlyList<string> LastFrameTexts { get { return lastFrame; } }
+        // Sets the index-th slider drawn in the next frame (counting from 0) to value, within its range.
+        public static void Slide(int index, float value) { slide = (index, value); }
+        public static bool LastSlideTaken { get; private set; }
+        // The sliders drawn in the last complete frame, in order: value and range.
+        public static IReadOnlyList<(float value, float left, float right)> LastFrameSliders { get { return lastSliders; } }
+
+        internal static float Slider(float value, float left, float right)
+        {
+            if (activeSlide.HasValue && activeSlide.Value.index == sliders.Count)
+            {
+                value = Mathf.Clamp(activeSlide.Value.value, Math.Min(left, right), Math.Max(left, right));
+                activeSlide = null;
+                LastSlideTaken = true;
+            }
+            sliders.Add((value, left, right));
+            return value;
+        }
 
         internal static void Record(string text)
         {
@@ -141,6 +161,7 @@ namespace StandIn
             queued.Clear(); active = null; activeTaken = false; LastClickTaken = false;
             current = new List<string>(); currentSet = new HashSet<string>();
             previousSet = new HashSet<string>(); lastFrame = new List<string>();
+            slide = activeSlide = null; LastSlideTaken = false; sliders = lastSliders = new List<(float, float, float)>();
         }
 
         internal static void BeginFrame()
@@ -148,6 +169,9 @@ namespace StandIn
             current = new List<string>(); currentSet = new HashSet<string>();
             active = queued.Count > 0 ? queued.Dequeue() : null;
             activeTaken = false;
+            if (slide.HasValue) LastSlideTaken = false;
+            activeSlide = slide; slide = null;
+            sliders = new List<(float, float, float)>();
         }
 
         internal static void EndFrame()
@@ -158,6 +182,8 @@ namespace StandIn
             active = null; activeTaken = false;
             previousSet = currentSet;
             lastFrame = current;
+            lastSliders = sliders;
+            activeSlide = null;
         }
     }
 }
