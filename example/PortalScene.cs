@@ -175,6 +175,7 @@ public static class PortalScene
 		LiteAnimation liftAnimation = lift.Add<LiteAnimation>();
 		liftAnimation.transformIndex = new[] { Parts.Obj("LiftTop", lift, new Vector3(0, 10, 0)).transform };
 		liftAnimation.audioEmitter = lift.Add<AudioSource>();
+		Scenery.Portal();
 	}
 
 	/// <summary>A race (or championship) portal: trigger, hint text, "PortalWave" and its Match zone.</summary>

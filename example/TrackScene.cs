@@ -151,6 +151,7 @@ public static class TrackScene
 		pause.portalName = gm.portalName;
 		pause.isCareerMode = true;
 		pause.textures = Parts.Texs("pause", 2);
+		Scenery.Track();
 	}
 
 	static Pickupable Pickup(GameObject go, PickupableType type)

@@ -170,7 +170,7 @@ public class AnimationController : MonoBehaviour
 	
 	public void TransformTo(int id)
 	{
-		activePos.position = positionChanger[id].position;
+		activePos = positionChanger[id];
 		isMoving = true;
 	}
 	
@@ -200,6 +200,7 @@ public class AnimationController : MonoBehaviour
 
 			if(state == CarState.Drive)
 			{
+				ParkBrake(false);
 				// Under throttle the pitch is at least 1. When coasting it is RPM / voiceDivider
 				// with a floor of 0.2, so 290 RPM gives 0.1, which is raised to 0.2.
 				if(inputTorque >= 0.1f){
