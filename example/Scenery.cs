@@ -78,7 +78,7 @@ public static class Scenery
 		engine.loop = true;
 		AnimationController driver = kart.Add<AnimationController>();
 		driver.isAnimatorKart = true;
-		driver.animateableState = -1;
+		driver.animateableState = -1; // no clip curve keys it to 0 (brake) or 1 (drive): KartStateChanger decides
 		driver.wheels = new WheelCollider[4];
 		for (int i = 0; i < 4; i++) driver.wheels[i] = Parts.Obj("Wheel" + i, kart, new Vector3(i % 2 == 0 ? -1 : 1, 0, i < 2 ? 1.5f : -1.5f)).Add<WheelCollider>();
 		driver.wpObj = Parts.Obj("CharacterWaypoint", null, new Vector3(-35, 0, 80)).transform;
