@@ -120,8 +120,14 @@ public static class Commands
 				.FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
 			if (info == null) continue;
 			object[] args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, info.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
-			object result = info.Invoke(script, args);
-			if (result is IEnumerator routine) script.StartCoroutine(routine);
+			try
+			{
+				if (info.Invoke(script, args) is IEnumerator routine) script.StartCoroutine(routine);
+			}
+			catch (TargetInvocationException e)
+			{
+				Engine.Write("Error: " + e.InnerException.GetType().Name + ": " + e.InnerException.Message + " (" + script.GetType().Name + "." + method + ")");
+			}
 			sent = true;
 		}
 		if (!sent) Out.WriteLine("(" + name + " has no " + method + ")");
