@@ -423,7 +423,7 @@ public partial class GM:MonoBehaviour
 
 
 
-		if (sceneType==GameType.Boss || sceneType==GameType.Story) awakeMoney=charInfo[2];
+		if (sceneType==GameType.Boss || sceneType==GameType.Story || sceneType==GameType.Challenge) awakeMoney=charInfo[2];
 		wheelController =(WheelAligment[])FindObjectsOfType(typeof(WheelAligment));
 		
 		foreach (WheelAligment wa in wheelController) {
@@ -690,7 +690,7 @@ public partial class GM:MonoBehaviour
 			ShadowAndOutline.DrawOutline( new Rect(275,55,1000,1000), "Championship Score : " + championshipData[0] + " / " + championshipData[2], skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2);
 			if (b[3]) {
 				ShadowAndOutline.DrawOutline(new Rect(Screen.width/3-500,Screen.height-230,1500,1500), "CONGRATULATION! YOU WIN THIS CHAMPIONSHIP!", skin.GetStyle("OutlinedCentr"), Color.white, Color.black, 2);
-				ShadowAndOutline.DrawOutline(new Rect(Screen.width/3-500,Screen.height-200,1500,1500), ReturnWinnerName(challengeType) + " Has joined you!", skin.GetStyle("OutlinedCentr"), Color.white, Color.black, 2);
+				ShadowAndOutline.DrawOutline(new Rect(Screen.width/3-500,Screen.height-200,1500,1500), ReturnWinnerName((Challenges)(championshipData[3]-8)) + " Has joined you!", skin.GetStyle("OutlinedCentr"), Color.white, Color.black, 2);
 			}
 		}
 	}

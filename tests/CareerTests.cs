@@ -1,7 +1,8 @@
 /*
- * Jobs C1–C10 on the hub side: a career as the menu saves it (M8: `chinf`, with the menu's first-run
- * `fxl`, `chrbnx`, `chrtrx`, `chrspx` and `chachv`), then the portal hubs, the story pages and the
- * credits; and PortalManager's portal states.
+ * Jobs C1–C10 from a career as the menu saves it (M8: `chinf`, with the menu's first-run `fxl`,
+ * `chrbnx`, `chrtrx`, `chrspx` and `chachv`): the portal hubs and the story, boss, challenge and
+ * championship races they load, the story pages and the credits; then PortalManager's portal
+ * states, and GM.Finished's career rules (story losses, each challenge's rule, championship points).
  */
 using System.Linq;
 using StandIn;
@@ -47,47 +48,76 @@ public class CareerTests
 		Host.NoErrors();
 	}
 
+	/// <summary>The commands that drive the player kart (or OBJ) through its checkpoints for laps laps.</summary>
+	static string[] Laps(int laps, string by = "") =>
+		Enumerable.Range(0, laps).SelectMany(_ => new[] { "Waypoint1", "Waypoint2", "Waypoint3", "Waypoint4", "Waypoint_Start" }).Select(w => "enter " + w + by).ToArray();
+
+	/// <summary>Drives into a hub portal, skips the race's cutscene and runs the countdown.</summary>
+	static void Join(string portal) => Host.Do("wait 3.5", "enter " + portal, "enter " + portal + "/Match", "wait 3", "key Space", "wait 4");
+
+	static int[] Info() => PlayerPrefsX.GetIntArray("chinf");
+
 	[Fact]
-	public void C2_AnOpenPortalLoadsItsStoryRace()
+	public void C2_AStoryRaceWonGivesATrophyMoneyAndMarksThePortalPlayed()
 	{
 		Career("sft_portal", 0, 0, 0);
-		Host.Do("wait 3.5", "enter Portal1", "enter Portal1/Match", "wait 3");
-		Assert.True(Host.Logged("GUI: Drive towards the portal to join the race."));
-		Assert.True(Host.Logged("Loaded level: sft_td"));
-		Assert.False(PlayerPrefs.HasKey("chrchx") || PlayerPrefs.HasKey("chrchm"));
+		Join("Portal1");
+		Host.Do(Laps(3));
+		Host.Do("wait 1", "click Back to the Portal", "wait 7");
+		Assert.True(Host.Logged("GUI: Drive towards the portal to join the race.") && Host.Logged("Loaded level: sft_td") && Host.Logged("GUI: x 100"));
+		Assert.Equal((1, 100), (Info()[1], Info()[2]));
+		Assert.True(PlayerPrefsX.GetBoolArray("chfrk")[0] && Portal("Portal1").played && Portal("Portal2").playable);
 		Host.NoErrors();
 	}
 
 	[Fact]
-	public void C3_TheBossTalksAfterTheArrivalAndGoAheadLoadsTheBossRace()
+	public void C3_TheBossRaceLostIsOfferedAgainAndWonGivesATicketMoneyAndFlags()
 	{
 		Career("sft_portal", 5, 0, 0);
-		Host.Do("wait 9", "click Go Ahead!", "wait 3");
-		Assert.True(Host.Logged("GUI: So you beat every race here. Let's see you beat me!"));
-		Assert.True(Host.Logged("Loaded level: sft_boss"));
+		Host.Do("wait 9", "click Go Ahead!", "wait 3", "key Space", "wait 4");
+		Host.Do(Laps(3, " by AI_Kart8(Clone)"));
+		Host.Do(Laps(3));
+		Host.Do("wait 1", "click Back to the Portal", "wait 12");
+		Assert.True(Host.Logged("GUI: So you beat every race here. Let's see you beat me!") && Host.Logged("Sound: lose"));
+		Assert.Equal(0, Info()[5]);
+		Host.Do("click Go Ahead!", "wait 3", "key Space", "wait 4");
+		Host.Do(Laps(3));
+		Host.Do("wait 1");
+		Assert.Equal(2, Engine.Log.Count(line => line == "Loaded level: sft_boss"));
+		Assert.Equal((1, 260), (Info()[5], Info()[2]));
+		Assert.Equal(new[] { true, true, false }, PlayerPrefsX.GetBoolArray("chrbbs").Take(3));
 		Host.NoErrors();
 	}
 
 	[Fact]
-	public void C4_WithSixTicketsAPortalStartsItsChallenge()
+	public void C4_WithSixTicketsAPortalIsAChallengeThatLocksOnceDone()
 	{
-		Career("sft_portal", 30, 0, 6);
-		Host.Do("wait 3.5", "enter Portal2", "enter Portal2/Match", "wait 3");
-		Assert.True(Host.Logged("GUI: Drive towards the portal to join GreenDiamond Challenge"));
-		Assert.Equal(new[] { 1, 2, 3 }, PlayerPrefsX.GetIntArray("chrchx").Take(3));
-		Assert.True(Host.Logged("Loaded level: sft_rr"));
+		Career("sft_portal", 30, 500, 6);
+		Join("Portal1");
+		Assert.True(Host.Logged("GUI: Drive towards the portal to join Hummingbird Challenge") && Host.Logged("GUI: Beat Vertex's time @ 01:00.00"));
+		Assert.Equal(new[] { 0, 2, 3 }, PlayerPrefsX.GetIntArray("chrchx").Take(3));
+		Host.Do(Laps(3));
+		Host.Do("wait 1", "click Back to the Portal", "wait 7");
+		Assert.True(Host.Logged("GUI: Mission Success! ") && Host.Logged("GUI: x 0"));
+		Assert.True(PlayerPrefsX.GetBoolArray("chrchl")[0] && !Portal("Portal1").unlocked);
 		Host.NoErrors();
 	}
 
 	[Fact]
-	public void C5_TheChampionshipOpensWhenItsFiveChallengesAreDone()
+	public void C5_TheChampionshipRacesItsFiveTracksAndEnoughPointsUnlockItsCharacter()
 	{
-		Career("sft_portal", 30, 0, 6, more: () => PlayerPrefsX.SetBoolArray("chrchl", Flags(0, 5, 12, 18, 24)));
-		Host.Do("wait 3.5", "enter Championship", "enter Championship/Match", "wait 3");
-		Assert.True(Host.Logged("GUI: Drive towards the portal to join Hummingbird Championship"));
-		Assert.Equal(new[] { 0, 0, 400, 8 }, PlayerPrefsX.GetIntArray("chrchm").Take(4));
-		Assert.Equal(new[] { "sft_td", "sac_gc", "shh_at", "stj_ck", "spn_pn", "sft_portal" }, PlayerPrefsX.GetStringArray("chrcooh"));
-		Assert.True(Host.Logged("Loaded level: sft_td"));
+		Career("sac_portal", 30, 0, 6, more: () => PlayerPrefsX.SetBoolArray("chrchl", Flags(1, 7, 11, 16, 26)));
+		Join("Championship");
+		Assert.True(Host.Logged("GUI: Drive towards the portal to join GreenDiamond Championship"));
+		Assert.Equal(new[] { "sft_rr", "sac_kt", "shh_gv", "stj_nf", "s64_cb", "sac_portal" }, PlayerPrefsX.GetStringArray("chrcooh"));
+		for (int race = 0; race < 5; race++)
+		{
+			Host.Do(Laps(3));
+			Host.Do("wait 1", race < 4 ? "click Next Race" : "click Back to the Portal", "wait 4", "key Space", "wait 4");
+		}
+		Assert.True(Host.Logged("GUI: Championship Score : 500 / 400") && Host.Logged("GUI: Neville Has joined you!"));
+		Assert.True(Host.Logged("Loaded level: s64_cb") && PlayerPrefsX.GetBoolArray("chrbnx")[9]);
+		Assert.False(Portal("Championship").unlocked);
 		Host.NoErrors();
 	}
 
@@ -194,5 +224,74 @@ public class CareerTests
 		Host.Do("wait 3.5", "enter Portal1");
 		Assert.True(Host.Logged("GUI: Drive towards the portal to join the race."));
 		Host.NoErrors();
+	}
+
+	[Fact]
+	public void StoryAndChallengeRacesPayOnlyForWhatTheirRuleAsks()
+	{
+		// A story race lost pays nothing and leaves the track unplayed.
+		Career("sft_td", 2, 500, 0);
+		Host.Do("key Space", "wait 4");
+		Host.Do(Laps(3, " by AI_Kart1(Clone)"));
+		Host.Do(Laps(3));
+		Host.Do("wait 1");
+		Assert.Equal((2, 500), (Info()[1], Info()[2]));
+		Assert.False(PlayerPrefsX.GetBoolArray("chfrk")[0]);
+		Host.NoErrors();
+
+		// chrchx = [challenge, difficulty, laps]: each challenge by its own rule, on one lap.
+		void Challenge(string level, int type, params string[] commands)
+		{
+			Career(level, 30, 500, 6, more: () => PlayerPrefsX.SetIntArray("chrchx", new[] { type, 2, 1 }));
+			Host.Do("key Space", "wait 4");
+			Host.Do(commands);
+			Host.Do("wait 1");
+			Host.NoErrors();
+		}
+		bool Done(int id) => PlayerPrefsX.GetBoolArray("chrchl")[id];
+		Challenge("sft_ft", 3, "wait 67");
+		Assert.True(Host.Logged("GUI: Mission Fail! ") && !Done(3));
+		Challenge("sft_rr", 1, Enumerable.Range(0, 30).Select(i => "enter GreenDiamond" + i).ToArray());
+		Assert.True(Host.Logged("GUI: Mission Success! ") && Done(1) && !Host.Logged("Sound: lap0"));
+		Challenge("sft_as", 4, Enumerable.Range(0, 4).Select(i => "enter Blu" + i).Concat(Laps(1)).ToArray());
+		Assert.True(Host.Logged("GUI: Collect 5 Crystals and get into first place") && Host.Logged("GUI: Mission Fail! ") && !Done(4));
+		Challenge("sft_cvr", 2, Laps(1));
+		Assert.True(Host.Logged("GUI: Mission Success! ") && Done(2));
+		Challenge("shh_cod", 5, Laps(1, " by AI_Kart13(Clone)").Concat(Laps(1)).ToArray());
+		Assert.True(Host.Logged("GUI: Mission Fail! ") && !Done(13));
+		Assert.Equal(500, Info()[2]);
+	}
+
+	[Fact]
+	public void ChampionshipScoresEachRankAndUnlocksItsCharacterOnlyWithEnoughPoints()
+	{
+		// chrchm = [points, race, points needed, character, laps x5, difficulty x5]; the kart ahead of the player finishes first.
+		void Race(int points, int race, int rank)
+		{
+			Career("sft_td", 30, 0, 6, more: () =>
+			{
+				PlayerPrefsX.SetIntArray("chrchm", new[] { points, race, 400, 8, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2 });
+				PlayerPrefsX.SetStringArray("chrcooh", new[] { "sft_td", "sac_gc", "shh_at", "stj_ck", "spn_pn", "sft_portal" });
+			});
+			Host.Do("key Space", "wait 4");
+			for (int ai = 1; ai < rank; ai++) Host.Do(Laps(1, " by AI_Kart" + ai + "(Clone)"));
+			Host.Do(Laps(1));
+			Host.Do("wait 1");
+			Host.NoErrors();
+		}
+		int[] score = { 100, 88, 76, 64, 52, 40, 28, 16 };
+		for (int rank = 1; rank <= 8; rank++)
+		{
+			Race(0, 0, rank);
+			Assert.Equal(new[] { score[rank - 1], 1 }, PlayerPrefsX.GetIntArray("chrchm").Take(2));
+			Assert.True(Host.Logged("GUI: Next Race"));
+		}
+		Race(311, 4, 2);
+		Assert.True(Host.Logged("GUI: Back to the Portal") && !Host.Logged("Has joined you!"));
+		Assert.False(PlayerPrefsX.GetBoolArray("chrbnx")[8]);
+		Race(312, 4, 2);
+		Assert.True(Host.Logged("GUI: Luke Has joined you!") && PlayerPrefsX.GetBoolArray("chrbnx")[8]);
+		Host.Do("click Back to the Portal", "wait 4");
+		Assert.True(Host.Logged("Loaded level: sft_portal"));
 	}
 }
