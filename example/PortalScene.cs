@@ -3,8 +3,9 @@
  * prefix (sft, sac, shh, stj, spn, s64: stages 0–5 with five race portals, a boss and a
  * championship each; s32: the last world, one race portal). The first race portal is the main
  * PortalManager: it spawns the player's kart and plays the arrival (or alternative) cutscene. The
- * camera holds dt, CoreGUI and the portal Minimap; the hub also holds GM (Portal), a transporter
- * to the next world, Peter's shop, a talking character (InteractiveNPC) and a LiteAnimation lift.
+ * camera holds dt, CoreGUI and the portal Minimap; the hub also holds GM (Portal), transporters
+ * to the next world and back to the one before, Peter's shop, a talking character (InteractiveNPC)
+ * and a LiteAnimation lift.
  */
 using UnityEngine;
 
@@ -100,16 +101,9 @@ public static class PortalScene
 			main.bossObject = bossKart;
 		}
 
-		PortalManager transporter = Parts.Zone("Transporter", null, new Vector3(0, 0, -20)).Add<PortalManager>();
-		transporter.isTransporter = true;
-		transporter.requiredTicket = k + 1;
-		transporter.transporterDescription = (k + 1) + " Tickets";
-		transporter.portalDestination = k < 6 ? stages[k + 1] + "_portal" : "Credits";
-		transporter.readableDestination = k < 6 ? MenuMan.StageStringTable(5 * k + 5) : "the End";
-		transporter.alternativePortal = k == 6;
-		transporter.skin = Parts.Skin;
-		Arrays(transporter);
-		Exit(transporter, exit);
+		Transporter("Transporter", -20, k + 1, k < 6 ? stages[k + 1] + "_portal" : "Credits", k < 6 ? MenuMan.StageStringTable(5 * k + 5) : "the End", exit).alternativePortal = k == 6;
+		// The way back, to the earlier worlds' challenges and championships.
+		if (k > 0) Transporter("TransporterBack", -40, k, stages[k - 1] + "_portal", MenuMan.StageStringTable(5 * k - 5), exit);
 
 		GameObject gmObject = Parts.Obj("GM");
 		GM gm = gmObject.Add<GM>();
@@ -194,6 +188,20 @@ public static class PortalScene
 		Parts.Zone("Match", go, new Vector3(0, 0, 2)).Add<OnTriggerEvent>().eventType = Evenner.Match;
 		Arrays(portal);
 		return portal;
+	}
+
+	static PortalManager Transporter(string name, float z, int tickets, string destination, string readable, GameObject exit)
+	{
+		PortalManager transporter = Parts.Zone(name, null, new Vector3(0, 0, z)).Add<PortalManager>();
+		transporter.isTransporter = true;
+		transporter.requiredTicket = tickets;
+		transporter.transporterDescription = tickets + " Tickets";
+		transporter.portalDestination = destination;
+		transporter.readableDestination = readable;
+		transporter.skin = Parts.Skin;
+		Arrays(transporter);
+		Exit(transporter, exit);
+		return transporter;
 	}
 
 	static void Arrays(PortalManager portal) =>
