@@ -55,7 +55,7 @@ public static class Karts
 			kart.steerObject = steer;
 			kart.nosObject = nos;
 			kart.gearRatio = gears;
-			kart.sfx = Parts.Clips("ai_sfx", 8);
+			kart.sfx = Parts.Clips("ai_sfx", 10);
 			kart.hitFX = Parts.Clips("hit", 3);
 			kart.tauntSFX = Parts.Clips("taunt" + id + "_", 2);
 			kart.loseSFX = Parts.Clips("lose" + id + "_", 2);

@@ -5,7 +5,8 @@
  * Ranker, CoreGUI, Speedo, dt and Minimap look up: the main camera with the race scripts, the
  * cutscene camera, a loop of checkpoints, the start grid, the kart, weapon and special prefabs,
  * the starter robot, the go launcher, tribunes, start lines, confetti, the winning camera and
- * music, the night fields, weapon boxes, pickups and the challenge objects.
+ * music, the night fields, weapon boxes, pickups, a booster pad, trigger zones and the challenge
+ * objects.
  */
 using UnityEngine;
 using StandIn;
@@ -20,7 +21,7 @@ public static class TrackScene
 	static readonly ExplosiveTypes[] specialTypes = { ExplosiveTypes.Nitro, ExplosiveTypes.Other, ExplosiveTypes.Other, ExplosiveTypes.Cake, ExplosiveTypes.Other, ExplosiveTypes.Other, ExplosiveTypes.Ice, ExplosiveTypes.Other, ExplosiveTypes.BouncyJr, ExplosiveTypes.Other, ExplosiveTypes.Other };
 	const int Checkpoints = 4;
 	static GameObject[] weapons, specials;
-	static GameObject explosion, robbo, launcher, finishLine, disc, box;
+	static GameObject explosion, robbo, launcher, finishLine, disc, box, battery;
 
 	public static void Build(string level)
 	{
@@ -84,8 +85,28 @@ public static class TrackScene
 		GameObject pickups = Parts.Obj("Pickupable");
 		for (int i = 1; i <= Checkpoints; i++) Place(Object.Instantiate(box, wps[i].transform.position + wps[i].transform.forward * 30, Quaternion.identity) as GameObject, "WeaponBox" + i, pickups);
 		Pickup(Parts.Obj("NosPickup", pickups, new Vector3(10, 0, 60)), PickupableType.NOS);
-		Pickup(Parts.Obj("BatteryPickup", pickups, new Vector3(-10, 0, 60)), PickupableType.Battery);
+		Place(Object.Instantiate(battery, new Vector3(-10, 0, 60), Quaternion.identity) as GameObject, "BatteryPickup", pickups);
 		Pickup(Parts.Obj("GoldCoin", pickups, new Vector3(0, 0, 80)), PickupableType.GoldCoin).amount = new[] { 10, 50 };
+		// A booster pad, a wall of the track, and trigger zones off the track: Death, Mover (to
+		// ShortcutEnd), Enabler toggling Gate, Enabler setting Gate off, and a hint.
+		GameObject pad = Parts.Zone("BoosterPad", null, new Vector3(200, 0, 30));
+		pad.Mesh();
+		pad.Add<UVMover>().boost = 100;
+		Parts.Obj("Wall", null, new Vector3(-20, 0, 40)).Add<BoxCollider>().tag = "Environtment";
+		GameObject gate = Parts.Obj("Gate", null, new Vector3(-80, 0, 60)), shortcut = Parts.Obj("ShortcutEnd", null, new Vector3(190, 0, 0));
+		string[] zoneNames = { "DeathZone", "MoverZone", "GateSwitch", "GateOff", "HintZone" };
+		Evenner[] zoneEvents = { Evenner.Death, Evenner.Mover, Evenner.Enabler, Evenner.Enabler, Evenner.Hins };
+		for (int i = 0; i < 5; i++)
+		{
+			OnTriggerEvent zone = Parts.Zone(zoneNames[i], null, new Vector3(-60, 0, 30 * i)).Add<OnTriggerEvent>();
+			zone.eventType = zoneEvents[i];
+			zone.objectsToEnable = new[] { i == 1 ? shortcut : gate };
+			zone.stateToEnable = new[] { false };
+			zone.oneTimeEnabler = i == 3;
+			zone.textToWrite = "Hold Left Shift to burn nitro";
+			zone.sfx = Parts.Clips("hint", 1);
+			zone.skin = Parts.Skin;
+		}
 		// The challenge objects: their children wait inactive until GM.Awake switches them on.
 		string[] challenges = { "GreenDiamond", "NitroX", "Blu" };
 		for (int c = 0; c < 3; c++)
@@ -172,7 +193,7 @@ public static class TrackScene
 
 	// The prefabs, made once: weapons [20] (a pair per weapon, the odd one at a full battery),
 	// specials [11], the explosion, the starter robot, the go launcher, the finish line, the
-	// minimap disc and the weapon box with its respawner.
+	// minimap disc, and the weapon box and battery with their respawners.
 	static void MakePrefabs()
 	{
 		if (explosion) return;
@@ -204,10 +225,17 @@ public static class TrackScene
 		finishLine.Mesh();
 		disc = Engine.Prefab("Disc");
 		disc.Mesh();
-		box = Engine.Prefab("WeaponBox");
-		GameObject respawner = Engine.Prefab("BoxRespawner");
-		respawner.Add<Instantiator>().objToClone = new[] { box };
-		Pickup(box, PickupableType.Pickup).instantiateObj = respawner;
+		box = Respawning("WeaponBox", PickupableType.Pickup);
+		battery = Respawning("BatteryPickup", PickupableType.Battery);
+	}
+
+	// A pickup prefab that its respawner (an Instantiator) puts back a second after it is taken.
+	static GameObject Respawning(string name, PickupableType type)
+	{
+		GameObject prefab = Engine.Prefab(name), respawner = Engine.Prefab(name + "Respawner");
+		respawner.Add<Instantiator>().objToClone = new[] { prefab };
+		Pickup(prefab, type).instantiateObj = respawner;
+		return prefab;
 	}
 
 	static GameObject Weapon(string name, ExplosiveTypes type)

@@ -101,6 +101,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public virtual new void Start() {
         awakePointer = (Waypoint)(UnityEngine.GameObject.Find("Waypoint_Start").GetComponent(typeof(Waypoint)));
         waypointContainer = (Waypoint)(UnityEngine.GameObject.Find("Waypoint1").GetComponent(typeof(Waypoint)));
+        curwp = awakePointer;
         otherPlayer = (UnityScript.Lang.Array)((AIKart[])UnityEngine.Object.FindObjectsOfType(typeof(AIKart)));
         otherPlayer.Add(((Kart)UnityEngine.Object.FindObjectOfType(typeof(Kart))));
         plyr = ((Kart)UnityEngine.Object.FindObjectOfType(typeof(Kart)));
@@ -141,6 +142,53 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             }
         }
         radioSource = UnityEngine.GameObject.Find("RadioSource").audio;
+    }
+    // the waypointer steers and drives; weapons, boss throws, the special, nitro (raised by the player's 1.6) and the hit states follow
+    public virtual void Update() {
+        NavigateTowardsWaypoint();
+        if (inverseMode) inputSteer = -inputSteer;
+        engineRPM = (wheels[0].rpm + wheels[1].rpm) / 2 * gearRatio[currentGear];
+        ShiftGears();
+        for (int wheelIndex = 0; wheelIndex < 2; wheelIndex++) {
+            if (engineRPM < maxSpeed) wheels[wheelIndex].motorTorque = speed / gearRatio[currentGear] * acceleration * inputTorque; else wheels[wheelIndex].motorTorque = speed / gearRatio[currentGear] / tiredSpeed - tiredSpeed;
+            wheels[wheelIndex].steerAngle = handling * inputSteer;
+        }
+        if (!(inputTorque < 0.1f)) this.audio.pitch = UnityEngine.Mathf.Abs(engineRPM / maxEngineRPM) + 1; else this.audio.pitch = UnityEngine.Mathf.Max(UnityEngine.Mathf.Abs(engineRPM / voiceDivider), 0.2f);
+        anim.SetFloat("Speed", inputTorque);
+        anim.SetFloat("Direction", inputSteer);
+        lcdDisplay.text = this.rigidbody.velocity.magnitude.ToString("f0");
+        if (hasItem && canUseWeapon) StartCoroutine_Auto(UseWeapon(myWeapon));
+        if (isBoss && !(UnityEngine.Time.time - lastWeaponBoss < throwRate)) {
+            lastWeaponBoss = UnityEngine.Time.time;
+            myWeapon = bossWeapons[UnityEngine.Random.Range(0, bossWeapons.Length)];
+            StartCoroutine_Auto(UseWeapon(myWeapon));
+        }
+        if (progressX < powerUpTime) progressX += UnityEngine.Time.deltaTime; else usablePowerUp = true;
+        if (usablePowerUp) UseSpecial();
+        if (nos > 0 && usableNitro) {
+            usableNitro = false;
+            useNitro = true;
+            nosObject.SetActive(true);
+            newNitroTrailer = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(nosObject, nosObject.transform.position, nosObject.transform.rotation);
+            newNitroTrailer.transform.parent = this.transform;
+            nosObject.audio.clip = sfx[1];
+            nosObject.audio.Play();
+            maxSpeed *= 1.6f;
+        }
+        if (useNitro) {
+            nos--;
+            if (!(nos > 0)) {
+                ReleaseNitro();
+                usableNitro = true;
+            }
+        }
+        if (respawnable && this.transform.up.y < 0) StartCoroutine_Auto(RespawnMe());
+        if (gotHit) this.transform.position = UnityEngine.Vector3.Lerp(this.transform.position, hitDirection, UnityEngine.Time.deltaTime * 2);
+        if (glitching) {
+            hadGlitch = !hadGlitch;
+            if (hadGlitch) bodyMesh.material.shader = glsh; else bodyMesh.material.shader = awakeShader;
+        }
+        if (driftMode) AddDriftScore(UnityEngine.Mathf.Abs(UnityEngine.Vector3.Dot(this.rigidbody.velocity, this.transform.right)));
     }
     public virtual void InitMagnitudor() {
         if (handling == 7) magnitudor = 120;
@@ -332,7 +380,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         myWeapon = whatYouHave;
     }
     public virtual void UseSpecial() {
-        string[] randomSpecials = new string[] { "Dash", "BigNitro", "Dropbox", "Windy", "CubeTires", "BigStickyCake", "TripleMissle" };
+        string[] randomSpecials = new string[] { "Dash", "BigNitro", "Dropbox", "Windy", "CubeTires", "BigStickyCake", "TripleMissile" };
         progressX = 0;
         usablePowerUp = false;
         if (rechargeablePowerUp == MainPowerUp.Dash) StartCoroutine_Auto(LaunchesRechargeable("Dash"));

@@ -1,0 +1,301 @@
+/*
+ * Jobs I1–I7 on the example's track scenes: weapon boxes and the weapons fired, specials, hits,
+ * the AI karts' driving, pickups, the booster pad and the trigger zones; then the rules they rest
+ * on: Pickupable per type, OnColliderDamage per explosion type, GotHitBy's names, UseWeapon by
+ * battery, each special, and the boss's throws. Random.seed picks the weapon a box gives (5: Bomb,
+ * 14: TNT) and the special that Receive launches (6: Triple Missile).
+ */
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class ItemTests
+{
+	// Kart3 with Triple Missile against AI_Kart0 (Dash) and AI_Kart1 (Big Nitro).
+	static readonly int[] Arcade = { 3, 5, 3, 0, 2, 3 }, Career = { 0, 5, 500, 0, 0, 0 };
+
+	static void Race(string level, int[] chrac, int[] chinf = null, int[] challenge = null)
+	{
+		Host.Fresh();
+		PlayerPrefsX.SetFloatArray("fxl", new float[] { 1, 3, 0.8f, 1, 1, 5, 0, 1, 0, 0 });
+		PlayerPrefsX.SetBoolArray("chrbnx", new bool[40]);
+		PlayerPrefsX.SetStringArray("chachv", Enumerable.Repeat("null", 40).ToArray());
+		if (chrac != null) PlayerPrefsX.SetIntArray("chrac", chrac);
+		if (chinf != null) { PlayerPrefsX.SetIntArray("chinf", chinf.Concat(new int[30]).ToArray()); PlayerPrefsX.SetBoolArray("chrtrx", new bool[40]); }
+		if (challenge != null) PlayerPrefsX.SetIntArray("chrchx", challenge);
+		Engine.Start(level);
+		Host.Do("key Space", "wait 4");
+	}
+
+	static T Of<T>(string name) => (T)(object)GameObject.Find(name).GetComponent(typeof(T));
+
+	static string Inspect(string name)
+	{
+		StringWriter text = new StringWriter();
+		Commands.Out = text;
+		Commands.Run("inspect " + name);
+		Commands.Out = Console.Out;
+		return text.ToString();
+	}
+
+	static int Count(string line) => Engine.Log.Count(l => l == line);
+
+	static Object[] Objects() => Object.FindObjectsOfType(typeof(OnColliderDamage));
+
+	static string[] Weapons() => Objects().Select(d => d.name).ToArray();
+
+	[Fact]
+	public void I1_ABoxGivesAWeaponThatEFiresStrongerAtAFullBatteryAndTheBoxComesBack()
+	{
+		Race("sft_td", Arcade);
+		UnityEngine.Random.seed = 5;
+		Host.Do("enter WeaponBox1", "wait 3.5", "key E");
+		Assert.Equal(new[] { "Bomb" }, Weapons());
+		Assert.Equal(1, Count("Sound: kart_sfx3"));
+		Of<Kart>("Kart3(Clone)").battery = 10;
+		UnityEngine.Random.seed = 5;
+		Host.Do("enter WeaponBox(Clone)", "wait 3.5", "key E");
+		Assert.Contains("BigBomb", Weapons());
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void I2_QFiresTheSpecialOnlyOnceTheBarIsFull()
+	{
+		Race("sft_td", Arcade);
+		Host.Do("key Q", "wait 44", "key Q");
+		Assert.DoesNotContain("NK_NukeKart3(Clone)", Weapons());
+		Host.Do("wait 1", "key Q");
+		Assert.Equal(3, Weapons().Count(n => n == "NK_NukeKart3(Clone)"));
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void I3_TntSticksToTheKartItTouchesCountsDownAndThrowsItUp()
+	{
+		Race("sft_td", Arcade);
+		UnityEngine.Random.seed = 14;
+		Host.Do("enter WeaponBox1", "wait 3.5", "key E", "hit TNT by AI_Kart0(Clone)", "wait 5");
+		Assert.Equal(3, Count("Sound: TNT0"));
+		Assert.True(Host.Logged("Sound: boom"));
+		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
+		Assert.True(ai.rigidbody.isKinematic && ai.transform.position.y > 20);
+		Host.Do("wait 4");
+		Assert.False(ai.rigidbody.isKinematic);
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void I4_OpponentsSteerBurnNitroFireWhatTheyTakeUseTheirSpecialAndRespawn()
+	{
+		Race("sft_td", Arcade);
+		WheelCollider wheel = Of<WheelCollider>("AI_Kart0(Clone)/Wheel0");
+		Assert.True(wheel.motorTorque > 0 && wheel.steerAngle > 0);
+		Assert.Equal(2, Count("Sound: ai_sfx1"));
+		UnityEngine.Random.seed = 5;
+		Host.Do("enter WeaponBox1 by AI_Kart0(Clone)");
+		Assert.Equal(new[] { "Bomb" }, Weapons());
+		AIKart ai = Of<AIKart>("AI_Kart1(Clone)");
+		ai.transform.rotation = Quaternion.Euler(0, 0, 180);
+		Host.Do("wait 0.1");
+		Assert.True(ai.transform.up.y > 0 && ai.transform.position.y == 10);
+		Host.Do("hit AI_Kart0(Clone) by Wall", "wait 45");
+		Assert.True(Host.Logged("AI_Kart0(Clone) | FUCKING AI RESPAWNED DUE TO KISSES Wall"));
+		Assert.Contains("Nitro", Weapons());
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void I5_PickupsGiveNitroBatteryMoneyAndDiamonds()
+	{
+		Race("sft_td", null, Career);
+		Host.Do("enter NosPickup", "enter BatteryPickup", "enter GoldCoin");
+		Kart kart = Of<Kart>("Kart0(Clone)");
+		Assert.True(kart.nos > 200 && kart.battery > 0);
+		Assert.InRange(Of<GM>("Main Camera").charInfo[2], 510, 549);
+		Race("sft_rr", null, Career, new[] { 1, 2, 3 });
+		Host.Do("enter GreenDiamond0", "enter GreenDiamond1");
+		Assert.Contains("diamonds = 2", Inspect("Kart0(Clone)"));
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void I6_TheBoosterPadGivesNitroToTheKartThatEnters()
+	{
+		Race("sft_td", Arcade);
+		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
+		int nos = ai.nos;
+		Host.Do("enter BoosterPad", "enter BoosterPad by AI_Kart0(Clone)");
+		Assert.Equal(300, Of<Kart>("Kart3(Clone)").nos);
+		Assert.Equal(nos + 98, ai.nos);
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void I7_ZonesRespawnTeleportToggleAndHintOnce()
+	{
+		Race("sft_td", Arcade);
+		Host.Do("enter MoverZone");
+		Assert.StartsWith("Kart3(Clone) at (190.0, 0.0, 0.0)", Inspect("Kart3(Clone)"));
+		Host.Do("enter DeathZone", "enter DeathZone by AI_Kart0(Clone)", "enter MoverZone by AI_Kart1(Clone)");
+		Assert.StartsWith("Kart3(Clone) at (-5.0, 20.0, -18.0)", Inspect("Kart3(Clone)"));
+		Assert.StartsWith("AI_Kart1(Clone) at (190.0, 0.0, 0.0)", Inspect("AI_Kart1(Clone)"));
+		Host.Do("enter GateSwitch");
+		Assert.False(GameObject.Find("Gate"));
+		Host.Do("enter GateSwitch");
+		Assert.True(GameObject.Find("Gate"));
+		Host.Do("enter GateOff", "enter GateOff");
+		Assert.False(GameObject.Find("Gate"));
+		Host.Do("enter HintZone", "wait 3.9");
+		Assert.True(Host.Logged("GUI: Hold Left Shift to burn nitro"));
+		Host.Do("wait 0.2", "enter HintZone");
+		Assert.Equal(1, Count("Sound: hint0"));
+		Assert.DoesNotContain("OnTriggerEvent", Inspect("HintZone"));
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void OpponentsTakeBoxesNitroAndBatteriesButNoCoinsAndBossesNoBatteries()
+	{
+		Race("sft_td", Arcade);
+		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
+		int nos = ai.nos;
+		Host.Do("enter NosPickup by AI_Kart0(Clone)", "enter BatteryPickup by AI_Kart0(Clone)", "enter GoldCoin by AI_Kart0(Clone)", "wait 0.5");
+		Assert.True(ai.nos > nos + 50 && ai.battery > 0);
+		Assert.Equal(80, GameObject.Find("GoldCoin").transform.position.z);
+		Assert.Equal(0, GameObject.Find("GoldCoin").transform.position.y);
+		Race("sft_boss", null, Career);
+		Host.Do("enter BatteryPickup by AI_Kart8(Clone)");
+		Assert.Equal(10, Of<AIKart>("AI_Kart8(Clone)").battery);
+		Host.NoErrors();
+	}
+
+	// Each explosion type, put at the kart and touched by it: what the kart shows afterwards.
+	static readonly (string weapon, string contact, int touches, float wait, string shows)[] Hits =
+	{
+		("TNT", "hit", 1, 5, "thrown"), ("Nitro", "hit", 1, 0.5f, "thrown"), ("Bomb", "hit", 1, 0.5f, "thrown"),
+		("Mau5", "hit", 12, 0.5f, "thrown"), ("Ice", "hit", 1, 0.5f, "isKinematic = True"), ("FryingPan", "hit", 1, 0.5f, " (disabled)"),
+		("StickyCake", "hit", 1, 5.5f, "maxSpeed = 1250"), ("Glue", "enter", 1, 0.5f, "maxSpeed = 1500"), ("Oil", "enter", 1, 0.5f, " (disabled)"),
+	};
+
+	[Fact]
+	public void EachExplosionTypeActsOnThePlayerAndOnAnAIKart()
+	{
+		foreach (string kart in new[] { "Kart3(Clone)", "AI_Kart0(Clone)" })
+			foreach (var (weapon, contact, touches, wait, shows) in Hits)
+			{
+				Race("sft_td", Arcade);
+				Host.Do("wait 10.5");
+				GM gm = Of<GM>("Main Camera");
+				GameObject prefab = gm.weaponPrefab.Concat(gm.rechargeablePrefab).First(p => p.name == weapon);
+				GameObject go = GameObject.Find(kart);
+				float y = go.transform.position.y;
+				(Object.Instantiate(prefab, go.transform.position, Quaternion.identity) as GameObject).name = weapon == "Mau5" ? "mau5" : weapon;
+				Host.Do("wait 0.1");
+				for (int i = 0; i < touches; i++) Host.Do(contact + " " + (weapon == "Mau5" ? "mau5" : weapon) + " by " + kart);
+				Host.Do("wait " + wait);
+				if (shows == "thrown") Assert.True(go.transform.position.y > y + 10, weapon + " on " + kart);
+				else Assert.True(Inspect(kart).Contains(shows == " (disabled)" ? (kart.StartsWith("AI") ? "  AIKart" : "  Kart") + shows : shows), weapon + " on " + kart);
+				Host.NoErrors();
+			}
+	}
+
+	[Fact]
+	public void GotHitByThrowsForExplosiveNamesAndTheAIKartAlsoForThePlayersOwn()
+	{
+		Race("sft_td", Arcade);
+		Kart kart = Of<Kart>("Kart3(Clone)");
+		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
+		string[] thrown = { "TNT", "Nitro", "Bomb", "BigBomb", "Fire", "BigFire", "NK_Nuke", "Mines", "Needles", "mau5" };
+		foreach (string name in thrown.Concat(new[] { "Ice", "Dropbox(Clone)", "NK_NukeKart3(Clone)", "BigFireKart3(Clone)", "FireKart3(Clone)" }))
+		{
+			kart.rigidbody.isKinematic = ai.rigidbody.isKinematic = false;
+			kart.GotHitBy(name);
+			ai.GotHitBy(name);
+			Assert.Equal(thrown.Contains(name), kart.rigidbody.isKinematic);
+			Assert.Equal(thrown.Contains(name) || name.EndsWith("Kart3(Clone)"), ai.rigidbody.isKinematic);
+		}
+		Host.Do("wait 5");
+		Host.NoErrors();
+	}
+
+	[Fact]
+	public void UseWeaponSpawnsEachWeaponAndTheStrongerOneAtAFullBattery()
+	{
+		string[] weapons = { "TNT", "NOS", "Cooldown", "Bomb", "Ice", "Fire", "Glitch", "Oil", "FryingPan", "Glue" };
+		string[] expected =
+		{
+			"TNT;+3;NK_NukeKart3(Clone);Bomb;Ice;Fire;glitch;Oil(Clone);FryingPan(Clone);Glue(Clone)",
+			"Nitro;+7;NK_NukeKart3(Clone);BigBomb;IceMax(Clone);BigFireKart3(Clone);glitch;OilMax(Clone);FryingPanMax(Clone);GlueMax(Clone)",
+			"TNT;+3;NK_Nuke;Bomb;Ice;Fire;glitch;Oil(Clone);FryingPan(Clone);Glue(Clone)",
+			"Nitro;+7;NK_Nuke;BigBomb;IceWall;BigFire;glitch;OilMax(Clone);FryingPanMax(Clone);GlueMax(Clone)",
+		};
+		Race("sft_td", Arcade);
+		Kart kart = Of<Kart>("Kart3(Clone)");
+		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
+		int row = 0;
+		foreach (MonoBehaviour shooter in new MonoBehaviour[] { kart, ai })
+			foreach (int battery in new[] { 0, 10 })
+				Assert.Equal(expected[row++], string.Join(";", weapons.Select(weapon =>
+				{
+					dynamic it = shooter;
+					Rigidbody other = shooter == kart ? ai.rigidbody : kart.rigidbody;
+					Object[] before = Objects();
+					other.isKinematic = false;
+					it.battery = battery;
+					it.AddWeapon(weapon);
+					float nos = it.nos;
+					shooter.StartCoroutine((IEnumerator)it.UseWeapon(weapon));
+					float more = it.nos - nos;
+					return string.Join(",", Objects().Except(before).Select(o => o.name).Distinct()) + (more > 0 ? "+" + more : "") + (other.isKinematic ? "glitch" : "");
+				})));
+		Host.Do("wait 7");
+		Host.NoErrors();
+	}
+
+	static string State() => string.Join(",", Weapons()) + (GameObject.Find("Vader") ? "Vader" : "") + string.Join(",",
+		Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>().Where(b => b is Kart || b is AIKart).Select(b =>
+		{
+			dynamic k = b;
+			return (int)k.nos + " " + k.enabled + k.inverseMode + b.rigidbody.isKinematic + (b is AIKart ? k.retardnessOffset : 0);
+		}));
+
+	[Fact]
+	public void EverySpecialActsForThePlayerAndForAnAIKart()
+	{
+		foreach (string name in new[] { "Kart3(Clone)", "AI_Kart0(Clone)" })
+			for (int special = 0; special < 17; special++)
+			{
+				Race("sft_td", Arcade);
+				Host.Do("wait 10.5");
+				dynamic kart = GameObject.Find(name).GetComponent(name.StartsWith("AI") ? typeof(AIKart) : typeof(Kart));
+				kart.rechargeablePowerUp = (MainPowerUp)special;
+				string before = State();
+				UnityEngine.Random.seed = 6;
+				kart.UseSpecial();
+				Host.Do("wait 0.1");
+				Assert.True(before != State(), name + " " + special);
+				Host.Do("wait 12");
+				Host.NoErrors();
+			}
+	}
+
+	[Fact]
+	public void TheBossThrowsOneOfItsWeaponsEveryThrowRateSeconds()
+	{
+		Race("sft_boss", null, Career);
+		int first = Weapons().Length;
+		for (int i = 0; i < 300 && Weapons().Length == first; i++) Host.Do("wait 0.02");
+		int second = Weapons().Length;
+		Host.Do("wait 4.9");
+		Assert.Equal(second, Weapons().Length);
+		Host.Do("wait 0.2");
+		Assert.True(first > 0 && second > first && Weapons().Length > second);
+		Host.NoErrors();
+	}
+}
