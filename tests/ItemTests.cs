@@ -34,17 +34,6 @@ public class ItemTests
 
 	static T Of<T>(string name) => (T)(object)GameObject.Find(name).GetComponent(typeof(T));
 
-	static string Inspect(string name)
-	{
-		StringWriter text = new StringWriter();
-		Commands.Out = text;
-		Commands.Run("inspect " + name);
-		Commands.Out = Console.Out;
-		return text.ToString();
-	}
-
-	static int Count(string line) => Engine.Log.Count(l => l == line);
-
 	static Object[] Objects() => Object.FindObjectsOfType(typeof(OnColliderDamage));
 
 	static string[] Weapons() => Objects().Select(d => d.name).ToArray();
@@ -56,7 +45,7 @@ public class ItemTests
 		UnityEngine.Random.seed = 5;
 		Host.Do("enter WeaponBox1", "wait 3.5", "key E");
 		Assert.Equal(new[] { "Bomb" }, Weapons());
-		Assert.Equal(1, Count("Sound: kart_sfx3"));
+		Assert.Equal(1, Host.Count("Sound: kart_sfx3"));
 		Of<Kart>("Kart3(Clone)").battery = 10;
 		UnityEngine.Random.seed = 5;
 		Host.Do("enter WeaponBox(Clone)", "wait 3.5", "key E");
@@ -81,7 +70,7 @@ public class ItemTests
 		Race("sft_td", Arcade);
 		UnityEngine.Random.seed = 14;
 		Host.Do("enter WeaponBox1", "wait 3.5", "key E", "hit TNT by AI_Kart0(Clone)", "wait 5");
-		Assert.Equal(3, Count("Sound: TNT0"));
+		Assert.Equal(3, Host.Count("Sound: TNT0"));
 		Assert.True(Host.Logged("Sound: boom"));
 		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
 		Assert.True(ai.rigidbody.isKinematic && ai.transform.position.y > 20);
@@ -96,7 +85,7 @@ public class ItemTests
 		Race("sft_td", Arcade);
 		WheelCollider wheel = Of<WheelCollider>("AI_Kart0(Clone)/Wheel0");
 		Assert.True(wheel.motorTorque > 0 && wheel.steerAngle > 0);
-		Assert.Equal(2, Count("Sound: ai_sfx1"));
+		Assert.Equal(2, Host.Count("Sound: ai_sfx1"));
 		UnityEngine.Random.seed = 5;
 		Host.Do("enter WeaponBox1 by AI_Kart0(Clone)");
 		Assert.Equal(new[] { "Bomb" }, Weapons());
@@ -120,7 +109,7 @@ public class ItemTests
 		Assert.InRange(Of<GM>("Main Camera").charInfo[2], 510, 549);
 		Race("sft_rr", null, Career, new[] { 1, 2, 3 });
 		Host.Do("enter GreenDiamond0", "enter GreenDiamond1");
-		Assert.Contains("diamonds = 2", Inspect("Kart0(Clone)"));
+		Assert.Contains("diamonds = 2", Host.Inspect("Kart0(Clone)"));
 		Host.NoErrors();
 	}
 
@@ -141,10 +130,10 @@ public class ItemTests
 	{
 		Race("sft_td", Arcade);
 		Host.Do("enter MoverZone");
-		Assert.StartsWith("Kart3(Clone) at (190.0, 0.0, 0.0)", Inspect("Kart3(Clone)"));
+		Assert.StartsWith("Kart3(Clone) at (190.0, 0.0, 0.0)", Host.Inspect("Kart3(Clone)"));
 		Host.Do("enter DeathZone", "enter DeathZone by AI_Kart0(Clone)", "enter MoverZone by AI_Kart1(Clone)");
-		Assert.StartsWith("Kart3(Clone) at (-5.0, 20.0, -18.0)", Inspect("Kart3(Clone)"));
-		Assert.StartsWith("AI_Kart1(Clone) at (190.0, 0.0, 0.0)", Inspect("AI_Kart1(Clone)"));
+		Assert.StartsWith("Kart3(Clone) at (-5.0, 20.0, -18.0)", Host.Inspect("Kart3(Clone)"));
+		Assert.StartsWith("AI_Kart1(Clone) at (190.0, 0.0, 0.0)", Host.Inspect("AI_Kart1(Clone)"));
 		Host.Do("enter GateSwitch");
 		Assert.False(GameObject.Find("Gate"));
 		Host.Do("enter GateSwitch");
@@ -154,8 +143,8 @@ public class ItemTests
 		Host.Do("enter HintZone", "wait 3.9");
 		Assert.True(Host.Logged("GUI: Hold Left Shift to burn nitro"));
 		Host.Do("wait 0.2", "enter HintZone");
-		Assert.Equal(1, Count("Sound: hint0"));
-		Assert.DoesNotContain("OnTriggerEvent", Inspect("HintZone"));
+		Assert.Equal(1, Host.Count("Sound: hint0"));
+		Assert.DoesNotContain("OnTriggerEvent", Host.Inspect("HintZone"));
 		Host.NoErrors();
 	}
 
@@ -200,7 +189,7 @@ public class ItemTests
 				for (int i = 0; i < touches; i++) Host.Do(contact + " " + (weapon == "Mau5" ? "mau5" : weapon) + " by " + kart);
 				Host.Do("wait " + wait);
 				if (shows == "thrown") Assert.True(go.transform.position.y > y + 10, weapon + " on " + kart);
-				else Assert.True(Inspect(kart).Contains(shows == " (disabled)" ? (kart.StartsWith("AI") ? "  AIKart" : "  Kart") + shows : shows), weapon + " on " + kart);
+				else Assert.True(Host.Inspect(kart).Contains(shows == " (disabled)" ? (kart.StartsWith("AI") ? "  AIKart" : "  Kart") + shows : shows), weapon + " on " + kart);
 				Host.NoErrors();
 			}
 	}

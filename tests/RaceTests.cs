@@ -35,24 +35,13 @@ public class RaceTests
 			Host.Do("enter Waypoint1" + by, "enter Waypoint2" + by, "enter Waypoint3" + by, "enter Waypoint4" + by, "enter Waypoint_Start" + by);
 	}
 
-	static string Inspect(string name)
-	{
-		StringWriter text = new StringWriter();
-		Commands.Out = text;
-		Commands.Run("inspect " + name);
-		Commands.Out = Console.Out;
-		return text.ToString();
-	}
-
-	static int Count(string line) => Engine.Log.Count(l => l == line);
-
 	[Fact]
 	public void R1_ArcadeRaceCountsDownOnceLapsFinishesAndQuitsToMain()
 	{
 		Race("sft_td", new[] { 3, 0, 2, 0, 2, 4 }, skip: false);
 		Assert.True(Host.Logged("GUI: Track 1") && Host.Logged("GUI: 1 / 2"));
-		Assert.Equal(1, Count("Sound: race_sfx1"));
-		Assert.Contains("opponents = [AI_Kart0(Clone), AI_Kart1(Clone), AI_Kart2(Clone)]", Inspect("Main Camera"));
+		Assert.Equal(1, Host.Count("Sound: race_sfx1"));
+		Assert.Contains("opponents = [AI_Kart0(Clone), AI_Kart1(Clone), AI_Kart2(Clone)]", Host.Inspect("Main Camera"));
 		Laps(2);
 		Host.Do("wait 1");
 		Assert.True(Host.Logged("GUI: Times on Track 1") && Host.Logged("GUI: Lap 2 : 00:00.10") && Host.Logged("GUI: Total : "));
@@ -66,7 +55,7 @@ public class RaceTests
 	public void R2_TimeTrialListsEachLapAloneWithoutPowerUps()
 	{
 		Race("sac_gc", new[] { 5, 0, 2, 1, 2, 4 });
-		Assert.Contains("opponents = []", Inspect("Main Camera"));
+		Assert.Contains("opponents = []", Host.Inspect("Main Camera"));
 		Assert.False(GameObject.Find("Pickupable"));
 		Laps(1);
 		Assert.True(Host.Logged("GUI: Lap 1 : "));
@@ -95,20 +84,20 @@ public class RaceTests
 	{
 		Race("sft_rr", new[] { 3, 0, 3, 0, 2, 4 });
 		Host.Do("axis Vertical 1", "axis Horizontal 1", "hold Space", "wait 0.1");
-		Assert.Contains("motorTorque = 300", Inspect("Wheel0"));
-		Assert.Contains("steerAngle = 8", Inspect("Wheel1"));
-		Assert.Contains("brakeTorque = 1000", Inspect("Wheel2"));
+		Assert.Contains("motorTorque = 300", Host.Inspect("Wheel0"));
+		Assert.Contains("steerAngle = 8", Host.Inspect("Wheel1"));
+		Assert.Contains("brakeTorque = 1000", Host.Inspect("Wheel2"));
 		Host.Do("release Space", "enter Waypoint1", "key R", "key R", "key Alpha2", "hold L", "wait 0.1");
-		Assert.StartsWith("Kart3(Clone) at (69.1, 15.0, 95.1)", Inspect("Kart3(Clone)"));
-		Assert.Contains("rotation (-0.0, 252.0, 0.0)", Inspect("AudioPosser"));
-		Assert.Contains("Main Camera at (70.0, 16.5, 95.4)", Inspect("Main Camera"));
+		Assert.StartsWith("Kart3(Clone) at (69.1, 15.0, 95.1)", Host.Inspect("Kart3(Clone)"));
+		Assert.Contains("rotation (-0.0, 252.0, 0.0)", Host.Inspect("AudioPosser"));
+		Assert.Contains("Main Camera at (70.0, 16.5, 95.4)", Host.Inspect("Main Camera"));
 		Host.Do("key Alpha1", "release L", "hold LeftShift", "wait 1");
-		Assert.Contains("nos = 159.9", Inspect("Kart3(Clone)"));
-		Assert.Contains("fieldOfView = 78", Inspect("Main Camera"));
+		Assert.Contains("nos = 159.9", Host.Inspect("Kart3(Clone)"));
+		Assert.Contains("fieldOfView = 78", Host.Inspect("Main Camera"));
 		Host.Do("wait 5");
-		Assert.Contains("nos = -", Inspect("Kart3(Clone)"));
-		Assert.Contains("fieldOfView = 60", Inspect("Main Camera"));
-		Assert.Equal(1, Count("Sound: kart_sfx1"));
+		Assert.Contains("nos = -", Host.Inspect("Kart3(Clone)"));
+		Assert.Contains("fieldOfView = 60", Host.Inspect("Main Camera"));
+		Assert.Equal(1, Host.Count("Sound: kart_sfx1"));
 		Host.NoErrors();
 	}
 
@@ -146,7 +135,7 @@ public class RaceTests
 		int before = Directory.Exists("DCIM") ? Directory.GetFiles("DCIM").Length : 0;
 		Host.Do("button Take A Picture", "button Take A Picture", "wait 0.6");
 		Assert.Equal(before + 1, Directory.GetFiles("DCIM").Length);
-		Assert.Equal(1, Count("Sound: race_sfx2"));
+		Assert.Equal(1, Host.Count("Sound: race_sfx2"));
 		Assert.NotNull(GameObject.Find("CSader"));
 		Host.NoErrors();
 	}
@@ -156,8 +145,8 @@ public class RaceTests
 	{
 		Race("sft_td", new[] { 3, 0, 3, 0, 2, 4 }, null, true);
 		Assert.True(Host.Logged("Sound: crickets"));
-		Assert.Contains("  Light\n", Inspect("CarLight").Replace("\r", ""));
-		Assert.Contains("reflection = night", Inspect("Main Camera"));
+		Assert.Contains("  Light\n", Host.Inspect("CarLight").Replace("\r", ""));
+		Assert.Contains("reflection = night", Host.Inspect("Main Camera"));
 		Assert.Equal(new Color(0.05f, 0.05f, 0.2f), RenderSettings.fogColor);
 		Host.NoErrors();
 	}
@@ -174,16 +163,16 @@ public class RaceTests
 	{
 		Race("sft_td", new[] { 3, 0, 3, 0, 2, 2 });
 		Host.Do("enter Waypoint1", "enter Waypoint1", "enter Waypoint_Start", "enter Waypoint3");
-		string kart = Inspect("Kart3(Clone)");
+		string kart = Host.Inspect("Kart3(Clone)");
 		Assert.True(kart.Contains("currentWaypoint = 2") && kart.Contains("currentLap = 1") && kart.Contains("nextWaypoint = Waypoint2"));
 		Race("sft_td", new[] { 3, 0, 3, 0, 2, 2 });
-		Assert.Contains("currentRank = 1", Inspect("Kart3(Clone)"));
+		Assert.Contains("currentRank = 1", Host.Inspect("Kart3(Clone)"));
 		Host.Do("enter BatteryPickup by AI_Kart0(Clone)", "wait 0.1");
-		Assert.Contains("currentRank = 2", Inspect("Kart3(Clone)"));
+		Assert.Contains("currentRank = 2", Host.Inspect("Kart3(Clone)"));
 		Host.Do("enter NosPickup", "wait 0.1");
-		Assert.Contains("currentRank = 1", Inspect("Kart3(Clone)"));
+		Assert.Contains("currentRank = 1", Host.Inspect("Kart3(Clone)"));
 		Host.Do("enter BatteryPickup by AI_Kart0(Clone)", "enter Waypoint1", "enter Waypoint2", "enter Waypoint3", "enter Waypoint4", "enter Waypoint_Start", "wait 0.1");
-		Assert.True(Inspect("Kart3(Clone)").Contains("currentRank = 1") && Inspect("AI_Kart0(Clone)").Contains("currentRank = 2"));
+		Assert.True(Host.Inspect("Kart3(Clone)").Contains("currentRank = 1") && Host.Inspect("AI_Kart0(Clone)").Contains("currentRank = 2"));
 		Host.NoErrors();
 	}
 
@@ -234,15 +223,15 @@ public class RaceTests
 		Race("sft_td", new[] { 3, 1, 3, 0, 2, 2 });
 		Host.Do("key Q", "wait 44");
 		Host.Do("key Q");
-		Assert.Equal(0, Count("Sound: kart_sfx2"));
+		Assert.Equal(0, Host.Count("Sound: kart_sfx2"));
 		Host.Do("wait 1", "key Q", "key Q");
-		Assert.Equal(1, Count("Sound: kart_sfx2"));
+		Assert.Equal(1, Host.Count("Sound: kart_sfx2"));
 		Host.Do("enter WeaponBox1", "wait 1", "key E", "enter WeaponBox2");
-		Assert.Equal(1, Count("Sound: pickup_Pickup"));
+		Assert.Equal(1, Host.Count("Sound: pickup_Pickup"));
 		Host.Do("wait 2.5");
-		Assert.Equal(1, Count("Sound: hud_sfx1"));
+		Assert.Equal(1, Host.Count("Sound: hud_sfx1"));
 		Host.Do("key E", "enter WeaponBox3");
-		Assert.Equal(2, Count("Sound: pickup_Pickup"));
+		Assert.Equal(2, Host.Count("Sound: pickup_Pickup"));
 		Host.NoErrors();
 	}
 }

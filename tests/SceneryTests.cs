@@ -39,15 +39,6 @@ public class SceneryTests
 		Host.Do("wait 3.5");
 	}
 
-	static string Inspect(string name)
-	{
-		StringWriter text = new StringWriter();
-		Commands.Out = text;
-		Commands.Run("inspect " + name);
-		Commands.Out = Console.Out;
-		return text.ToString();
-	}
-
 	static string Shader(string name) => GameObject.Find(name).renderer.material.shader.name;
 
 	[Fact]
@@ -70,10 +61,10 @@ public class SceneryTests
 	{
 		Hub();
 		Host.Do("wait 0.5");
-		Assert.Contains("shader Diffuse, offset (0.0, -1.0)", Inspect("Portal1/PortalWave"));
+		Assert.Contains("shader Diffuse, offset (0.0, -1.0)", Host.Inspect("Portal1/PortalWave"));
 		Track();
 		Host.Do("wait 2");
-		Assert.Contains("shader FX/Water, offset (0.0, -0.5)", Inspect("Water"));
+		Assert.Contains("shader FX/Water, offset (0.0, -0.5)", Host.Inspect("Water"));
 		Assert.Equal("WaterCube", GameObject.Find("Water").renderer.sharedMaterial.GetTexture("_Cube").name);
 		Host.NoErrors();
 	}
@@ -83,7 +74,7 @@ public class SceneryTests
 	{
 		Track();
 		Host.Do("wait 0.1");
-		Assert.Contains("material = Lines/Background (shader Lines/Background, offset (0.0, 0.0), color RGBA(0.000, 0.000, 0.000, 0.500))", Inspect("WireTower"));
+		Assert.Contains("material = Lines/Background (shader Lines/Background, offset (0.0, 0.0), color RGBA(0.000, 0.000, 0.000, 0.500))", Host.Inspect("WireTower"));
 		var seen = Enumerable.Range(0, 200).Select(_ => { Engine.Frame(); return Shader("GlitchSign"); }).Distinct();
 		Assert.Equal(new[] { "Diffuse", "FX/Glitch" }, seen.OrderBy(s => s));
 		Host.NoErrors();
@@ -94,7 +85,7 @@ public class SceneryTests
 	{
 		Track();
 		Host.Do("wait 1.5");
-		Assert.Contains("shader Transparent/Diffuse, offset (0.0, 0.0), color RGBA(1.000, 1.000, 1.000, 0.4", Inspect("StartSmoke"));
+		Assert.Contains("shader Transparent/Diffuse, offset (0.0, 0.0), color RGBA(1.000, 1.000, 1.000, 0.4", Host.Inspect("StartSmoke"));
 		Assert.Equal(GameObject.Find("StartSmoke").renderer.material.color.a, GameObject.Find("Puff").renderer.material.color.a);
 		Assert.False(GameObject.Find("StartFlash"));
 		Assert.True(GameObject.Find("Firework") && !Host.Logged("Sound: firework_bang"));
@@ -110,7 +101,7 @@ public class SceneryTests
 	{
 		Track();
 		Host.Do("wait 3.5");
-		Assert.Contains("Boulder(Clone) at (60.0, 10.0, 120.0)", Inspect("Boulder(Clone)"));
+		Assert.Contains("Boulder(Clone) at (60.0, 10.0, 120.0)", Host.Inspect("Boulder(Clone)"));
 		Host.Do("wait 3");
 		Assert.False(GameObject.Find("Boulder(Clone)"));
 		Host.Do("wait 1");
@@ -146,10 +137,10 @@ public class SceneryTests
 	{
 		Hub();
 		Host.Do("send Lift MovePlayer 0", "send Lift FreezePlayer 1", "send Lift SetChild 0");
-		Assert.Contains("Kart0(Clone) at (40.0, 10.0, 0.0)", Inspect("Lift/LiftTop/Kart0(Clone)"));
-		Assert.Contains("isKinematic = True", Inspect("Kart0(Clone)"));
+		Assert.Contains("Kart0(Clone) at (40.0, 10.0, 0.0)", Host.Inspect("Lift/LiftTop/Kart0(Clone)"));
+		Assert.Contains("isKinematic = True", Host.Inspect("Kart0(Clone)"));
 		Host.Do("send Lift RemoveChild", "send Lift UpdatePositionAgressively 0", "velocity 0 0 50", "wait 1");
-		Assert.Contains("Kart0(Clone) at (40.0, 10.0, 0.0)", Inspect("Kart0(Clone)"));
+		Assert.Contains("Kart0(Clone) at (40.0, 10.0, 0.0)", Host.Inspect("Kart0(Clone)"));
 		Host.NoErrors();
 	}
 
@@ -157,16 +148,16 @@ public class SceneryTests
 	public void S9_TheCharacterKartDrivesToItsWaypointSpeaksAndGlides()
 	{
 		Hub();
-		Assert.Contains("brakeTorque = 5000", Inspect("CharacterKart/Wheel0"));
+		Assert.Contains("brakeTorque = 5000", Host.Inspect("CharacterKart/Wheel0"));
 		Host.Do("send CharacterKart KartStateChanger 1");
-		string wheel = Inspect("CharacterKart/Wheel0");
+		string wheel = Host.Inspect("CharacterKart/Wheel0");
 		Assert.Contains("motorTorque = 1079", wheel);
 		Assert.Contains("brakeTorque = 0", wheel);
 		Assert.Contains("steerAngle = 1.66", wheel);
 		Host.Do("send CharacterKart PlayAudio 1", "send CharacterKart TransformTo 1", "wait 1", "send CharacterKart TransformTo 0", "send CharacterKart KartStateChanger 0");
 		Assert.True(Host.Logged("Sound: character_voice1"));
-		Assert.Contains("CharacterKart at (-40.0, 0.0, 25.1)", Inspect("CharacterKart"));
-		Assert.Contains("brakeTorque = 5000", Inspect("CharacterKart/Wheel0"));
+		Assert.Contains("CharacterKart at (-40.0, 0.0, 25.1)", Host.Inspect("CharacterKart"));
+		Assert.Contains("brakeTorque = 5000", Host.Inspect("CharacterKart/Wheel0"));
 		Host.NoErrors();
 	}
 
@@ -180,7 +171,7 @@ public class SceneryTests
 			"disc2 (60.0, -100.0, 30.0)", "disc2 (80.0, -100.0, 30.0)", "disc2 (-20.0, -100.0, 30.0)", "disc4 (0.0, -100.0, -20.0)" }, marks);
 		Track();
 		Host.Do("key Space", "wait 4", "enter Waypoint2");
-		Assert.Contains("Disc(Clone) at (180.9, -30.0, 58.8)", Inspect("Disc(Clone)"));
+		Assert.Contains("Disc(Clone) at (180.9, -30.0, 58.8)", Host.Inspect("Disc(Clone)"));
 		Host.NoErrors();
 	}
 
