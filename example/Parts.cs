@@ -1,7 +1,8 @@
 /*
  * Shared pieces of the example's scenes, as a scene file would hold them: objects under a parent,
  * components, blank placeholder textures (the art is missing), named placeholder clips with a
- * length, one skin, renderers with a material, and trigger zones.
+ * length, one skin, renderers with a material, trigger zones, and the main camera that race tracks
+ * and portal hubs share.
  */
 using UnityEngine;
 
@@ -44,6 +45,20 @@ public static class Parts
 		Renderer renderer = go.Add<MeshRenderer>();
 		renderer.material = new Material("") { name = go.name, shader = Shader.Find(shader) };
 		return renderer;
+	}
+
+	/// <summary>The main camera of tracks and hubs: follow and mouse-look cameras, "Speedo" and "Musicer".</summary>
+	public static GameObject Camera(Vector3 position, AudioClip music)
+	{
+		GameObject cam = Obj("Main Camera", null, position);
+		cam.tag = "MainCamera";
+		cam.Add<UnityEngine.Camera>();
+		cam.Add<AudioListener>();
+		cam.Add<SmoothFollow>();
+		cam.Add<MouseLook>();
+		Obj("Speedo", cam).Add<Speedo>();
+		Obj("Musicer", cam).Add<AudioSource>().clip = music;
+		return cam;
 	}
 
 	public static GameObject Zone(string name, GameObject parent = null, Vector3 position = default)

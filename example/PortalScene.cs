@@ -13,11 +13,6 @@ public static class PortalScene
 {
 	static readonly string[] stages = { "sft", "sac", "shh", "stj", "spn", "s64", "s32" };
 
-	/// <summary>MenuMan.LoadTrex's race levels 0–30; a race's portalId and levelId are its index.</summary>
-	public static readonly string[] Races = ("sft_td sft_rr sft_cvr sft_ft sft_as sac_gc sac_ri sac_kt sac_ip sac_ff " +
-		"shh_hh shh_gv shh_at shh_cod shh_ut stj_bv stj_nf stj_bg stj_ck stj_trf spn_sk spn_gb spn_el spn_sb spn_pn " +
-		"s64_pci s64_cb s64_fdd s64_bt s64_usb s32_bs").Split(' ');
-
 	/// <summary>Each race portal's challenge type, from the five portals each championship waits for.</summary>
 	const string challengeOf = "012340312431054315023542041255";
 
@@ -28,14 +23,7 @@ public static class PortalScene
 		int k = System.Array.IndexOf(stages, level.Substring(0, 3));
 		string boss = k < 6 ? GM.ReturnWinnerName((Challenges)k) : null;
 
-		GameObject cam = Parts.Obj("Main Camera", null, new Vector3(0, 5, -10));
-		cam.tag = "MainCamera";
-		cam.Add<Camera>();
-		cam.Add<AudioListener>();
-		cam.Add<SmoothFollow>();
-		cam.Add<MouseLook>();
-		Parts.Obj("Musicer", cam).Add<AudioSource>().clip = Parts.Clip(level + "_music", 60);
-		Parts.Obj("Speedo", cam).Add<Speedo>();
+		GameObject cam = Parts.Camera(new Vector3(0, 5, -10), Parts.Clip(level + "_music", 60));
 
 		// Race portals; the first is the main manager, so its Awake spawns the kart before the rest wake.
 		int first = k < 6 ? 5 * k : 30, count = k < 6 ? 5 : 1;
@@ -43,7 +31,7 @@ public static class PortalScene
 		for (int j = 0; j < count; j++)
 		{
 			int id = first + j;
-			PortalManager portal = Portal("Portal" + (j + 1), new Vector3(20 * j, 0, 30), Races[id], id, id);
+			PortalManager portal = Portal("Portal" + (j + 1), new Vector3(20 * j, 0, 30), TrackScene.Tracks[id], id, id);
 			portal.typez = (Challenges)(id < 30 ? challengeOf[id] - '0' : 0);
 			portal.challengeData[1] = k + 2;
 			portal.challengeData[2] = 3;
@@ -74,7 +62,7 @@ public static class PortalScene
 			champ.typez = (Challenges)k;
 			champ.championshipLevels = new string[6];
 			for (int id = 0, n = 0; id < 30; id++)
-				if (challengeOf[id] - '0' == k) champ.championshipLevels[n++] = Races[id];
+				if (challengeOf[id] - '0' == k) champ.championshipLevels[n++] = TrackScene.Tracks[id];
 			champ.championshipLevels[5] = level;
 			champ.portalDestination = champ.championshipLevels[0];
 			champ.championshipData[2] = 400;

@@ -13,6 +13,7 @@ using StandIn;
 
 public static class TrackScene
 {
+	/// <summary>MenuMan.LoadTrex's race levels by id; a story race's levelId (and its hub portal's portalId) is its index.</summary>
 	public static readonly string[] Tracks = { "sft_td", "sft_rr", "sft_cvr", "sft_ft", "sft_as", "sac_gc", "sac_ri", "sac_kt", "sac_ip", "sac_ff", "shh_hh", "shh_gv", "shh_at", "shh_cod", "shh_ut", "stj_bv", "stj_nf", "stj_bg", "stj_ck", "stj_trf", "spn_sk", "spn_gb", "spn_el", "spn_sb", "spn_pn", "s64_pci", "s64_cb", "s64_fdd", "s64_bt", "s64_usb", "s32_bs", "sac_kt" };
 	static readonly string[] stages = { "sft", "sac", "shh", "stj", "spn", "s64" };
 	static readonly string[] weaponNames = { "TNT", "NOS", "Cooldown", "Bomb", "Ice", "Fire", "Glitch", "Oil", "FryingPan", "Glue" };
@@ -30,14 +31,7 @@ public static class TrackScene
 		bool isBoss = level.EndsWith("_boss");
 		int levelId = isBoss ? 8 + bossId : level == "s32_rico" ? 14 : System.Array.IndexOf(Tracks, level);
 
-		GameObject cam = Parts.Obj("Main Camera", null, new Vector3(0, 5, -60));
-		cam.tag = "MainCamera";
-		cam.Add<Camera>();
-		cam.Add<AudioListener>();
-		cam.Add<SmoothFollow>();
-		cam.Add<MouseLook>();
-		Parts.Obj("Speedo", cam).Add<Speedo>();
-		Parts.Obj("Musicer", cam).Add<AudioSource>().clip = Parts.Clip("race_music", 90);
+		GameObject cam = Parts.Camera(new Vector3(0, 5, -60), Parts.Clip("race_music", 90));
 		GM gm = cam.Add<GM>();
 		CoreGUI crg = cam.Add<CoreGUI>();
 		dt pause = cam.Add<dt>();

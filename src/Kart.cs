@@ -152,6 +152,8 @@ public class Kart : MonoBehaviour
         lcdDisplay = (steerObject.transform.FindChild("LCD")).GetComponent(typeof(TextMesh)) as TextMesh;
         lcdDisplay.text = "0";
         floats = PlayerPrefsX.GetFloatArray("fxl");
+        // driftiness 1 (real drift) .. 20 (real grip) is the wheels' sideways grip
+        foreach (WheelCollider wheel in wheels) { WheelFrictionCurve grip = wheel.sidewaysFriction; grip.stiffness = floats[5] / 20; wheel.sidewaysFriction = grip; }
     }
 
     // the player's input drives the kart; the race parts only run where there is a GM and a checkpoint
@@ -171,8 +173,6 @@ public class Kart : MonoBehaviour
         anim.SetFloat("Speed", inputTorque);
         anim.SetFloat("Direction", inputSteer);
         lcdDisplay.text = rigidbody.velocity.magnitude.ToString("f0");
-        // driftiness 1 (real drift) .. 20 (real grip) is the wheels' sideways grip
-        foreach (WheelCollider wheel in wheels) { WheelFrictionCurve grip = wheel.sidewaysFriction; grip.stiffness = floats[5] / 20; wheel.sidewaysFriction = grip; }
 
         curState = Input.GetKey(KeyCode.Space) ? CarState.Brake : CarState.Drive;
         wheels[2].brakeTorque = wheels[3].brakeTorque = curState == CarState.Brake ? 1000 : 0;
