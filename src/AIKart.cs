@@ -569,9 +569,9 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 }
                 OpponentHitControllerLite(true);
             }
-            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + afterCarPoint + -this.transform.forward * (float)30, fixRot);
+            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)30, fixRot);
             if (what == "FryingPan") UnityEngine.GameObject.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
-            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + afterCarPoint + -this.transform.forward * (float)30, fixRot);
+            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)30, fixRot);
         } else {
             if (battery > 10) battery = 10;
             if (what == "TNT") {
@@ -580,7 +580,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             }
             if (what == "NOS") StartCoroutine_Auto(UseWeaponNos(7));
             if (what == "Bomb") {
-                UnityEngine.GameObject bb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + dropPos + this.transform.up * (float)4, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
+                UnityEngine.GameObject bb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], dropPos + this.transform.up * (float)4, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
                 bb.rigidbody.AddForce(UnityEngine.Vector3.back * 10);
                 bb.name = "BigBomb";
                 hitFXAudioObject.PlayOneShot(sfx[3]);
@@ -653,11 +653,11 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 }
                 OpponentHitControllerLite(true);
             }
-            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + afterCarPoint + -this.transform.forward * (float)40, fixRot);
+            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)40, fixRot);
             if (what == "FryingPan") {
                 UnityEngine.GameObject nodx = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
             }
-            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + afterCarPoint + -this.transform.forward * (float)40, fixRot);
+            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)40, fixRot);
         }
     }
     public virtual void GotHitBy(string what) {
@@ -717,6 +717,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         tntObj = tnt;
         UnityEngine.Object.Destroy(tnt.rigidbody);
         UnityEngine.Object.Destroy(tnt.collider);
+        tnt.transform.parent = this.transform;
         tnt.transform.position = this.transform.position + this.transform.up * (float)tntOffset;
     }
     public virtual void ParkBrake(bool brake) {

@@ -498,8 +498,8 @@ public partial class GM:MonoBehaviour
 			charInfo=PlayerPrefsX.GetIntArray("chinf");
 			GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
 			mainCamera.target=g1.transform.FindChild("AudioPosser");
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);			
+			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
+			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);			
 			lapCount=chlinfo[2];
 			for (int j=0;j<initPosition.Length-1;j++) {
 				counter++;	

@@ -774,6 +774,7 @@ public class Kart : MonoBehaviour
         tntObj = tnt;
         Destroy(tnt.rigidbody);
         Destroy(tnt.collider);
+        tnt.transform.parent = transform;
         tnt.transform.position = transform.position + (transform.up * tntOffset);
     }
 

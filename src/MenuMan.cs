@@ -307,6 +307,7 @@ unlockedTracks = PlayerPrefsX.GetBoolArray("chrtrx");
 for (int j = 0; j < unlockedTracks.Length; j ++){
 	if (unlockedTracks[j]) playableTracks ++;
 }
+playableTracks --;
 }
 else {
 for (int d = 0; d < 5; d ++) unlockedTracks[d] = true;
@@ -834,15 +835,15 @@ public static string StringTable(int id)
 		case 5 : return "Triple Missile";
 		case 6 : return "Cube Tires";
 		case 7 : return "Big Sticky Cake";
-		case 8 : return "Lag";
-		case 9 : return "Fogging";
-		case 10 : return "Blizzard";
-		case 11 : return "Mouse Trap";
-		case 12 : return "Needles";
-		case 13 : return "Flashbang";
-		case 14 : return "Power Inverse";
-		case 15 : return "Cannon";
-		case 16 : return "Epic Dash";			
+		case 8 : return "Fogging";
+		case 9 : return "Blizzard";
+		case 10 : return "Mouse Trap";
+		case 11 : return "Needles";
+		case 12 : return "Flashbang";
+		case 13 : return "Power Inverse";
+		case 14 : return "Cannon";
+		case 15 : return "Epic Dash";
+		case 16 : return "Lag";
 	}
 	return null;
 }

@@ -300,7 +300,7 @@ public class OnColliderDamage : MonoBehaviour
 			
 			aiWho.enabled         = true;
 			aiWho.ParkBrake(false);
-            StartCoroutine(aiWho.SlowMeDown(10f, 1250));
+            aiWho.StartCoroutine(aiWho.SlowMeDown(10f, 1250));
             
             Destroy(gameObject);
 					
@@ -321,7 +321,7 @@ public class OnColliderDamage : MonoBehaviour
 			
 			plyWho.enabled         = true;
 			plyWho.ParkBrake(false);
-            StartCoroutine(plyWho.SlowMeDown(10f, 1250));
+            plyWho.StartCoroutine(plyWho.SlowMeDown(10f, 1250));
 			pm.enabled             = true;
 			
             Destroy(gameObject);
@@ -516,7 +516,7 @@ public class OnColliderDamage : MonoBehaviour
 				
 				AIKart aiWho = (AIKart)who.transform.root.GetComponent(typeof(AIKart));
 				
-				StartCoroutine(aiWho.SlowMeDown(10f, 1500));
+				aiWho.StartCoroutine(aiWho.SlowMeDown(10f, 1500));
 				
 				Destroy(gameObject);
 				
@@ -527,7 +527,7 @@ public class OnColliderDamage : MonoBehaviour
 				
 				Kart playerWho = (Kart)who.transform.root.GetComponent(typeof(Kart));
 				
-				StartCoroutine(playerWho.SlowMeDown(10f, 1500));
+				playerWho.StartCoroutine(playerWho.SlowMeDown(10f, 1500));
 				
 				Destroy(gameObject);
 				

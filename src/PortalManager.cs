@@ -292,7 +292,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (typez == Challenges.Firefly)
 			{
-				if (unlchz[3] && unlchz[5] && unlchz[10] && unlchz[15] && unlchz[20])
+				if (unlchz[3] && unlchz[6] && unlchz[10] && unlchz[15] && unlchz[20])
 				{
 					LockPortal(false);
 				}

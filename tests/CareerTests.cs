@@ -219,6 +219,12 @@ public class CareerTests
 		Assert.False(Portal("Portal1").unlocked);
 		Assert.False(PlayerPrefs.HasKey("chrchx") || PlayerPrefs.HasKey("chrchm"));
 
+		// Firefly's championship waits for its own five challenges.
+		PlayerPrefsX.SetBoolArray("chrchl", Flags(3, 6, 10, 15, 20));
+		Application.LoadLevel("stj_portal");
+		Host.Do("wait 3.5");
+		Assert.True(Portal("Championship").unlocked);
+
 		// The last world's race portal never turns into a challenge.
 		Application.LoadLevel("s32_portal");
 		Host.Do("wait 3.5", "enter Portal1");
@@ -242,7 +248,7 @@ public class CareerTests
 		// chrchx = [challenge, difficulty, laps]: each challenge by its own rule, on one lap.
 		void Challenge(string level, int type, params string[] commands)
 		{
-			Career(level, 30, 500, 6, more: () => PlayerPrefsX.SetIntArray("chrchx", new[] { type, 2, 1 }));
+			Career(level, 5, 500, 6, more: () => PlayerPrefsX.SetIntArray("chrchx", new[] { type, 2, 1 }));
 			Host.Do("key Space", "wait 4");
 			Host.Do(commands);
 			Host.Do("wait 1");
@@ -255,6 +261,7 @@ public class CareerTests
 		Assert.True(Host.Logged("GUI: Mission Success! ") && Done(1) && !Host.Logged("Sound: lap0"));
 		Challenge("sft_as", 4, Enumerable.Range(0, 4).Select(i => "enter Blu" + i).Concat(Laps(1)).ToArray());
 		Assert.True(Host.Logged("GUI: Collect 5 Crystals and get into first place") && Host.Logged("GUI: Mission Fail! ") && !Done(4));
+		Assert.Equal(MainPowerUp.Dash, ((Kart)Object.FindObjectOfType(typeof(Kart))).rechargeablePowerUp);
 		Challenge("sft_cvr", 2, Laps(1));
 		Assert.True(Host.Logged("GUI: Mission Success! ") && Done(2));
 		Challenge("shh_cod", 5, Laps(1, " by AI_Kart13(Clone)").Concat(Laps(1)).ToArray());

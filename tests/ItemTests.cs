@@ -69,7 +69,7 @@ public class ItemTests
 	{
 		Race("sft_td", Arcade);
 		UnityEngine.Random.seed = 14;
-		Host.Do("enter WeaponBox1", "wait 3.5", "key E", "hit TNT by AI_Kart0(Clone)", "wait 5");
+		Host.Do("enter WeaponBox1", "wait 3.5", "key E", "hit TNT by AI_Kart0(Clone)", "enter MoverZone by AI_Kart0(Clone)", "wait 5");
 		Assert.Equal(3, Host.Count("Sound: TNT0"));
 		Assert.True(Host.Logged("Sound: boom"));
 		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
@@ -190,6 +190,11 @@ public class ItemTests
 				Host.Do("wait " + wait);
 				if (shows == "thrown") Assert.True(go.transform.position.y > y + 10, weapon + " on " + kart);
 				else Assert.True(Host.Inspect(kart).Contains(shows == " (disabled)" ? (kart.StartsWith("AI") ? "  AIKart" : "  Kart") + shows : shows), weapon + " on " + kart);
+				if (shows.StartsWith("maxSpeed"))
+				{
+					Host.Do("wait 11");
+					Assert.DoesNotContain(shows, Host.Inspect(kart));
+				}
 				Host.NoErrors();
 			}
 	}
@@ -241,7 +246,8 @@ public class ItemTests
 					float nos = it.nos;
 					shooter.StartCoroutine((IEnumerator)it.UseWeapon(weapon));
 					float more = it.nos - nos;
-					return string.Join(",", Objects().Except(before).Select(o => o.name).Distinct()) + (more > 0 ? "+" + more : "") + (other.isKinematic ? "glitch" : "");
+					bool far = Objects().Except(before).Any(o => Vector3.Distance(((Component)o).transform.position, shooter.transform.position) > 50);
+					return string.Join(",", Objects().Except(before).Select(o => o.name).Distinct()) + (more > 0 ? "+" + more : "") + (other.isKinematic ? "glitch" : "") + (far ? " far" : "");
 				})));
 		Host.Do("wait 7");
 		Host.NoErrors();

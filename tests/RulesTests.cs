@@ -38,6 +38,8 @@ public class RulesTests
 		Assert.Equal("Sticky Cake", Kart.ReturnPowerUpName(MainPowerUp.BigStickyCake));
 		Assert.Equal("Windy 301", Kart.ReturnPowerUpName(MainPowerUp.WindyFX));
 		Assert.Equal("Lag", Kart.ReturnPowerUpName(MainPowerUp.Lag));
+		Assert.Equal("Fogging", MenuMan.StringTable(8));
+		Assert.Equal("Lag", MenuMan.StringTable(16));
 	}
 
 	[Fact]
