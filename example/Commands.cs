@@ -58,7 +58,7 @@ public static class Commands
 				default: Out.WriteLine("(unknown command: " + words[0] + ")"); break;
 			}
 		}
-		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidOperationException)
+		catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException || e is ArgumentException || e is InvalidOperationException || e is InvalidCastException)
 		{
 			Out.WriteLine("(" + e.Message + ")");
 		}
@@ -109,7 +109,8 @@ public static class Commands
 
 	/// <summary>
 	/// `send NAME METHOD [ARG]`, as an animation clip's event: the argument is converted to the
-	/// method's parameter type, and an IEnumerator method starts as a coroutine.
+	/// method's parameter type (an AudioClip parameter gets a placeholder clip of that name), and an
+	/// IEnumerator method starts as a coroutine.
 	/// </summary>
 	static void Send(string name, string method, string arg)
 	{
@@ -119,7 +120,8 @@ public static class Commands
 			MethodInfo info = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 				.FirstOrDefault(m => m.Name == method && m.GetParameters().Length == (arg == null ? 0 : 1));
 			if (info == null) continue;
-			object[] args = arg == null ? new object[0] : new[] { Convert.ChangeType(arg, info.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+			Type type = arg == null ? null : info.GetParameters()[0].ParameterType;
+			object[] args = arg == null ? new object[0] : new[] { type == typeof(AudioClip) ? Parts.Clip(arg) : Convert.ChangeType(arg, type, CultureInfo.InvariantCulture) };
 			try
 			{
 				if (info.Invoke(script, args) is IEnumerator routine) script.StartCoroutine(routine);

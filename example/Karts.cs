@@ -84,6 +84,7 @@ public static class Karts
 			kart.acceleration = 1.2f + id % 3 * 0.1f;
 			kart.handling = 8 + id % 3;
 		}
+		root.rigidbody.mass = 200; // a kart with its driver, in kg
 		return root;
 	}
 }

@@ -81,6 +81,7 @@ public static class TrackScene
 		Pickup(Parts.Obj("NosPickup", pickups, new Vector3(10, 0, 60)), PickupableType.NOS);
 		Place(Object.Instantiate(battery, new Vector3(-10, 0, 60), Quaternion.identity) as GameObject, "BatteryPickup", pickups);
 		Pickup(Parts.Obj("GoldCoin", pickups, new Vector3(0, 0, 80)), PickupableType.GoldCoin).amount = new[] { 10, 50 };
+		GameObject.Find("GoldCoin").GetComponent<ObjectRotator>().bounce = true;
 		// A booster pad, a wall of the track, and trigger zones off the track: Death, Mover (to
 		// ShortcutEnd), Enabler toggling Gate, Enabler setting Gate off, and a hint.
 		GameObject pad = Parts.Zone("BoosterPad", null, new Vector3(200, 0, 30));

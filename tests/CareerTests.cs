@@ -135,8 +135,12 @@ public class CareerTests
 	[Fact]
 	public void C7_PeterSellsOnlyWhatTheMoneyPaysFor()
 	{
-		Career("sft_portal", 0, 1000, 0);
-		Host.Do("wait 3.5", "enter Peter", "key E", "wait 4", "click Rechargeable Powerups", "click >", "click Buy ($ 1500)");
+		Career("sft_portal", 0, 3000, 0);
+		Host.Do("wait 3.5", "enter Peter", "key E", "wait 4", "click Upgrade Engine", "wait 0.02");
+		Assert.Contains("Speed : 11 HP", HostGui.LastFrameTexts);
+		Host.Do("click Buy Bored Engine @ $ 2000", "wait 0.02");
+		Assert.Contains("Speed : 13 HP", HostGui.LastFrameTexts);
+		Host.Do("click Return", "click Rechargeable Powerups", "click >", "click Buy ($ 1500)");
 		Assert.Equal(1000, PlayerPrefsX.GetIntArray("chinf")[2]);
 		Assert.False(PlayerPrefsX.GetBoolArray("chrskl")[1]);
 		Host.Do("click Return", "click Upgrade Engine", "click Buy NOS 300 @ $ 1000");

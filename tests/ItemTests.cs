@@ -157,7 +157,7 @@ public class ItemTests
 		Host.Do("enter NosPickup by AI_Kart0(Clone)", "enter BatteryPickup by AI_Kart0(Clone)", "enter GoldCoin by AI_Kart0(Clone)", "wait 0.5");
 		Assert.True(ai.nos > nos + 50 && ai.battery > 0);
 		Assert.Equal(80, GameObject.Find("GoldCoin").transform.position.z);
-		Assert.Equal(0, GameObject.Find("GoldCoin").transform.position.y);
+		Assert.InRange(GameObject.Find("GoldCoin").transform.position.y, 2, 3);
 		Race("sft_boss", null, Career);
 		Host.Do("enter BatteryPickup by AI_Kart8(Clone)");
 		Assert.Equal(10, Of<AIKart>("AI_Kart8(Clone)").battery);

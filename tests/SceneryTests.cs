@@ -44,15 +44,11 @@ public class SceneryTests
 	[Fact]
 	public void S1_ObjectRotatorSpinsAndBobs()
 	{
-		Host.Fresh();
-		GameObject pickup = new GameObject("Spinner");
-		pickup.transform.position = new Vector3(0, 1, 0);
-		ObjectRotator rotator = (ObjectRotator)pickup.AddComponent(typeof(ObjectRotator));
-		rotator.vectors = new Vector3(0, 90, 0);
-		rotator.bounce = true;
-		Engine.Run(1);
-		Assert.InRange(pickup.transform.eulerAngles.y, 88f, 92f);
-		Assert.InRange(pickup.transform.position.y, 3f, 4f);
+		Track();
+		Transform coin = GameObject.Find("GoldCoin").transform;
+		Host.Do("wait 1");
+		Assert.InRange(coin.eulerAngles.y, 88f, 92f);
+		Assert.InRange(coin.position.y, 2.4f, 2.6f);
 		Host.NoErrors();
 	}
 
