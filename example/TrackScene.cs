@@ -80,8 +80,9 @@ public static class TrackScene
 		for (int i = 1; i <= Checkpoints; i++) Place(Object.Instantiate(box, wps[i].transform.position + wps[i].transform.forward * 30, Quaternion.identity) as GameObject, "WeaponBox" + i, pickups);
 		Pickup(Parts.Obj("NosPickup", pickups, new Vector3(10, 0, 60)), PickupableType.NOS);
 		Place(Object.Instantiate(battery, new Vector3(-10, 0, 60), Quaternion.identity) as GameObject, "BatteryPickup", pickups);
-		Pickup(Parts.Obj("GoldCoin", pickups, new Vector3(0, 0, 80)), PickupableType.GoldCoin).amount = new[] { 10, 50 };
-		GameObject.Find("GoldCoin").GetComponent<ObjectRotator>().bounce = true;
+		Pickupable coin = Pickup(Parts.Obj("GoldCoin", pickups, new Vector3(0, 0, 80)), PickupableType.GoldCoin);
+		coin.amount = new[] { 10, 50 };
+		coin.GetComponent<ObjectRotator>().bounce = true;
 		// A booster pad, a wall of the track, and trigger zones off the track: Death, Mover (to
 		// ShortcutEnd), Enabler toggling Gate, Enabler setting Gate off, and a hint.
 		GameObject pad = Parts.Zone("BoosterPad", null, new Vector3(200, 0, 30));

@@ -156,8 +156,9 @@ public class ItemTests
 		int nos = ai.nos;
 		Host.Do("enter NosPickup by AI_Kart0(Clone)", "enter BatteryPickup by AI_Kart0(Clone)", "enter GoldCoin by AI_Kart0(Clone)", "wait 0.5");
 		Assert.True(ai.nos > nos + 50 && ai.battery > 0);
-		Assert.Equal(80, GameObject.Find("GoldCoin").transform.position.z);
-		Assert.InRange(GameObject.Find("GoldCoin").transform.position.y, 2, 3);
+		Vector3 coin = GameObject.Find("GoldCoin").transform.position;
+		Assert.Equal(80, coin.z);
+		Assert.InRange(coin.y, 2, 3);
 		Race("sft_boss", null, Career);
 		Host.Do("enter BatteryPickup by AI_Kart8(Clone)");
 		Assert.Equal(10, Of<AIKart>("AI_Kart8(Clone)").battery);
@@ -246,8 +247,9 @@ public class ItemTests
 					float nos = it.nos;
 					shooter.StartCoroutine((IEnumerator)it.UseWeapon(weapon));
 					float more = it.nos - nos;
-					bool far = Objects().Except(before).Any(o => Vector3.Distance(((Component)o).transform.position, shooter.transform.position) > 50);
-					return string.Join(",", Objects().Except(before).Select(o => o.name).Distinct()) + (more > 0 ? "+" + more : "") + (other.isKinematic ? "glitch" : "") + (far ? " far" : "");
+					Object[] spawned = Objects().Except(before).ToArray();
+					bool far = spawned.Any(o => Vector3.Distance(((Component)o).transform.position, shooter.transform.position) > 50);
+					return string.Join(",", spawned.Select(o => o.name).Distinct()) + (more > 0 ? "+" + more : "") + (other.isKinematic ? "glitch" : "") + (far ? " far" : "");
 				})));
 		Host.Do("wait 7");
 		Host.NoErrors();
