@@ -222,7 +222,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             maxSpeed *= 1.3f;
             acceleration *= 1.3f;
         }
-        if (jerkyStage == -1) {
+        if (jerkyStage == 0) {
             maxSpeed *= 1.7f;
             acceleration *= 1.5f;
         }
@@ -366,10 +366,10 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.RaycastHit sphereHit;
         sphereHit = default(UnityEngine.RaycastHit);
         if (!alternativeWaypointer) localTarget = this.transform.InverseTransformPoint(new UnityEngine.Vector3(wpObj.transform.position.x, this.transform.position.y, wpObj.transform.position.z)); else localTarget = this.transform.InverseTransformPoint(new UnityEngine.Vector3(raycaster * wpObj.transform.position.x, this.transform.position.y, wpObj.transform.position.z));
-        if (UnityEngine.Physics.SphereCast(this.transform.position, (float)retardnessOffset, this.transform.forward, out sphereHit, (float)retardnessOffset) && sphereHit.transform != this.transform) if (sphereHit.collider.tag == "Player" || sphereHit.collider.tag == "Opponent") {
+        if (UnityEngine.Physics.SphereCast(this.transform.position, (float)retardnessOffset, this.transform.forward, out sphereHit, (float)retardnessOffset) && sphereHit.transform != this.transform) { if (sphereHit.collider.tag == "Player" || sphereHit.collider.tag == "Opponent") {
             alternativeWaypointer = true;
             raycaster = -sphereHit.point.x / 3;
-        } else alternativeWaypointer = false;
+        } } else alternativeWaypointer = false;
         if (retarded) inputSteer = localTarget.x / localTarget.magnitude; else inputSteer = UnityEngine.Mathf.Atan2(localTarget.x, localTarget.z) * (UnityEngine.Time.deltaTime * 100);
         if (!alternativeWaypointer) if (!(UnityEngine.Mathf.Abs(inputSteer) >= 0.5f)) inputTorque = localTarget.z / localTarget.magnitude - UnityEngine.Mathf.Abs(inputSteer); else if (!isReversing) inputTorque = 0.2f; else inputTorque = -0.3f; else if (!isReversing) inputTorque = 0.2f; else inputTorque = -0.3f;
         debugPos.transform.position = localTarget;
@@ -511,8 +511,8 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     }
     public virtual IEnumerator UseWeapon(string what) {
         UnityEngine.Vector3 dropPos = this.transform.position + -this.transform.forward * (float)20;
-        UnityEngine.Vector3 dirDirX = this.transform.TransformDirection(this.transform.forward);
-        UnityEngine.Vector3 firingPos = this.transform.TransformPoint(-this.transform.forward * (float)15);
+        UnityEngine.Vector3 dirDirX = this.transform.forward;
+        UnityEngine.Vector3 firingPos = this.transform.position + -this.transform.forward * (float)15;
         int ff = WeaponIDReturner(myWeapon, battery);
         UnityEngine.RaycastHit gt;
         gt = default(UnityEngine.RaycastHit);
@@ -596,10 +596,10 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             }
             if (what == "Fire") {
                 UnityEngine.Vector3[] vec3pos = new UnityEngine.Vector3[4];
-                vec3pos[0] = (this.transform.TransformDirection(this.transform.forward) * 30);
-                vec3pos[1] = (this.transform.TransformDirection(this.transform.right) * 30);
-                vec3pos[2] = (this.transform.TransformDirection(-this.transform.right) * 30);
-                vec3pos[3] = (this.transform.TransformDirection(-this.transform.forward) * 30);
+                vec3pos[0] = (this.transform.forward * 30);
+                vec3pos[1] = (this.transform.right * 30);
+                vec3pos[2] = (-this.transform.right * 30);
+                vec3pos[3] = (-this.transform.forward * 30);
                 vec3pos[0] = vec3pos[0] + this.transform.right * -10;
                 vec3pos[1] = vec3pos[1] + this.transform.right * -5;
                 vec3pos[2] = vec3pos[2] + this.transform.right * 5;
@@ -799,15 +799,15 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public virtual IEnumerator LagOtherPeople() {
         hitFXAudioObject.PlayOneShot(sfx[6]);
         OpponentHitController(false);
-        yield return new UnityEngine.WaitForSeconds((float)UnityEngine.Random.Range((int)2, (int)3));
+        yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(2f, 3f));
         OpponentHitController(true);
-        yield return new UnityEngine.WaitForSeconds((float)UnityEngine.Random.Range((int)1, (int)2));
+        yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
         OpponentHitController(false);
-        yield return new UnityEngine.WaitForSeconds((float)UnityEngine.Random.Range((int)1, (int)4));
+        yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(1f, 4f));
         OpponentHitController(true);
-        yield return new UnityEngine.WaitForSeconds((float)UnityEngine.Random.Range((int)2, (int)4));
+        yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(2f, 4f));
         OpponentHitController(false);
-        yield return new UnityEngine.WaitForSeconds((float)UnityEngine.Random.Range((int)1, (int)4));
+        yield return new UnityEngine.WaitForSeconds(UnityEngine.Random.Range(1f, 4f));
         OpponentHitController(true);
     }
     public virtual bool HasWeapon() {

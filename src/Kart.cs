@@ -555,7 +555,7 @@ public class Kart : MonoBehaviour
             dropz = hitPointingDown.point;
             rotano = Quaternion.FromToRotation(Vector3.up, hitPointingDown.normal);
         }
-        Vector3 dirF = transform.TransformDirection(transform.forward);
+        Vector3 dirF = transform.forward;
         Vector3 dirB = transform.TransformPoint(-transform.forward * 15);
         hasItem = false; canUseWeapon = false;
         crg.ResetWeaponGUI();
@@ -655,10 +655,10 @@ public class Kart : MonoBehaviour
             if (what == "Fire")
             {
                     Vector3[] stuffToFire = new Vector3[4];
-                    stuffToFire[0] = transform.TransformDirection(transform.forward) * 30;
-                    stuffToFire[1] = transform.TransformDirection(transform.right) * 30;
-                    stuffToFire[2] = transform.TransformDirection(-transform.right) * 30;
-                    stuffToFire[3] = transform.TransformDirection(-transform.forward) * 30;
+                    stuffToFire[0] = transform.forward * 30;
+                    stuffToFire[1] = transform.right * 30;
+                    stuffToFire[2] = -transform.right * 30;
+                    stuffToFire[3] = -transform.forward * 30;
                     stuffToFire[0] += (transform.right * -10);
                     stuffToFire[1] += (transform.right * -5);
                     stuffToFire[2] += (transform.right * 5);
@@ -833,15 +833,15 @@ public class Kart : MonoBehaviour
     {
         hitFXAudioObject.PlayOneShot(sfx[6]);
         OpponentHitController(false);
-        yield return new WaitForSeconds(UnityEngine.Random.Range(2, 3));
+        yield return new WaitForSeconds(UnityEngine.Random.Range(2f, 3f));
         OpponentHitController(true);
-        yield return new WaitForSeconds(UnityEngine.Random.Range(1, 2));
+        yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 2f));
         OpponentHitController(false);
-        yield return new WaitForSeconds(UnityEngine.Random.Range(1, 4));
+        yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 4f));
         OpponentHitController(true);
-        yield return new WaitForSeconds(UnityEngine.Random.Range(2, 4));
+        yield return new WaitForSeconds(UnityEngine.Random.Range(2f, 4f));
         OpponentHitController(false);
-        yield return new WaitForSeconds(UnityEngine.Random.Range(1, 4));
+        yield return new WaitForSeconds(UnityEngine.Random.Range(1f, 4f));
         OpponentHitController(true);
     }
 

@@ -71,7 +71,7 @@ public class OnColliderDamage : MonoBehaviour
 	{			
 		pm               	 = (dt)FindObjectOfType(typeof(dt));
 		
-		setDir               = transform.TransformDirection(transform.forward);
+		setDir               = transform.forward;
 		
 		if (destroyWithSeconds) StartCoroutine(ExplodeLite(maxTimeout));
 		
@@ -96,7 +96,7 @@ public class OnColliderDamage : MonoBehaviour
     public virtual void OnCollisionEnter (Collision col)
 	{
 		
-		if (!moveNow && useTranslator && rigidbody && onColliderGo)
+		if (!moveNow && rigidbody && onColliderGo)
 		{
 			moveNow      = true;
 			Destroy(rigidbody);
@@ -137,7 +137,7 @@ public class OnColliderDamage : MonoBehaviour
 			
 			if (col.gameObject.tag == "Player" || col.gameObject.tag == "Opponent") Explode();
 			
-			if (col.gameObject.tag == "Environtment" || col.gameObject.name != "Terrain") ExplodeLite();
+			if (col.gameObject.tag == "Environtment" && col.gameObject.name != "Terrain") ExplodeLite();
 			
 		}
 		
@@ -285,7 +285,7 @@ public class OnColliderDamage : MonoBehaviour
 		
         transform.position = who.transform.position;
 				
-		if (sfx.Length > 1) audio.PlayOneShot(sfx[0]);
+		if (sfx.Length > 0) audio.PlayOneShot(sfx[0]);
 				
 		if (((AIKart)who.transform.root.GetComponent(typeof(AIKart))))
 		{
@@ -376,6 +376,8 @@ public class OnColliderDamage : MonoBehaviour
 			plyWho.ParkBrake(false);							
             
         }
+		
+		Destroy(gameObject);
 				
 	}         //End StopMe
 		
@@ -627,7 +629,7 @@ public class OnColliderDamage : MonoBehaviour
 			GameObject ints  = (GameObject)Instantiate(instantiateObj, transform.position, transform.rotation);
 			ints.name        = "Nitro";
 			
-			StartCoroutine(((Instantiator)ints.GetComponent(typeof(Instantiator))).ManualInstantiate(30f, transform.position));
+			((Instantiator)ints.GetComponent(typeof(Instantiator))).StartCoroutine(((Instantiator)ints.GetComponent(typeof(Instantiator))).ManualInstantiate(30f, transform.position));
 			
 		}
 				

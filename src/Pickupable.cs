@@ -46,7 +46,7 @@ public class Pickupable : MonoBehaviour
 
     public virtual void OnTriggerEnter(Collider col)
     {
-        if (col.gameObject.tag == "Player")
+        if (col.gameObject.tag == "Player" && !used)
         {
             used = true;
 
@@ -66,18 +66,18 @@ public class Pickupable : MonoBehaviour
 
             if (whatIsThis == PickupableType.NOS)
             {
+                ply.nos += Random.Range(50, 300);
                 if (ply.nos >= ply.maxNOS)
                     ply.nos = ply.maxNOS;
-                ply.nos += Random.Range(50, 300);
                 ax.audio.clip = sound;
                 ax.audio.Play();
             }
 
             if (whatIsThis == PickupableType.Battery)
             {
+                ply.battery += Random.Range(1, 5);
                 if (ply.battery >= 10)
                     ply.battery = 10;
-                ply.battery += Random.Range(1, 5);
                 ax.audio.clip = sound;
                 ax.audio.Play();
             }
@@ -95,7 +95,7 @@ public class Pickupable : MonoBehaviour
             }
         }
 
-        if (col.gameObject.tag == "Opponent" && whatIsThis != PickupableType.GoldCoin &&
+        if (col.gameObject.tag == "Opponent" && !used && whatIsThis != PickupableType.GoldCoin &&
             whatIsThis != PickupableType.Diamond)
         {
             used = true;
@@ -111,16 +111,16 @@ public class Pickupable : MonoBehaviour
                 oppo.AddWeapon(pickupType[Random.Range(0, pickupType.Length)]);
             if (whatIsThis == PickupableType.NOS)
             {
+                oppo.nos += Random.Range(100, 300);
                 if (oppo.nos >= oppo.maxNOS)
                     oppo.nos = oppo.maxNOS;
-                oppo.nos += Random.Range(100, 300);
             }
 
             if (whatIsThis == PickupableType.Battery && !oppo.isBoss)
             {
+                oppo.battery += Random.Range(1, 5);
                 if (oppo.battery >= 10)
                     oppo.battery = 10;
-                oppo.battery += Random.Range(1, 5);
             }
         }
     }

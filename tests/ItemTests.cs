@@ -50,6 +50,15 @@ public class ItemTests
 		UnityEngine.Random.seed = 5;
 		Host.Do("enter WeaponBox(Clone)", "wait 3.5", "key E");
 		Assert.Contains("BigBomb", Weapons());
+		// A projectile flies along its own forward when the kart faces +x.
+		Kart kart = Of<Kart>("Kart3(Clone)");
+		kart.transform.rotation = Quaternion.Euler(0, 90, 0);
+		kart.battery = 0;
+		kart.AddWeapon("Cooldown");
+		kart.StartCoroutine(kart.UseWeapon("Cooldown"));
+		Host.Do("wait 0.5");
+		Vector3 way = GameObject.Find("NK_NukeKart3(Clone)").transform.position - kart.transform.position;
+		Assert.True(way.x > 60 && Mathf.Abs(way.z) < 1, way.ToString());
 		Host.NoErrors();
 	}
 
@@ -76,6 +85,24 @@ public class ItemTests
 		Assert.True(ai.rigidbody.isKinematic && ai.transform.position.y > 20);
 		Host.Do("wait 4");
 		Assert.False(ai.rigidbody.isKinematic);
+		// An explosion's spawn object puts its clone in 30 s later.
+		GM gm = Of<GM>("Main Camera");
+		GameObject spawner = Engine.Prefab("Spawner");
+		((Instantiator)spawner.AddComponent(typeof(Instantiator))).objToClone = new[] { gm.weaponPrefab[0] };
+		GameObject bomb = Object.Instantiate(gm.weaponPrefab[6], new Vector3(0, 0, 300), Quaternion.identity) as GameObject;
+		bomb.name = "Bomb";
+		((OnColliderDamage)bomb.GetComponent(typeof(OnColliderDamage))).instantiateObj = spawner;
+		Host.Do("hit Bomb by AI_Kart1(Clone)", "wait 30.5");
+		Assert.Contains("TNT(Clone)", Weapons());
+		// A translator that waits for a contact starts moving, without its rigidbody, on the first.
+		GameObject tnt = Object.Instantiate(gm.weaponPrefab[0], new Vector3(0, 0, 400), Quaternion.Euler(0, 90, 0)) as GameObject;
+		tnt.name = "Waiting";
+		OnColliderDamage waiting = (OnColliderDamage)tnt.GetComponent(typeof(OnColliderDamage));
+		waiting.useTranslator = waiting.onColliderGo = true;
+		Host.Do("wait 0.2");
+		Assert.Equal(new Vector3(0, 0, 400), tnt.transform.position);
+		Host.Do("hit Waiting by Wall", "wait 0.2");
+		Assert.True(!tnt.rigidbody && tnt.transform.position.x > 10);
 		Host.NoErrors();
 	}
 
@@ -93,6 +120,9 @@ public class ItemTests
 		ai.transform.rotation = Quaternion.Euler(0, 0, 180);
 		Host.Do("wait 0.1");
 		Assert.True(ai.transform.up.y > 0 && ai.transform.position.y == 10);
+		float speed = ai.maxSpeed;
+		ai.InitJerkiness(-1);
+		Assert.True(ai.maxSpeed < speed);
 		Host.Do("hit AI_Kart0(Clone) by Wall", "wait 45");
 		Assert.True(Host.Logged("AI_Kart0(Clone) | FUCKING AI RESPAWNED DUE TO KISSES Wall"));
 		Assert.Contains("Nitro", Weapons());
@@ -103,9 +133,10 @@ public class ItemTests
 	public void I5_PickupsGiveNitroBatteryMoneyAndDiamonds()
 	{
 		Race("sft_td", null, Career);
-		Host.Do("enter NosPickup", "enter BatteryPickup", "enter GoldCoin");
 		Kart kart = Of<Kart>("Kart0(Clone)");
-		Assert.True(kart.nos > 200 && kart.battery > 0);
+		kart.nos = 100;
+		Host.Do("enter NosPickup", "enter BatteryPickup", "enter GoldCoin");
+		Assert.True(kart.nos > 150 && kart.battery > 0);
 		Assert.InRange(Of<GM>("Main Camera").charInfo[2], 510, 549);
 		Race("sft_rr", null, Career, new[] { 1, 2, 3 });
 		Host.Do("enter GreenDiamond0", "enter GreenDiamond1");
@@ -153,7 +184,7 @@ public class ItemTests
 	{
 		Race("sft_td", Arcade);
 		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
-		int nos = ai.nos;
+		int nos = ai.nos = 100;
 		Host.Do("enter NosPickup by AI_Kart0(Clone)", "enter BatteryPickup by AI_Kart0(Clone)", "enter GoldCoin by AI_Kart0(Clone)", "wait 0.5");
 		Assert.True(ai.nos > nos + 50 && ai.battery > 0);
 		Vector3 coin = GameObject.Find("GoldCoin").transform.position;
