@@ -69,7 +69,7 @@ public static class Scenery
 		hint.sound = Parts.Clips("hint", 2);
 
 		// The character kart: its clip's events switch it between driving and braking, make it speak, and
-		// set its pace: TransformTo moves it by a positionChanger's position per 1/100 s (PaceGlide 5 m/s).
+		// move it: TransformTo takes it to a positionChanger's place at 100 m/s.
 		GameObject kart = Parts.Obj("CharacterKart", null, new Vector3(-40, 0, 20));
 		kart.Add<Rigidbody>();
 		kart.Add<Animator>();
@@ -84,6 +84,6 @@ public static class Scenery
 		driver.wpObj = Parts.Obj("CharacterWaypoint", null, new Vector3(-35, 0, 80)).transform;
 		driver.gearRatio = new[] { 1f, 1f, 1f, 1f, 1f };
 		driver.sounds = Parts.Clips("character_voice", 2);
-		driver.positionChanger = new[] { Parts.Obj("PaceStill").transform, Parts.Obj("PaceGlide", null, new Vector3(0, 0, 0.05f)).transform };
+		driver.positionChanger = new[] { Parts.Obj("CharacterSpot0", null, new Vector3(-40, 0, 20)).transform, Parts.Obj("CharacterSpot1", null, new Vector3(-40, 0, 60)).transform };
 	}
 }

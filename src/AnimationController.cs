@@ -240,7 +240,9 @@ public class AnimationController : MonoBehaviour
 		}
 		
 		if(isMoving)
-		transform.Translate(activePos.position * Time.deltaTime * 100);
+		transform.position = Vector3.MoveTowards(transform.position, activePos.position, Time.deltaTime * 100);
+		if(isMoving && transform.position == activePos.position)
+		isMoving = false;
 		
 		if (mouth) {
 	    	float a = Random.Range (y0, y0 + 10);
@@ -255,7 +257,7 @@ public class AnimationController : MonoBehaviour
 			rndr.material.mainTexture = talkingTextures[Random.Range(0,talkingTextures.Length)];
 		}
 		
-		if(animateableSound == 1)
+		if(animateableSound == 1 && !audio.isPlaying)
 		audio.Play();
 	}
 
@@ -279,7 +281,7 @@ public class AnimationController : MonoBehaviour
 
 	public void OnCollisionEnter (Collision col)
 	{
-		if (col.relativeVelocity.magnitude > 2 && hitFX != null)
+		if (col.relativeVelocity.magnitude > 2 && hitFX != null && hitFX.Length > 0)
 		{
 			hitFXAudioObject.clip = hitFX[Random.Range(0, hitFX.Length)];
 			hitFXAudioObject.Play();
@@ -388,8 +390,8 @@ public class AnimationController : MonoBehaviour
 	    if(!isTalking)
 	    if(GUILayout.Button("Return"))
 	    {
-	    	// id is 0 here, so this clears playedBoss[1] before saving and reloading the level.
-	    	playedBoss[id+1] = false;
+	    	// Clears this character's playedBoss entry before saving and reloading the level.
+	    	playedBoss[this.id+1] = false;
 	    	
 	  		PlayerPrefsX.SetBoolArray("chrbbs", playedBoss);
 	  		

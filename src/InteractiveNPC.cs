@@ -42,7 +42,7 @@ public class InteractiveNPC : MonoBehaviour
 
 	public virtual void LateUpdate()
 	{
-		if (this.showHint)
+		if (this.showHint && !this.showTalker)
 		{
 			if (Input.GetKeyDown("e") || Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Return))
 			{

@@ -271,7 +271,7 @@ public void ProcessLoadedAchievements (IAchievement[] achievements) {
         else
             Debug.Log("Got " + achievements.Length + " achievements "+gameObject.name);
             
-        foreach (string x in achievementPrefs) ReAchievement(x);
+        foreach (string x in achievementPrefs) if (x != "null") ReAchievement(x);
 }
 
 public static void ReAchievement(string idx) {
@@ -321,10 +321,11 @@ unlockedSpecials = PlayerPrefsX.GetBoolArray("chrspx");
 for (int k = 0; k < unlockedSpecials.Length - 1; k ++){
 	if (unlockedSpecials[k]) usableSpecials ++;
 }
+usableSpecials --;
 }
 else {
 for (int n = 0; n < 7; n ++) unlockedSpecials[n] = true;
-usableSpecials = 7;
+usableSpecials = 6;
 PlayerPrefsX.SetBoolArray("chrspx", unlockedSpecials);
 }
 }

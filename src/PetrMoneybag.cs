@@ -475,10 +475,10 @@ public class PetrMoneybag : MonoBehaviour {
 				curPow = 16;
 		}
 		if (GUILayout.Button(">")) {
-			curSpec++;
+			curPow++;
 			AudioSource.PlayClipAtPoint ( sfx[0] , transform.position );
-			if (curSpec > 16)
-				curSpec = 0;
+			if (curPow > 16)
+				curPow = 0;
 		}
 		GUILayout.EndHorizontal();
 
@@ -488,7 +488,7 @@ public class PetrMoneybag : MonoBehaviour {
 				if (gm.charInfo[2] >= specialPrizes[curSpec]) {
 					ownedSpecials[curSpec] = true;
 					ownedSpecialsInArcade[curSpec] = true;
-					gm.charInfo[2] = gm.charInfo[2] - enginePrizes[curSpec];
+					gm.charInfo[2] = gm.charInfo[2] - specialPrizes[curSpec];
 					PlayerPrefsX.SetBoolArray("chrskl", ownedSpecials);
 					PlayerPrefsX.SetBoolArray("chrspx", ownedSpecialsInArcade);
 					PlayerPrefsX.SetIntArray("chinf", gm.charInfo);
@@ -517,6 +517,7 @@ public class PetrMoneybag : MonoBehaviour {
 		b[0] = false;
 		b[1] = false;
 		b[2] = false;
+		show = false;
 		                       
 		Screen.lockCursor = true;
 		Screen.showCursor = false;

@@ -167,8 +167,9 @@ public class CareerTests
 	public void C8_KyleTypesHisTextThenGoAheadLoadsHisDestinationUntilHeIsUnlocked()
 	{
 		Career("sft_portal", 0, 0, 0);
-		Host.Do("wait 3.5", "enter Kyle", "key E", "wait 5", "click Go Ahead!", "wait 3");
-		Assert.True(Host.Logged("GUI: Beat my drift score of 100,000 in the arcade and I'll race for you."));
+		Host.Do("wait 3.5", "enter Kyle", "key E", "wait 0.5", "key E", "wait 5");
+		Assert.Contains("Beat my drift score of 100,000 in the arcade and I'll race for you.", HostGui.LastFrameTexts);
+		Host.Do("click Go Ahead!", "wait 3");
 		Assert.True(Host.Logged("Loaded level: Main"));
 		Host.NoErrors();
 		Career("sft_portal", 0, 0, 0, more: () => PlayerPrefsX.SetBoolArray("chrbnx", Flags(19)));

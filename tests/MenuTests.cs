@@ -90,7 +90,9 @@ public class MenuTests
 		Host.Do("wait 0.02", "enter ArcadePortal", "wait 1", "axis Horizontal 1", "wait 0.2", "axis Horizontal 0", "key Return", "wait 2.5");
 		Assert.True(Shown("20 / 20") && Shown("Win Drift Challenge"));
 		Assert.False(Host.Logged("Choose your powerup!"));
-		Host.Do("axis Horizontal -1", "wait 0.2", "axis Horizontal 0", "key Return", "wait 2.5", "axis Horizontal -1", "wait 0.2", "axis Horizontal 0", "click >", "key Return", "wait 4");
+		Host.Do("axis Horizontal -1", "wait 0.2", "axis Horizontal 0", "key Return", "wait 2.5", "axis Horizontal -1", "wait 0.2", "axis Horizontal 0", "click <", "wait 0.02");
+		Assert.True(Shown("Cube Tires"));
+		Host.Do("click >", "click >", "key Return", "wait 4");
 		Assert.Equal(new[] { 0, 1, 3, 0, 2, 8 }, PlayerPrefsX.GetIntArray("chrac").Take(6));
 		Assert.True(Host.Logged("Loaded level: sft_as"));
 		Host.NoErrors();

@@ -141,7 +141,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S9_TheCharacterKartDrivesToItsWaypointSpeaksAndGlides()
+	public void S9_TheCharacterKartDrivesToItsWaypointSpeaksAndMovesToAPlace()
 	{
 		Hub();
 		Assert.Contains("brakeTorque = 5000", Host.Inspect("CharacterKart/Wheel0"));
@@ -150,9 +150,17 @@ public class SceneryTests
 		Assert.Contains("motorTorque = 1079", wheel);
 		Assert.Contains("brakeTorque = 0", wheel);
 		Assert.Contains("steerAngle = 1.66", wheel);
-		Host.Do("send CharacterKart PlayAudio 1", "send CharacterKart TransformTo 1", "wait 1", "send CharacterKart TransformTo 0", "send CharacterKart KartStateChanger 0");
+		GameObject kart = GameObject.Find("CharacterKart");
+		((AnimationController)kart.GetComponent(typeof(AnimationController))).animateableSound = 1;
+		Host.Do("wait 0.5");
+		Assert.Equal(1, Host.Count("Sound: character_engine"));
+		((AnimationController)kart.GetComponent(typeof(AnimationController))).animateableSound = 0;
+		Host.Do("send CharacterKart PlayAudio 1", "send CharacterKart TransformTo 1", "wait 1", "send CharacterKart KartStateChanger 0");
 		Assert.True(Host.Logged("Sound: character_voice1"));
-		Assert.Contains("CharacterKart at (-40.0, 0.0, 25.1)", Host.Inspect("CharacterKart"));
+		Assert.Contains("CharacterKart at (-40.0, 0.0, 60.0)", Host.Inspect("CharacterKart"));
+		kart.transform.position = new Vector3(-40, 0, 70);
+		Host.Do("wait 0.1");
+		Assert.Contains("CharacterKart at (-40.0, 0.0, 70.0)", Host.Inspect("CharacterKart"));
 		Assert.Contains("brakeTorque = 5000", Host.Inspect("CharacterKart/Wheel0"));
 		Host.NoErrors();
 	}
