@@ -124,7 +124,7 @@ public class CoreGUI : MonoBehaviour
 		// and off with this component.
 		this.speedMeter = ((Speedo)(UnityEngine.GameObject.Find("Speedo").GetComponent(typeof(Speedo))));
 		// Adds the vignette overlay at 20% opacity only when a texture is set at index 13.
-		if (this.textures.Length > 12 && this.textures[13])
+		if (this.textures.Length > 13 && this.textures[13])
 		{
 			this.AddTexture("VIGNETTOR", 0.2f, this.textures[13]);
 		}

@@ -342,7 +342,7 @@ public partial class GM:MonoBehaviour
 			lapTimers=new float[lapCount+1];			
 			gameObject.BroadcastMessage("IsDrifting",true,SendMessageOptions.DontRequireReceiver);
 			int id =0;
-			foreach ( float f in  drafter) { drafter[id]*=lapCount*(aiJerkiness/2);  id++; }
+			foreach ( float f in  drafter) { drafter[id]*=lapCount*(aiJerkiness/2f);  id++; }
 			foreach (AIKart ai in opponents) { 
 				ai.retardnessOffset=aiRetardnessOffset; 
 				ai.randomRetardness=aiWPRetardnessOffset; 
@@ -397,7 +397,7 @@ public partial class GM:MonoBehaviour
 		}
 		
 		
-		if (sceneType!=GameType.Boss || sceneType != GameType.Portal)
+		if (sceneType!=GameType.Boss && sceneType != GameType.Portal)
 		foreach (AIKart aai in opponents) { aai.InitJerkiness(aiJerkiness); }
 	
 	

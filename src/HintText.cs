@@ -21,10 +21,12 @@ public class HintText : MonoBehaviour {
 	private float alpha;
 	
 	private LTRect[] lt = new LTRect[2];
-	private Rect toRect = new Rect(Screen.width / 2 - 400, Screen.height + 50, 1000, 1000);
-	private Rect curRect = new Rect(Screen.width / 2 - 500, Screen.height + 20, 1000, 1000);
+	private Rect toRect;
+	private Rect curRect;
 	
 	public virtual void Start () {
+		toRect = new Rect(Screen.width / 2 - 400, Screen.height + 50, 1000, 1000);
+		curRect = new Rect(Screen.width / 2 - 500, Screen.height + 20, 1000, 1000);
 		lt[0] = new LTRect(toRect.x, toRect.y, toRect.width, toRect.height);
 		lt[1] = new LTRect(curRect.x, curRect.y, curRect.width, curRect.height);
 	}

@@ -55,7 +55,7 @@ public class KeyboardOrbitJS : MonoBehaviour {
 
             y = ClampAngle(y, yMinLimit, yMaxLimit);
 
-            distance -= Input.GetAxisRaw("Mouse ScrollWheel")*Time.deltaTime*zoomSpd;
+            distance -= Input.GetAxisRaw("Mouse ScrollWheel")*zoomSpd;
             if(distance >= maxDistance)
                 distance = maxDistance;
             else if(distance <= minDistance)
@@ -73,13 +73,13 @@ public class KeyboardOrbitJS : MonoBehaviour {
     }
 
     /// <summary>
-    /// Wraps an angle just past ±360 once, then clamps it, so with the defaults the result stays
-    /// within -5 to 60.
+    /// Wraps an angle just past -360 or over 180 once, so 350 reads as -10, then clamps it, so
+    /// with the defaults the result stays within -5 to 60.
     /// </summary>
     public static float ClampAngle (float angle, float min, float max) {
         if (angle < -360)
             angle += 360;
-        if (angle > 360)
+        if (angle > 180)
             angle -= 360;
         return Mathf.Clamp (angle, min, max);
     }

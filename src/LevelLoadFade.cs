@@ -100,7 +100,6 @@ public class LevelLoadFade : MonoBehaviour {
 	}
 
 	public virtual IEnumerator DoFade(string level, float fadeLength, bool destroyTexture) {
-		Application.LoadLevel(level);
 		DontDestroyOnLoad(gameObject);
 		Color color = guiTexture.color;
 		color.a = 0;
@@ -118,6 +117,7 @@ public class LevelLoadFade : MonoBehaviour {
     	color = guiTexture.color;
 		color.a = 1;
 		guiTexture.color = color;
+		Application.LoadLevel(level);
 		yield return null;
        
         time = 0;

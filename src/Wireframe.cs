@@ -20,6 +20,7 @@ public class Wireframe : MonoBehaviour
     private Shader glitchMat;
     private bool hadGlitch;
     private Shader awakeMat;
+    private Shader[] awakeMats;
     private Material[] materialz;
     private float minz = -1; 
     
@@ -58,7 +59,12 @@ public class Wireframe : MonoBehaviour
         else
         {
             if(allMaterials)
+            {
                 materialz = GetComponent<Renderer>().materials;
+                awakeMats = new Shader[materialz.Length];
+                for(int i = 0; i < materialz.Length; i++)
+                    awakeMats[i] = materialz[i].shader;
+            }
             awakeMat = GetComponent<Renderer>().material.shader;
             glitchMat = Shader.Find("FX/Glitch");
             GetComponent<Renderer>().material.shader = glitchMat;
@@ -142,8 +148,8 @@ public class Wireframe : MonoBehaviour
                     if (!allMaterials)
                         GetComponent<Renderer>().material.shader = awakeMat;
                     else
-                        foreach(Material i in materialz)
-                            i.shader = awakeMat;
+                        for(int i = 0; i < materialz.Length; i++)
+                            materialz[i].shader = awakeMats[i];
             }
             //random glitcher
             else if (Time.time - Random.Range(glitchRate[0], glitchRate[1]) > minz)
@@ -161,8 +167,8 @@ public class Wireframe : MonoBehaviour
                     if (!allMaterials)
                         GetComponent<Renderer>().material.shader = awakeMat;
                     else
-                        foreach(Material i in materialz)
-                            i.shader = awakeMat;
+                        for(int i = 0; i < materialz.Length; i++)
+                            materialz[i].shader = awakeMats[i];
 
             }
         }

@@ -68,6 +68,8 @@ public class dt : MonoBehaviour
 			AudioListener.volume = floats[0];
 			musicAudioController.volume = floats[2];
 			driftiness = (int)floats[5];
+			enableShadow = (int)floats[3];
+			SetShadow();
 		}
 		player = (Kart)FindObjectOfType(typeof(Kart));
 	}

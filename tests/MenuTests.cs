@@ -129,6 +129,9 @@ public class MenuTests
 		GameObject camera = GameObject.Find("Main Camera");
 		KeyboardOrbitJS orbit = (KeyboardOrbitJS)camera.GetComponent(typeof(KeyboardOrbitJS));
 		Assert.True(orbit.enabled);
+		float far = orbit.distance;
+		Host.Do("axis Mouse ScrollWheel 1", "wait 0.02", "axis Mouse ScrollWheel 0");
+		Assert.Equal(far - orbit.zoomSpd, orbit.distance, 3);
 		Host.Do("axis Horizontal 1", "axis Mouse ScrollWheel 100", "wait 0.5", "axis Horizontal 0");
 		Assert.Equal(orbit.minDistance, orbit.distance);
 		Assert.Equal(orbit.minDistance, Vector3.Distance(camera.transform.position, orbit.target.position), 2);

@@ -77,6 +77,9 @@ public class RaceTests
 		Assert.True(Host.Logged("Sound: win") && Host.Logged("GUI: Drift score : 108000"));
 		Assert.True(PlayerPrefsX.GetBoolArray("chrbnx")[19]);
 		Host.NoErrors();
+		// The easiest difficulty halves the medal scores instead of zeroing them.
+		Race("sft_cvr", new[] { 2, 0, 1, 2, 1, 4 });
+		Assert.True(Host.Logged("GUI: Gold : 2500 | Silver : 1500 | Bronze : 750"));
 	}
 
 	[Fact]
@@ -110,6 +113,10 @@ public class RaceTests
 		Assert.False(Host.Logged("WRONG WAY!"));
 		Host.Do("velocity 0 0 -20", "wait 0.1");
 		Assert.True(Host.Logged("GUI: WRONG WAY!") && Host.Logged("Sound: hud_sfx2"));
+		// A HUD with 13 textures has no vignette.
+		GameObject hud = Engine.Prefab("HUD");
+		((CoreGUI)hud.AddComponent(typeof(CoreGUI))).textures = new Texture[13];
+		UnityEngine.Object.Instantiate(hud, Vector3.zero, Quaternion.identity);
 		Host.NoErrors();
 	}
 
@@ -126,6 +133,13 @@ public class RaceTests
 		Assert.True(Host.Logged("GUI: Are you sure ?"));
 		Assert.Equal(1f, Time.timeScale);
 		Host.NoErrors();
+		// Shadows as saved: on from the start, and kept off by a later save.
+		Assert.Equal(LightShadows.Hard, ((Light)GameObject.Find("GI_Light").GetComponent(typeof(Light))).shadows);
+		PlayerPrefsX.SetFloatArray("fxl", new float[] { 1, 3, 0.8f, 0, 1, 5, 0, 1, 0, 0 });
+		Engine.Reset();
+		Engine.Start("sft_td");
+		Host.Do("key Space", "wait 4", "key Escape", "wait 0.5", "click Settings", "click Save");
+		Assert.Equal(0f, PlayerPrefsX.GetFloatArray("fxl")[3]);
 	}
 
 	[Fact]

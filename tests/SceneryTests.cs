@@ -73,6 +73,14 @@ public class SceneryTests
 		Assert.Contains("material = Lines/Background (shader Lines/Background, offset (0.0, 0.0), color RGBA(0.000, 0.000, 0.000, 0.500))", Host.Inspect("WireTower"));
 		var seen = Enumerable.Range(0, 200).Select(_ => { Engine.Frame(); return Shader("GlitchSign"); }).Distinct();
 		Assert.Equal(new[] { "Diffuse", "FX/Glitch" }, seen.OrderBy(s => s));
+		// A glitch over all materials gives each its own shader back.
+		GameObject sign = new GameObject("TwoMaterials");
+		sign.AddComponent(typeof(MeshRenderer));
+		sign.renderer.materials = new[] { new Material("") { shader = UnityEngine.Shader.Find("Diffuse") }, new Material("") { shader = UnityEngine.Shader.Find("Specular") } };
+		Wireframe both = (Wireframe)sign.AddComponent(typeof(Wireframe));
+		both.isGlitch = both.allMaterials = true;
+		Host.Do("wait 0.04");
+		Assert.Equal(new[] { "Diffuse", "Specular" }, sign.renderer.sharedMaterials.Select(m => m.shader.name));
 		Host.NoErrors();
 	}
 
@@ -190,6 +198,12 @@ public class SceneryTests
 		Assert.InRange(GameObject.Find("Fade").guiTexture.color.a, 0.8f, 1f);
 		Host.Do("wait 1");
 		Assert.False(GameObject.Find("Fade"));
+		// With a texture, the level loads once the fade has covered the screen.
+		LevelLoadFade.FadeAndLoadLevel("sft_rr", new Texture2D(1, 1), 1);
+		Host.Do("wait 0.5");
+		Assert.False(Host.Logged("Loaded level: sft_rr"));
+		Host.Do("wait 0.6");
+		Assert.True(Host.Logged("Loaded level: sft_rr"));
 		Host.NoErrors();
 	}
 }
