@@ -405,8 +405,8 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.Vector3 forwardDirection = this.transform.TransformDirection(this.transform.forward);
         if (type == "Dash") StartCoroutine_Auto(UseWeaponNos(10));
         if (type == "BigNitro") {
-            UnityEngine.GameObject xNTN = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[0], this.transform.position + -this.transform.forward * (float)20 + this.transform.up * (float)5, this.transform.rotation);
-            xNTN.name = "Nitro";
+            UnityEngine.GameObject bigNitro = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[0], this.transform.position + -this.transform.forward * (float)20 + this.transform.up * (float)5, this.transform.rotation);
+            bigNitro.name = "Nitro";
         }
         if (type == "Dropbox") UnityEngine.Object.Instantiate(gm.rechargeablePrefab[1], this.transform.position + -this.transform.forward * (float)10 + UnityEngine.Vector3.up * (float)10, this.transform.rotation);
         if (type == "Windy") {
@@ -421,8 +421,8 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             while (cx < otherPlayer.length) {
                 int ct = 0;
                 while (Boo.Lang.Runtime.RuntimeServices.ToBool((object)Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", (object)ct, (object)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(otherPlayer[cx], "wheels"), "length")))) {
-                    UnityEngine.GameObject xct = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[2], (UnityEngine.Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(Boo.Lang.Runtime.RuntimeServices.GetSlice(otherPlayer[cx], "wheelRenderers", new object[] { ct }), "position"), UnityEngine.Quaternion.identity);
-                    UnityEngine.Transform cubeTransform = xct.transform;
+                    UnityEngine.GameObject cubeTire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[2], (UnityEngine.Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(Boo.Lang.Runtime.RuntimeServices.GetSlice(otherPlayer[cx], "wheelRenderers", new object[] { ct }), "position"), UnityEngine.Quaternion.identity);
+                    UnityEngine.Transform cubeTransform = cubeTire.transform;
                     object wheelTransform = UnityScript.Lang.UnityRuntimeServices.GetProperty(Boo.Lang.Runtime.RuntimeServices.GetSlice(otherPlayer[cx], "wheels", new object[] { ct }), "transform");
                     if (!(wheelTransform is UnityEngine.Transform)) wheelTransform = Boo.Lang.Runtime.RuntimeServices.Coerce(wheelTransform, typeof(UnityEngine.Transform));
                     cubeTransform.parent = (UnityEngine.Transform)wheelTransform;
@@ -439,9 +439,9 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (type == "TripleMissile") {
             hitFXAudioObject.PlayOneShot(sfx[4]);
             int[] missileOffsets = new int[] { -10, 0, 10 };
-            for (int instm = 0; instm < 3; instm++) {
-                UnityEngine.GameObject msl = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[4], this.transform.position + this.transform.forward * (float)15 + this.transform.right * (float)missileOffsets[instm], this.transform.rotation);
-                msl.gameObject.name = "NK_Nuke";
+            for (int i = 0; i < 3; i++) {
+                UnityEngine.GameObject missile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[4], this.transform.position + this.transform.forward * (float)15 + this.transform.right * (float)missileOffsets[i], this.transform.rotation);
+                missile.gameObject.name = "NK_Nuke";
             }
         }
         if (type == "Lag") StartCoroutine_Auto(LagOtherPeople());
@@ -469,17 +469,17 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (type == "Mause") {
             int mmp = 0;
             while (mmp < 6) {
-                UnityEngine.GameObject mnsz = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[7], this.transform.position + -this.transform.forward * (float)30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
-                mnsz.gameObject.name = "Mines";
+                UnityEngine.GameObject mine = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[7], this.transform.position + -this.transform.forward * (float)30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
+                mine.gameObject.name = "Mines";
                 UnityEngine.GameObject mouse = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[8], this.transform.position + -this.transform.forward * (float)30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitCircle.x * 30, (float)0, (float)0), this.transform.rotation);
                 mouse.gameObject.name = "mau5";
                 mmp++;
             }
         }
         if (type == "Nails") {
-            for (int mnp = 0; mnp < 20; mnp++) {
-                UnityEngine.GameObject ndl = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[9], this.transform.position + -this.transform.forward * (float)50 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
-                ndl.gameObject.name = "Needles";
+            for (int i = 0; i < 20; i++) {
+                UnityEngine.GameObject needle = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[9], this.transform.position + -this.transform.forward * (float)50 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
+                needle.gameObject.name = "Needles";
             }
         }
         if (type == "Blind") {
@@ -504,8 +504,8 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         }
         if (type == "Cannon") {
             hitFXAudioObject.PlayOneShot(sfx[3]);
-            UnityEngine.GameObject xtc = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[10], this.transform.position + -this.transform.forward * (float)15, this.transform.rotation);
-            xtc.gameObject.name = "BigBomb";
+            UnityEngine.GameObject cannonBall = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[10], this.transform.position + -this.transform.forward * (float)15, this.transform.rotation);
+            cannonBall.gameObject.name = "BigBomb";
         }
         if (type == "EpicDash") StartCoroutine_Auto(UseWeaponNos(30));
     }
@@ -513,42 +513,41 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.Vector3 dropPos = this.transform.position + -this.transform.forward * (float)20;
         UnityEngine.Vector3 dirDirX = this.transform.forward;
         UnityEngine.Vector3 firingPos = this.transform.position + -this.transform.forward * (float)15;
-        int ff = WeaponIDReturner(myWeapon, battery);
-        UnityEngine.RaycastHit gt;
-        gt = default(UnityEngine.RaycastHit);
+        int weaponId = WeaponIDReturner(myWeapon, battery);
+        UnityEngine.RaycastHit groundHit;
         UnityEngine.Vector3 afterCarPoint = this.transform.TransformPoint(UnityEngine.Vector3.down * 2.5f);
         UnityEngine.Quaternion fixRot = this.transform.rotation;
-        if (UnityEngine.Physics.Raycast(this.transform.position, UnityEngine.Vector3.down, out gt) && !wheels[0].isGrounded) {
-            afterCarPoint = gt.point;
-            fixRot = UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.up, gt.normal);
+        if (UnityEngine.Physics.Raycast(this.transform.position, UnityEngine.Vector3.down, out groundHit) && !wheels[0].isGrounded) {
+            afterCarPoint = groundHit.point;
+            fixRot = UnityEngine.Quaternion.FromToRotation(UnityEngine.Vector3.up, groundHit.normal);
         }
         hasItem = false;
         canUseWeapon = false;
         if (battery < 10) {
             if (battery < 0) battery = 0;
             if (what == "TNT") {
-                UnityEngine.GameObject ta = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], dropPos, this.transform.rotation);
-                ta.name = "TNT";
+                UnityEngine.GameObject tnt = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos, this.transform.rotation);
+                tnt.name = "TNT";
             }
             if (what == "NOS") StartCoroutine_Auto(UseWeaponNos(3));
             if (what == "Bomb") {
-                UnityEngine.GameObject ba = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], dropPos, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
-                ba.rigidbody.AddForce(UnityEngine.Vector3.back * 10);
-                ba.name = "Bomb";
+                UnityEngine.GameObject bomb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
+                bomb.rigidbody.AddForce(UnityEngine.Vector3.back * 10);
+                bomb.name = "Bomb";
                 hitFXAudioObject.PlayOneShot(sfx[3]);
             }
             if (what == "Cooldown") {
-                UnityEngine.GameObject ca = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)25, this.transform.rotation);
-                ca.gameObject.name = "NK_Nuke";
+                UnityEngine.GameObject nuke = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)25, this.transform.rotation);
+                nuke.gameObject.name = "NK_Nuke";
             }
             if (what == "Ice") {
-                UnityEngine.GameObject da = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], dropPos, this.transform.rotation);
-                da.name = "Ice";
+                UnityEngine.GameObject ice = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos, this.transform.rotation);
+                ice.name = "Ice";
             }
             if (what == "Fire") {
-                UnityEngine.GameObject fa = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)30, this.transform.rotation);
-                fa.name = "Fire";
-                fa.rigidbody.AddForce(dirDirX * 10);
+                UnityEngine.GameObject fire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)30, this.transform.rotation);
+                fire.name = "Fire";
+                fire.rigidbody.AddForce(dirDirX * 10);
                 hitFXAudioObject.PlayOneShot(sfx[4]);
             }
             if (what == "Glitch") {
@@ -569,30 +568,30 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 }
                 OpponentHitControllerLite(true);
             }
-            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)30, fixRot);
-            if (what == "FryingPan") UnityEngine.GameObject.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
-            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)30, fixRot);
+            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)30, fixRot);
+            if (what == "FryingPan") UnityEngine.GameObject.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
+            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)30, fixRot);
         } else {
             if (battery > 10) battery = 10;
             if (what == "TNT") {
-                UnityEngine.GameObject tb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], dropPos, this.transform.rotation);
-                tb.gameObject.name = "Nitro";
+                UnityEngine.GameObject tnt = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos, this.transform.rotation);
+                tnt.gameObject.name = "Nitro";
             }
             if (what == "NOS") StartCoroutine_Auto(UseWeaponNos(7));
             if (what == "Bomb") {
-                UnityEngine.GameObject bb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], dropPos + this.transform.up * (float)4, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
-                bb.rigidbody.AddForce(UnityEngine.Vector3.back * 10);
-                bb.name = "BigBomb";
+                UnityEngine.GameObject bomb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos + this.transform.up * (float)4, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
+                bomb.rigidbody.AddForce(UnityEngine.Vector3.back * 10);
+                bomb.name = "BigBomb";
                 hitFXAudioObject.PlayOneShot(sfx[3]);
             }
             if (what == "Cooldown") {
-                UnityEngine.GameObject cb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)25, this.transform.rotation);
-                cb.gameObject.name = "NK_Nuke";
-                ((OnColliderDamage)(cb.GetComponent(typeof(OnColliderDamage)))).ChasingYou(gm, false);
+                UnityEngine.GameObject nuke = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)25, this.transform.rotation);
+                nuke.gameObject.name = "NK_Nuke";
+                ((OnColliderDamage)(nuke.GetComponent(typeof(OnColliderDamage)))).ChasingYou(gm, false);
             }
             if (what == "Ice") {
-                UnityEngine.GameObject db = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], firingPos, this.transform.rotation);
-                db.name = "IceWall";
+                UnityEngine.GameObject ice = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], firingPos, this.transform.rotation);
+                ice.name = "IceWall";
             }
             if (what == "Fire") {
                 UnityEngine.Vector3[] vec3pos = new UnityEngine.Vector3[4];
@@ -608,11 +607,11 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 vec3pos2 = new UnityEngine.Vector3[] { new UnityEngine.Vector3(0, this.transform.rotation.eulerAngles.y + 0, 0), new UnityEngine.Vector3(0, this.transform.rotation.eulerAngles.y + 0, 0), new UnityEngine.Vector3(0, this.transform.rotation.eulerAngles.y + 0, 0), new UnityEngine.Vector3(0, this.transform.rotation.eulerAngles.y + 0, 0) };
                 int gdf = 0;
                 while (gdf < vec3pos.Length) {
-                    UnityEngine.GameObject fa = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + vec3pos[gdf], UnityEngine.Quaternion.Euler(vec3pos2[gdf]));
-                    fa.name = "BigFire";
-                    fa.transform.localScale = new UnityEngine.Vector3(5, 5, 5);
-                    ((OnColliderDamage)(fa.GetComponent(typeof(OnColliderDamage)))).isMissile = true;
-                    ((OnColliderDamage)(fa.GetComponent(typeof(OnColliderDamage)))).ChasingYou(gm, false);
+                    UnityEngine.GameObject bigFire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + vec3pos[gdf], UnityEngine.Quaternion.Euler(vec3pos2[gdf]));
+                    bigFire.name = "BigFire";
+                    bigFire.transform.localScale = new UnityEngine.Vector3(5, 5, 5);
+                    ((OnColliderDamage)(bigFire.GetComponent(typeof(OnColliderDamage)))).isMissile = true;
+                    ((OnColliderDamage)(bigFire.GetComponent(typeof(OnColliderDamage)))).ChasingYou(gm, false);
                     gdf++;
                 }
                 hitFXAudioObject.PlayOneShot(sfx[4]);
@@ -653,11 +652,11 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 }
                 OpponentHitControllerLite(true);
             }
-            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)40, fixRot);
+            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)40, fixRot);
             if (what == "FryingPan") {
-                UnityEngine.GameObject nodx = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
+                UnityEngine.GameObject pan = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
             }
-            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[ff], afterCarPoint + -this.transform.forward * (float)40, fixRot);
+            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)40, fixRot);
         }
     }
     public virtual void GotHitBy(string what) {
