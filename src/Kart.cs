@@ -435,8 +435,8 @@ public class Kart : MonoBehaviour
         if (type == "Dash") StartCoroutine(UseWeaponNos(5));
         if (type == "BigNitro")
         {
-            var nitrolelol = Instantiate(gm.rechargeablePrefab[0], transform.position + (-transform.forward * 20) + (transform.up * 5), transform.rotation) as GameObject;
-            nitrolelol.name = "Nitro";
+            var bigNitro = Instantiate(gm.rechargeablePrefab[0], transform.position + (-transform.forward * 20) + (transform.up * 5), transform.rotation) as GameObject;
+            bigNitro.name = "Nitro";
             hitFXAudioObject.PlayOneShot(sfx[2]);
         }
         if (type == "Dropbox")
@@ -459,8 +459,8 @@ public class Kart : MonoBehaviour
             {
                 for(var ii = 0; ii < ais[ai].wheels.Length; ii++)
                 {
-                    var tireId = Instantiate(gm.rechargeablePrefab[2], ais[ai].wheelRenderers[ii].position, Quaternion.identity) as GameObject;
-                    tireId.transform.parent = ais[ai].wheels[ii].transform;
+                    var cubeTire = Instantiate(gm.rechargeablePrefab[2], ais[ai].wheelRenderers[ii].position, Quaternion.identity) as GameObject;
+                    cubeTire.transform.parent = ais[ai].wheels[ii].transform;
                 }
             }
             OpponentHitController(false);
@@ -475,11 +475,11 @@ public class Kart : MonoBehaviour
         if (type == "TripleMissile")
         {
             hitFXAudioObject.PlayOneShot(sfx[4]);
-            var wayss = new int[] { -10,0,10 };
+            var missileOffsets = new int[] { -10,0,10 };
             for (var i = 0; i < 3; i++)
             {
-                var wahopus = Instantiate(gm.rechargeablePrefab[4], transform.position + (transform.forward * 15) + (transform.right * wayss[i]), transform.rotation) as GameObject;
-                wahopus.gameObject.name = "NK_Nuke" + gameObject.name;
+                var missile = Instantiate(gm.rechargeablePrefab[4], transform.position + (transform.forward * 15) + (transform.right * missileOffsets[i]), transform.rotation) as GameObject;
+                missile.gameObject.name = "NK_Nuke" + gameObject.name;
             }
         }
         if (type == "Lag") StartCoroutine(LagOtherPeople());
@@ -505,10 +505,10 @@ public class Kart : MonoBehaviour
             hitFXAudioObject.PlayOneShot(sfx[2]);
             for(var i = 0; i < 6; i++)
             {
-                var minex = Instantiate(gm.rechargeablePrefab[7], transform.position + (-transform.forward * 30) + new Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), transform.rotation) as GameObject;
-                minex.gameObject.name = "Mines";
-                var minexi = Instantiate(gm.rechargeablePrefab[8], transform.position + (-transform.forward * 30) + new Vector3(UnityEngine.Random.insideUnitCircle.x * 30, 0, 0), transform.rotation) as GameObject;
-                minexi.gameObject.name = "mau5";
+                var mine = Instantiate(gm.rechargeablePrefab[7], transform.position + (-transform.forward * 30) + new Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), transform.rotation) as GameObject;
+                mine.gameObject.name = "Mines";
+                var mouse = Instantiate(gm.rechargeablePrefab[8], transform.position + (-transform.forward * 30) + new Vector3(UnityEngine.Random.insideUnitCircle.x * 30, 0, 0), transform.rotation) as GameObject;
+                mouse.gameObject.name = "mau5";
             }
         }
         if (type == "Nails")
@@ -516,8 +516,8 @@ public class Kart : MonoBehaviour
             hitFXAudioObject.PlayOneShot(sfx[2]);
             for (var i = 0; i < 20; i++)
             {
-                var nailz = Instantiate(gm.rechargeablePrefab[9], transform.position + (-transform.forward * 50) + new Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), transform.rotation) as GameObject;
-                nailz.gameObject.name = "Needles";
+                var needle = Instantiate(gm.rechargeablePrefab[9], transform.position + (-transform.forward * 50) + new Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), transform.rotation) as GameObject;
+                needle.gameObject.name = "Needles";
             }
         }
         if (type == "Blind")
@@ -537,8 +537,8 @@ public class Kart : MonoBehaviour
         if (type == "Cannon")
         {
             hitFXAudioObject.PlayOneShot(sfx[3]);
-            var canano = Instantiate(gm.rechargeablePrefab[10], transform.position + (-transform.forward * 15), transform.rotation) as GameObject;
-            canano.gameObject.name = "BigBomb";
+            var cannonBall = Instantiate(gm.rechargeablePrefab[10], transform.position + (-transform.forward * 15), transform.rotation) as GameObject;
+            cannonBall.gameObject.name = "BigBomb";
         }
         if (type == "EpicDash") StartCoroutine(UseWeaponNos(30));
     }
@@ -546,14 +546,14 @@ public class Kart : MonoBehaviour
     // use weapon
     public virtual IEnumerator UseWeapon(string what)
     {
-        Vector3 posiin = transform.position + (-transform.forward * 15);
+        Vector3 dropPos = transform.position + (-transform.forward * 15);
         RaycastHit hitPointingDown = new RaycastHit();
-        Vector3 dropz = transform.TransformPoint(Vector3.down * 2);
-        Quaternion rotano = transform.rotation;
+        Vector3 groundPoint = transform.TransformPoint(Vector3.down * 2);
+        Quaternion groundRotation = transform.rotation;
         if (Physics.Raycast(transform.position, Vector3.down, out hitPointingDown) && !wheels[0].isGrounded)
         {
-            dropz = hitPointingDown.point;
-            rotano = Quaternion.FromToRotation(Vector3.up, hitPointingDown.normal);
+            groundPoint = hitPointingDown.point;
+            groundRotation = Quaternion.FromToRotation(Vector3.up, hitPointingDown.normal);
         }
         Vector3 dirF = transform.forward;
         Vector3 dirB = transform.TransformPoint(-transform.forward * 15);
@@ -564,34 +564,34 @@ public class Kart : MonoBehaviour
             if (battery < 0) battery = 0;
             if (what == "TNT")
             {
-                var shit = Instantiate(gm.weaponPrefab[crg.weaponId], posiin, transform.rotation) as GameObject;
-                shit.name = "TNT";
+                var tnt = Instantiate(gm.weaponPrefab[crg.weaponId], dropPos, transform.rotation) as GameObject;
+                tnt.name = "TNT";
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "NOS") StartCoroutine(UseWeaponNos(3));
             if (what == "Bomb")
             {
-                var shit = Instantiate(gm.weaponPrefab[crg.weaponId], posiin, Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0)) as GameObject;
-                shit.rigidbody.AddForce(Vector3.back * 10);
-                shit.name = "Bomb";
+                var bomb = Instantiate(gm.weaponPrefab[crg.weaponId], dropPos, Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0)) as GameObject;
+                bomb.rigidbody.AddForce(Vector3.back * 10);
+                bomb.name = "Bomb";
                 hitFXAudioObject.PlayOneShot(sfx[3]);
             }
             if (what == "Ice")
             {
-                var shit = Instantiate(gm.weaponPrefab[crg.weaponId], posiin, transform.rotation) as GameObject;
-                shit.name = "Ice";
+                var ice = Instantiate(gm.weaponPrefab[crg.weaponId], dropPos, transform.rotation) as GameObject;
+                ice.name = "Ice";
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "Cooldown")
             {
-                var shit = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 25), transform.rotation) as GameObject;
-                shit.gameObject.name = "NK_Nuke" + gameObject.name;
+                var nuke = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 25), transform.rotation) as GameObject;
+                nuke.gameObject.name = "NK_Nuke" + gameObject.name;
             }
             if (what == "Fire")
             {
-                var k = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 30), transform.rotation) as GameObject;
-                k.name = "Fire";
-                k.rigidbody.AddForce(dirF * 20);
+                var fire = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 30), transform.rotation) as GameObject;
+                fire.name = "Fire";
+                fire.rigidbody.AddForce(dirF * 20);
                 hitFXAudioObject.PlayOneShot(sfx[4]);
             }
             if (what == "Glitch")
@@ -611,17 +611,17 @@ public class Kart : MonoBehaviour
             }
             if (what == "Oil")
             {
-                var leshit = Instantiate(gm.weaponPrefab[crg.weaponId], dropz + (-transform.forward * 30), rotano) as GameObject;
+                var oil = Instantiate(gm.weaponPrefab[crg.weaponId], groundPoint + (-transform.forward * 30), groundRotation) as GameObject;
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "FryingPan")
             {
-                var shit = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 40), transform.rotation) as GameObject;
+                var pan = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 40), transform.rotation) as GameObject;
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "Glue")
             {
-                var leshit = Instantiate(gm.weaponPrefab[crg.weaponId], dropz + (-transform.forward * 30), rotano) as GameObject;
+                var glue = Instantiate(gm.weaponPrefab[crg.weaponId], groundPoint + (-transform.forward * 30), groundRotation) as GameObject;
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
         } else
@@ -629,27 +629,27 @@ public class Kart : MonoBehaviour
             if (battery > 10) battery = 10;
             if (what == "TNT")
             {
-                    var shit = Instantiate(gm.weaponPrefab[crg.weaponId], posiin, transform.rotation) as GameObject;
-                    shit.name = "Nitro";
+                    var tnt = Instantiate(gm.weaponPrefab[crg.weaponId], dropPos, transform.rotation) as GameObject;
+                    tnt.name = "Nitro";
                     hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "NOS") StartCoroutine(UseWeaponNos(7));
             if (what == "Bomb")
             {
-                    var shit = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (-transform.forward * 15) + (transform.up * 4), Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0)) as GameObject;
-                    shit.rigidbody.AddForce(Vector3.back * 10);
-                    shit.name = "BigBomb";
+                    var bomb = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (-transform.forward * 15) + (transform.up * 4), Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0)) as GameObject;
+                    bomb.rigidbody.AddForce(Vector3.back * 10);
+                    bomb.name = "BigBomb";
                     hitFXAudioObject.PlayOneShot(sfx[3]);
             }
             if (what == "Cooldown")
             {
-                    var shit = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 25), transform.rotation) as GameObject;
-                    shit.gameObject.name = "NK_Nuke" + gameObject.name;
-                    (shit.GetComponent(typeof(OnColliderDamage)) as OnColliderDamage).ChasingYou(gm, true);
+                    var nuke = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 25), transform.rotation) as GameObject;
+                    nuke.gameObject.name = "NK_Nuke" + gameObject.name;
+                    (nuke.GetComponent(typeof(OnColliderDamage)) as OnColliderDamage).ChasingYou(gm, true);
             }
             if (what == "Ice")
             {
-                    var shit = Instantiate(gm.weaponPrefab[crg.weaponId], posiin, transform.rotation) as GameObject;
+                    var ice = Instantiate(gm.weaponPrefab[crg.weaponId], dropPos, transform.rotation) as GameObject;
                     hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "Fire")
@@ -695,17 +695,17 @@ public class Kart : MonoBehaviour
             }
             if (what == "Oil")
             {
-                var leshit = Instantiate(gm.weaponPrefab[crg.weaponId], dropz + (-transform.forward * 40), rotano) as GameObject;
+                var oil = Instantiate(gm.weaponPrefab[crg.weaponId], groundPoint + (-transform.forward * 40), groundRotation) as GameObject;
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             } 
             if (what == "FryingPan")
             {
-                var shit = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 40), transform.rotation) as GameObject;
+                var pan = Instantiate(gm.weaponPrefab[crg.weaponId], transform.position + (transform.forward * 40), transform.rotation) as GameObject;
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
             if (what == "Glue")
             {
-                var leshit = Instantiate(gm.weaponPrefab[crg.weaponId], dropz + (-transform.forward * 30), rotano) as GameObject;
+                var glue = Instantiate(gm.weaponPrefab[crg.weaponId], groundPoint + (-transform.forward * 30), groundRotation) as GameObject;
                 hitFXAudioObject.PlayOneShot(sfx[2]);
             }
         }
