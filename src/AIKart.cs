@@ -79,7 +79,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     UnityEngine.Vector3 hitDirection;
     string myWeapon;
     UnityEngine.AudioSource radioSource;
-    UnityEngine.Shader glsh;
+    UnityEngine.Shader glitchShader;
     Kart plyr;
     Waypoint curwp;
     UnityEngine.GameObject debugPos;
@@ -110,7 +110,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         debugPos = new UnityEngine.GameObject(Boo.Lang.Runtime.RuntimeServices.op_Addition(this.name, " | DEBUG"));
         currentPosition = this.transform.position;
         currentRotation = this.transform.rotation;
-        glsh = UnityEngine.Shader.Find("FX/Glitch");
+        glitchShader = UnityEngine.Shader.Find("FX/Glitch");
         wpObj = new UnityEngine.GameObject(Boo.Lang.Runtime.RuntimeServices.op_Addition(this.transform.root.name, "_Waypointer"));
         wpObj.transform.position = awakePointer.next.position + new UnityEngine.Vector3((float)UnityEngine.Random.Range(1, 15), (float)0, (float)0);
         wpObj.transform.rotation = awakePointer.next.rotation;
@@ -186,7 +186,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (gotHit) this.transform.position = UnityEngine.Vector3.Lerp(this.transform.position, hitDirection, UnityEngine.Time.deltaTime * 2);
         if (glitching) {
             hadGlitch = !hadGlitch;
-            if (hadGlitch) bodyMesh.material.shader = glsh; else bodyMesh.material.shader = awakeShader;
+            if (hadGlitch) bodyMesh.material.shader = glitchShader; else bodyMesh.material.shader = awakeShader;
         }
         if (driftMode) AddDriftScore(UnityEngine.Mathf.Abs(UnityEngine.Vector3.Dot(this.rigidbody.velocity, this.transform.right)));
     }

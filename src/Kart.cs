@@ -126,7 +126,7 @@ public class Kart : MonoBehaviour
     private float lastPowerUp = -1;
     private float lastNitro;
     private Shader awakeShader;
-    private Shader glsh;
+    private Shader glitchShader;
     private AudioSource radioSource;
     private float[] floats = new float[10];
 
@@ -137,7 +137,7 @@ public class Kart : MonoBehaviour
         currentRotation = transform.rotation;
         awakeCamPos = hitFXAudioObject.transform.position;
         awakeShader = bodyMesh.material.shader;
-        glsh = Shader.Find("FX/Glitch");
+        glitchShader = Shader.Find("FX/Glitch");
         maxSpeed *= (acceleration / 1.1f);
         awakeMaxSpeed = (int)maxSpeed;
         rigidbody.centerOfMass = centerOfGravity;
@@ -204,7 +204,7 @@ public class Kart : MonoBehaviour
         usablePowerUp = crg.progress >= crg.powerUpTime;
         if (Input.GetKeyDown(KeyCode.Q) && usablePowerUp) UseSpecial();
         if (gotHit) transform.position = Vector3.Lerp(transform.position, hitDirection, Time.deltaTime * 2);
-        if (glitching) { hadGlitch = !hadGlitch; bodyMesh.material.shader = hadGlitch ? glsh : awakeShader; }
+        if (glitching) { hadGlitch = !hadGlitch; bodyMesh.material.shader = hadGlitch ? glitchShader : awakeShader; }
         if (!gm || !nextWaypoint) return;
         if (currentLap > gm.lapCount && !alreadyOn) StartCoroutine(FinishMe());
         if (gm.sceneType == GameType.Drift) AddDriftScore(Mathf.Abs(Vector3.Dot(rigidbody.velocity, transform.right)));
@@ -752,9 +752,9 @@ public class Kart : MonoBehaviour
             suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new WaitForSeconds(1);
             hitDirection = originPosition + (Vector3.up * 10);
-            var slopezzz = transform.rotation;
-            slopezzz.eulerAngles = currentRotation.eulerAngles;
-            transform.rotation = slopezzz;
+            var rotation = transform.rotation;
+            rotation.eulerAngles = currentRotation.eulerAngles;
+            transform.rotation = rotation;
             suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new WaitForSeconds(1);
             suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
@@ -900,8 +900,8 @@ public class Kart : MonoBehaviour
         yield return new WaitForSeconds(1f);
         if (crg.isMainMenu)
         {
-            var getMeMan = FindObjectsOfType(typeof(MenuMan)) as MenuMan[];
-            foreach (MenuMan yass in getMeMan) yass.OnLogin();
+            var menus = FindObjectsOfType(typeof(MenuMan)) as MenuMan[];
+            foreach (MenuMan menu in menus) menu.OnLogin();
         }
     }
 
