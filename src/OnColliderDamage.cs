@@ -47,7 +47,7 @@ public class OnColliderDamage : MonoBehaviour
 	
 	private bool  isTNT = false;
 		
-	private float minz = -1f;	
+	private float lastTick = -1f;	
 	private int   curTime;
 	
 	private int bouncyJrCounter;
@@ -65,7 +65,7 @@ public class OnColliderDamage : MonoBehaviour
 	private Transform target;
 	private GameObject[] allEnvirontmentz;
    
-	private Vector3 plydir;
+	private Vector3 pushDirection;
 	    
 	public virtual void Start ()
 	{			
@@ -217,7 +217,7 @@ public class OnColliderDamage : MonoBehaviour
             if (pusher > 0) 
 			{
 
-                spinningGuy.rigidbody.position = spinningGuy.rigidbody.position + (plydir * Time.deltaTime);                
+                spinningGuy.rigidbody.position = spinningGuy.rigidbody.position + (pushDirection * Time.deltaTime);                
                 pusher -= Time.deltaTime;
 
             }
@@ -239,10 +239,10 @@ public class OnColliderDamage : MonoBehaviour
 	public virtual void LateUpdate ()
 	{
 		
-		if (isTNT && Time.time - 1.5f > minz)
+		if (isTNT && Time.time - 1.5f > lastTick)
 		{
 			
-			minz = Time.time - Time.deltaTime;
+			lastTick = Time.time - Time.deltaTime;
 			
 			curTime++;
 			
@@ -334,9 +334,9 @@ public class OnColliderDamage : MonoBehaviour
 	public virtual IEnumerator StopMe (GameObject who, float duration)
 	{
 		
-		Renderer trnrnr = (Renderer)GetComponentInChildren(typeof(Renderer));
+		Renderer childRenderer = (Renderer)GetComponentInChildren(typeof(Renderer));
 		
-		Destroy(trnrnr);
+		Destroy(childRenderer);
 		Destroy(collider);
 		
 		Instantiate(explosion, transform.position, transform.rotation);
@@ -398,7 +398,7 @@ public class OnColliderDamage : MonoBehaviour
 			
 			spinningGuy       = aiWho.gameObject;
 
-			plydir            = spinningGuy.transform.TransformDirection((Vector3.forward * 20));            
+			pushDirection            = spinningGuy.transform.TransformDirection((Vector3.forward * 20));            
 			
             aiWho.enabled     = false;
 			
@@ -437,7 +437,7 @@ public class OnColliderDamage : MonoBehaviour
 			
 			spinningGuy        = playerWho.gameObject;
 			
-			plydir             = spinningGuy.transform.TransformDirection((Vector3.forward * 20));
+			pushDirection             = spinningGuy.transform.TransformDirection((Vector3.forward * 20));
             
 			isSpinning         = true;
 			
@@ -626,10 +626,10 @@ public class OnColliderDamage : MonoBehaviour
 		if (instantiateObj)
 		{
 			
-			GameObject ints  = (GameObject)Instantiate(instantiateObj, transform.position, transform.rotation);
-			ints.name        = "Nitro";
+			GameObject instance  = (GameObject)Instantiate(instantiateObj, transform.position, transform.rotation);
+			instance.name        = "Nitro";
 			
-			((Instantiator)ints.GetComponent(typeof(Instantiator))).StartCoroutine(((Instantiator)ints.GetComponent(typeof(Instantiator))).ManualInstantiate(30f, transform.position));
+			((Instantiator)instance.GetComponent(typeof(Instantiator))).StartCoroutine(((Instantiator)instance.GetComponent(typeof(Instantiator))).ManualInstantiate(30f, transform.position));
 			
 		}
 				
