@@ -670,27 +670,27 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         }
     }
     public virtual IEnumerator AdjustHitDirection(string likeWhat) {
-        UnityEngine.GameObject audx = new UnityEngine.GameObject("nHi-Liter");
+        UnityEngine.GameObject hitSpot = new UnityEngine.GameObject("nHi-Liter");
         UnityEngine.Vector3 curEuler;
         UnityEngine.Quaternion eulerRot;
-        if (!audx.audio) {
-            audx.AddComponent(typeof(UnityEngine.AudioSource));
-            audx.audio.minDistance = (float)10;
-            audx.transform.rotation = currentRotation;
-            audx.transform.position = originPosition;
+        if (!hitSpot.audio) {
+            hitSpot.AddComponent(typeof(UnityEngine.AudioSource));
+            hitSpot.audio.minDistance = (float)10;
+            hitSpot.transform.rotation = currentRotation;
+            hitSpot.transform.position = originPosition;
         }
         if (likeWhat == "TNT") {
             hitDirection = originPosition + UnityEngine.Vector3.up * (float)100;
             this.transform.rotation = UnityEngine.Random.rotation;
-            audx.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new UnityEngine.WaitForSeconds((float)1);
             hitDirection = originPosition + UnityEngine.Vector3.up * (float)50;
             this.transform.rotation = UnityEngine.Random.rotation;
-            audx.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new UnityEngine.WaitForSeconds((float)1);
             hitDirection = originPosition + UnityEngine.Vector3.up * (float)25;
             this.transform.rotation = UnityEngine.Random.rotation;
-            audx.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new UnityEngine.WaitForSeconds((float)1);
             hitDirection = originPosition + UnityEngine.Vector3.up * (float)10;
             {
@@ -699,9 +699,9 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 eulerRot.eulerAngles = curEuler;
                 this.transform.rotation = eulerRot;
             }
-			audx.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+			hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new UnityEngine.WaitForSeconds((float)1);
-            audx.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             hitDirection = originPosition;
             gotHit = false;
             {
@@ -709,7 +709,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 bodyMesh.renderer.enabled = true;
                 respawnable = true;
             }
-			UnityEngine.Object.Destroy(audx);
+			UnityEngine.Object.Destroy(hitSpot);
         }
     }
     public virtual void PlantTNT(UnityEngine.GameObject tnt) {

@@ -728,43 +728,43 @@ public class Kart : MonoBehaviour
     // when you get hit throws you in the air
     public virtual IEnumerator AdjustHitDirection(string likeWhat)
     {
-        var suns = new GameObject("nHi-Liter");
-        if (!suns.audio)
+        var hitSpot = new GameObject("nHi-Liter");
+        if (!hitSpot.audio)
         {
-            suns.AddComponent(typeof(AudioSource));
-            suns.audio.minDistance = 10;
+            hitSpot.AddComponent(typeof(AudioSource));
+            hitSpot.audio.minDistance = 10;
         }
-        suns.transform.position = originPosition;
-        suns.transform.rotation = currentRotation;
-        camSmooth.target = suns.transform;
+        hitSpot.transform.position = originPosition;
+        hitSpot.transform.rotation = currentRotation;
+        camSmooth.target = hitSpot.transform;
         if (likeWhat == "TNT")
         {
             hitDirection = originPosition + (Vector3.up * 100);
             transform.rotation = UnityEngine.Random.rotation;
-            suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new WaitForSeconds(1);
             hitDirection = originPosition + (Vector3.up * 50);
             transform.rotation = UnityEngine.Random.rotation;
-            suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new WaitForSeconds(1);
             hitDirection = originPosition + (Vector3.up * 25);
             transform.rotation = UnityEngine.Random.rotation;
-            suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new WaitForSeconds(1);
             hitDirection = originPosition + (Vector3.up * 10);
             var rotation = transform.rotation;
             rotation.eulerAngles = currentRotation.eulerAngles;
             transform.rotation = rotation;
-            suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             yield return new WaitForSeconds(1);
-            suns.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
+            hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             hitDirection = originPosition;
             gotHit = false;
             camSmooth.target = hitFXAudioObject.transform;
             rigidbody.isKinematic = false;
             bodyMesh.renderer.enabled = true;
             respawnable = true;
-            Destroy(suns);
+            Destroy(hitSpot);
         }
     }
 
