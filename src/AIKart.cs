@@ -10,7 +10,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public UnityEngine.WheelCollider[] wheels;
     public UnityEngine.Transform[] wheelRenderers;
     public UnityEngine.AudioSource hitFXAudioObject;
-    public UnityEngine.Vector3 centerOfGravity = new UnityEngine.Vector3((float)0, -1.5f, (float)0);
+    public UnityEngine.Vector3 centerOfGravity = new UnityEngine.Vector3(0, -1.5f, 0);
     public UnityEngine.AudioClip[] sfx;
     public UnityEngine.AudioClip[] hitFX;
     public UnityEngine.Texture[] lightTexture;
@@ -106,30 +106,29 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         otherPlayer.Add(((Kart)UnityEngine.Object.FindObjectOfType(typeof(Kart))));
         plyr = ((Kart)UnityEngine.Object.FindObjectOfType(typeof(Kart)));
         int playerIndex;
-        for (playerIndex = 0; playerIndex < otherPlayer.length; playerIndex++) if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator((object)UnityScript.Lang.UnityRuntimeServices.GetProperty(otherPlayer[playerIndex], "carId"), (object)carId)) ((System.Collections.CollectionBase)otherPlayer).RemoveAt(playerIndex);
+        for (playerIndex = 0; playerIndex < otherPlayer.length; playerIndex++) if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(UnityScript.Lang.UnityRuntimeServices.GetProperty(otherPlayer[playerIndex], "carId"), carId)) otherPlayer.RemoveAt(playerIndex);
         debugPos = new UnityEngine.GameObject(Boo.Lang.Runtime.RuntimeServices.op_Addition(this.name, " | DEBUG"));
         currentPosition = this.transform.position;
         currentRotation = this.transform.rotation;
         glitchShader = UnityEngine.Shader.Find("FX/Glitch");
         wpObj = new UnityEngine.GameObject(Boo.Lang.Runtime.RuntimeServices.op_Addition(this.transform.root.name, "_Waypointer"));
-        wpObj.transform.position = awakePointer.next.position + new UnityEngine.Vector3((float)UnityEngine.Random.Range(1, 15), (float)0, (float)0);
+        wpObj.transform.position = awakePointer.next.position + new UnityEngine.Vector3(UnityEngine.Random.Range(1, 15), 0, 0);
         wpObj.transform.rotation = awakePointer.next.rotation;
         gm = (GM)(UnityEngine.Object.FindObjectOfType(typeof(GM)));
         awakeShader = bodyMesh.material.shader;
         powerUpTime = CoreGUI.InitPowerUpTimeForAI(rechargeablePowerUp);
         bodyMesh.gameObject.tag = "Opponent";
-        lcdDisplay = (UnityEngine.TextMesh)(((UnityEngine.Component)steerObject.transform.FindChild("LCD")).GetComponent(typeof(UnityEngine.TextMesh)));
+        lcdDisplay = (UnityEngine.TextMesh)(steerObject.transform.FindChild("LCD").GetComponent(typeof(UnityEngine.TextMesh)));
         lcdDisplay.text = "0";
         InitMagnitudor();
         this.rigidbody.centerOfMass = centerOfGravity;
-        anim = (UnityEngine.Animator)(((UnityEngine.Component)this).GetComponent(typeof(UnityEngine.Animator)));
+        anim = (UnityEngine.Animator)(this.GetComponent(typeof(UnityEngine.Animator)));
         maxNOS = nos;
         awakeMaxSpeed = (int)(maxSpeed);
         UnityEngine.WheelHit groundHit;
         int wheelIndex = 0;
         UnityEngine.WheelCollider[] wheelArray = wheels;
-        for (int wheelCount = ((System.Array)wheelArray).Length; wheelIndex < wheelCount; wheelIndex++) {
-            groundHit = default(UnityEngine.WheelHit);
+        for (int wheelCount = wheelArray.Length; wheelIndex < wheelCount; wheelIndex++) {
             if (wheelArray[wheelIndex].GetGroundHit(out groundHit)) {
                 UnityEngine.WheelFrictionCurve forwardCurve;
                 forwardCurve = wheelArray[wheelIndex].forwardFriction;
@@ -247,7 +246,6 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         bool canSee;
         if (waypointContainer) {
             UnityEngine.RaycastHit lineHit;
-            lineHit = default(UnityEngine.RaycastHit);
             canSee = UnityEngine.Physics.Linecast(this.transform.position, waypointContainer.transform.position, out lineHit) && lineHit.transform == waypointContainer.transform;
         } else canSee = false;
         return canSee;
@@ -257,7 +255,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         ((KillYou)(newNitroTrailer.GetComponent(typeof(KillYou)))).lifeTime = 6;
         useNitro = false;
         nosObject.SetActive(false);
-        nosObject.audio.clip = (UnityEngine.AudioClip)null;
+        nosObject.audio.clip = null;
         maxSpeed = awakeMaxSpeed;
     }
     public virtual IEnumerator RespawnMe() {
@@ -310,7 +308,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         }
         if (!(engineRPM > minEngineRPM)) {
             newGear = currentGear;
-            for (int gear = ((System.Array)gearRatio).Length - 1; gear >= 0; gear--) {
+            for (int gear = gearRatio.Length - 1; gear >= 0; gear--) {
                 if (!(wheels[0].rpm * gearRatio[gear] <= minEngineRPM)) {
                     newGear = gear;
                     break;
@@ -364,9 +362,8 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.Vector3 localTarget;
         localTarget = default(UnityEngine.Vector3);
         UnityEngine.RaycastHit sphereHit;
-        sphereHit = default(UnityEngine.RaycastHit);
         if (!alternativeWaypointer) localTarget = this.transform.InverseTransformPoint(new UnityEngine.Vector3(wpObj.transform.position.x, this.transform.position.y, wpObj.transform.position.z)); else localTarget = this.transform.InverseTransformPoint(new UnityEngine.Vector3(raycaster * wpObj.transform.position.x, this.transform.position.y, wpObj.transform.position.z));
-        if (UnityEngine.Physics.SphereCast(this.transform.position, (float)retardnessOffset, this.transform.forward, out sphereHit, (float)retardnessOffset) && sphereHit.transform != this.transform) { if (sphereHit.collider.tag == "Player" || sphereHit.collider.tag == "Opponent") {
+        if (UnityEngine.Physics.SphereCast(this.transform.position, retardnessOffset, this.transform.forward, out sphereHit, retardnessOffset) && sphereHit.transform != this.transform) { if (sphereHit.collider.tag == "Player" || sphereHit.collider.tag == "Opponent") {
             alternativeWaypointer = true;
             raycaster = -sphereHit.point.x / 3;
         } } else alternativeWaypointer = false;
@@ -721,11 +718,11 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     }
     public virtual void ParkBrake(bool brake) {
         this.audio.pitch = 0.2f;
-        anim.SetFloat("Speed", (float)0);
-        anim.SetFloat("Direction", (float)0);
+        anim.SetFloat("Speed", 0);
+        anim.SetFloat("Direction", 0);
         int wheelIndex = 0;
         UnityEngine.WheelCollider[] wheelArray = wheels;
-        for (int wheelCount = ((System.Array)wheelArray).Length; wheelIndex < wheelCount; wheelIndex++) if (brake) wheelArray[wheelIndex].brakeTorque = (float)5000; else wheelArray[wheelIndex].brakeTorque = (float)0;
+        for (int wheelCount = wheelArray.Length; wheelIndex < wheelCount; wheelIndex++) if (brake) wheelArray[wheelIndex].brakeTorque = 5000; else wheelArray[wheelIndex].brakeTorque = 0;
     }
     public virtual void GlitchMe(bool gl) {
         glitching = gl;
@@ -734,7 +731,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public virtual void ParkBrakeLite(bool brake) {
         int wheelIndex = 0;
         UnityEngine.WheelCollider[] wheelArray = wheels;
-        for (int wheelCount = ((System.Array)wheelArray).Length; wheelIndex < wheelCount; wheelIndex++) if (brake) wheelArray[wheelIndex].brakeTorque = (float)1000; else wheelArray[wheelIndex].brakeTorque = (float)0;
+        for (int wheelCount = wheelArray.Length; wheelIndex < wheelCount; wheelIndex++) if (brake) wheelArray[wheelIndex].brakeTorque = 1000; else wheelArray[wheelIndex].brakeTorque = 0;
     }
     public static int WeaponIDReturner(string whatYouHave, int btr) {
         if (btr == 10) {
@@ -819,7 +816,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public virtual IEnumerator EatMyBattery(float duration) {
         TalkNow(false);
         anim.SetBool("Lose", true);
-        if (!isBoss) battery -= UnityEngine.Random.Range((int)1, (int)5);
+        if (!isBoss) battery -= UnityEngine.Random.Range(1, 5);
         if (battery < 0) battery = 0;
         yield return new UnityEngine.WaitForSeconds(duration);
         this.enabled = true;
