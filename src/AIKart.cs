@@ -552,16 +552,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 OpponentHitControllerLite(false);
                 System.Collections.IEnumerator glitchOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOnEnumerator.MoveNext()) {
-                    object ff20 = (object)glitchOnEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(ff20, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)ff20);
+                    object opponent = (object)glitchOnEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)opponent);
                 }
                 yield return new UnityEngine.WaitForSeconds(3f);
                 System.Collections.IEnumerator glitchOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOffEnumerator.MoveNext()) {
-                    object ff30 = (object)glitchOffEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(ff30, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)ff30);
+                    object opponent = (object)glitchOffEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)opponent);
                 }
                 OpponentHitControllerLite(true);
             }
@@ -618,16 +618,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 OpponentHitControllerLite(false);
                 System.Collections.IEnumerator glitchOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOnEnumerator.MoveNext()) {
-                    object tt = (object)glitchOnEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(tt, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)tt);
+                    object opponent = (object)glitchOnEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)opponent);
                 }
                 yield return new UnityEngine.WaitForSeconds(6f);
                 System.Collections.IEnumerator glitchOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOffEnumerator.MoveNext()) {
-                    object ff30 = (object)glitchOffEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(ff30, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)ff30);
+                    object opponent = (object)glitchOffEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)opponent);
                 }
                 OpponentHitControllerLite(true);
             }
@@ -636,16 +636,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 OpponentHitControllerLite(false);
                 System.Collections.IEnumerator glitchOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOnEnumerator.MoveNext()) {
-                    object ff31 = (object)glitchOnEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(ff31, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)ff31);
+                    object opponent = (object)glitchOnEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)opponent);
                 }
                 yield return new UnityEngine.WaitForSeconds(0.5f);
                 System.Collections.IEnumerator glitchOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOffEnumerator.MoveNext()) {
-                    object ff30 = (object)glitchOffEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(ff30, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)ff30);
+                    object opponent = (object)glitchOffEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)opponent);
                 }
                 OpponentHitControllerLite(true);
             }
