@@ -552,16 +552,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 OpponentHitControllerLite(false);
                 System.Collections.IEnumerator glitchOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOnEnumerator.MoveNext()) {
-                    object opponent = (object)glitchOnEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)opponent);
+                    object opponent = glitchOnEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { true }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, opponent);
                 }
                 yield return new UnityEngine.WaitForSeconds(3f);
                 System.Collections.IEnumerator glitchOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOffEnumerator.MoveNext()) {
-                    object opponent = (object)glitchOffEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)opponent);
+                    object opponent = glitchOffEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { false }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, opponent);
                 }
                 OpponentHitControllerLite(true);
             }
@@ -618,16 +618,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 OpponentHitControllerLite(false);
                 System.Collections.IEnumerator glitchOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOnEnumerator.MoveNext()) {
-                    object opponent = (object)glitchOnEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)opponent);
+                    object opponent = glitchOnEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { true }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, opponent);
                 }
                 yield return new UnityEngine.WaitForSeconds(6f);
                 System.Collections.IEnumerator glitchOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOffEnumerator.MoveNext()) {
-                    object opponent = (object)glitchOffEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)opponent);
+                    object opponent = glitchOffEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { false }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, opponent);
                 }
                 OpponentHitControllerLite(true);
             }
@@ -636,16 +636,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 OpponentHitControllerLite(false);
                 System.Collections.IEnumerator glitchOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOnEnumerator.MoveNext()) {
-                    object opponent = (object)glitchOnEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)true }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, (object)opponent);
+                    object opponent = glitchOnEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { true }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOnEnumerator, opponent);
                 }
                 yield return new UnityEngine.WaitForSeconds(0.5f);
                 System.Collections.IEnumerator glitchOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
                 while (glitchOffEnumerator.MoveNext()) {
-                    object opponent = (object)glitchOffEnumerator.Current;
-                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { (object)false }, typeof(UnityEngine.MonoBehaviour));
-                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, (object)opponent);
+                    object opponent = glitchOffEnumerator.Current;
+                    UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "GlitchMe", new object[] { false }, typeof(UnityEngine.MonoBehaviour));
+                    UnityScript.Lang.UnityRuntimeServices.Update(glitchOffEnumerator, opponent);
                 }
                 OpponentHitControllerLite(true);
             }
