@@ -445,14 +445,14 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (type == "Fogging") {
             System.Collections.IEnumerator fogEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
             while (fogEnumerator.MoveNext()) {
-                object opponent = (object)fogEnumerator.Current;
+                object opponent = fogEnumerator.Current;
                 UnityEngine.GameObject fog = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[5], (UnityEngine.Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(opponent, "transform"), "position"), (UnityEngine.Quaternion)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(opponent, "transform"), "rotation"));
-                UnityScript.Lang.UnityRuntimeServices.Update(fogEnumerator, (object)opponent);
+                UnityScript.Lang.UnityRuntimeServices.Update(fogEnumerator, opponent);
                 UnityEngine.Transform fogTransform = fog.transform;
                 object targetTransform = UnityScript.Lang.UnityRuntimeServices.GetProperty(opponent, "transform");
                 if (!(targetTransform is UnityEngine.Transform)) targetTransform = Boo.Lang.Runtime.RuntimeServices.Coerce(targetTransform, typeof(UnityEngine.Transform));
                 fogTransform.parent = (UnityEngine.Transform)targetTransform;
-                UnityScript.Lang.UnityRuntimeServices.Update(fogEnumerator, (object)opponent);
+                UnityScript.Lang.UnityRuntimeServices.Update(fogEnumerator, opponent);
             }
         }
         if (type == "Blizzard") {
