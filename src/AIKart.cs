@@ -402,7 +402,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.Vector3 forwardDirection = this.transform.TransformDirection(this.transform.forward);
         if (type == "Dash") StartCoroutine_Auto(UseWeaponNos(10));
         if (type == "BigNitro") {
-            UnityEngine.GameObject bigNitro = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[0], this.transform.position + -this.transform.forward * (float)20 + this.transform.up * (float)5, this.transform.rotation);
+            UnityEngine.GameObject bigNitro = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[0], this.transform.position + -this.transform.forward * 20 + this.transform.up * 5, this.transform.rotation);
             bigNitro.name = "Nitro";
         }
         if (type == "Dropbox") UnityEngine.Object.Instantiate(gm.rechargeablePrefab[1], this.transform.position + -this.transform.forward * (float)10 + UnityEngine.Vector3.up * (float)10, this.transform.rotation);
@@ -437,7 +437,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             hitFXAudioObject.PlayOneShot(sfx[4]);
             int[] missileOffsets = new int[] { -10, 0, 10 };
             for (int i = 0; i < 3; i++) {
-                UnityEngine.GameObject missile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[4], this.transform.position + this.transform.forward * (float)15 + this.transform.right * (float)missileOffsets[i], this.transform.rotation);
+                UnityEngine.GameObject missile = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[4], this.transform.position + this.transform.forward * 15 + this.transform.right * missileOffsets[i], this.transform.rotation);
                 missile.gameObject.name = "NK_Nuke";
             }
         }
@@ -466,7 +466,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (type == "Mause") {
             int mmp = 0;
             while (mmp < 6) {
-                UnityEngine.GameObject mine = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[7], this.transform.position + -this.transform.forward * (float)30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
+                UnityEngine.GameObject mine = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[7], this.transform.position + -this.transform.forward * 30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
                 mine.gameObject.name = "Mines";
                 UnityEngine.GameObject mouse = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[8], this.transform.position + -this.transform.forward * (float)30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitCircle.x * 30, (float)0, (float)0), this.transform.rotation);
                 mouse.gameObject.name = "mau5";
@@ -475,7 +475,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         }
         if (type == "Nails") {
             for (int i = 0; i < 20; i++) {
-                UnityEngine.GameObject needle = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[9], this.transform.position + -this.transform.forward * (float)50 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
+                UnityEngine.GameObject needle = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[9], this.transform.position + -this.transform.forward * 50 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
                 needle.gameObject.name = "Needles";
             }
         }
@@ -501,7 +501,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         }
         if (type == "Cannon") {
             hitFXAudioObject.PlayOneShot(sfx[3]);
-            UnityEngine.GameObject cannonBall = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[10], this.transform.position + -this.transform.forward * (float)15, this.transform.rotation);
+            UnityEngine.GameObject cannonBall = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[10], this.transform.position + -this.transform.forward * 15, this.transform.rotation);
             cannonBall.gameObject.name = "BigBomb";
         }
         if (type == "EpicDash") StartCoroutine_Auto(UseWeaponNos(30));
@@ -509,7 +509,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     public virtual IEnumerator UseWeapon(string what) {
         UnityEngine.Vector3 dropPos = this.transform.position + -this.transform.forward * (float)20;
         UnityEngine.Vector3 dirDirX = this.transform.forward;
-        UnityEngine.Vector3 firingPos = this.transform.position + -this.transform.forward * (float)15;
+        UnityEngine.Vector3 firingPos = this.transform.position + -this.transform.forward * 15;
         int weaponId = WeaponIDReturner(myWeapon, battery);
         UnityEngine.RaycastHit groundHit;
         UnityEngine.Vector3 afterCarPoint = this.transform.TransformPoint(UnityEngine.Vector3.down * 2.5f);
@@ -534,7 +534,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 hitFXAudioObject.PlayOneShot(sfx[3]);
             }
             if (what == "Cooldown") {
-                UnityEngine.GameObject nuke = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)25, this.transform.rotation);
+                UnityEngine.GameObject nuke = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * 25, this.transform.rotation);
                 nuke.gameObject.name = "NK_Nuke";
             }
             if (what == "Ice") {
@@ -542,7 +542,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 ice.name = "Ice";
             }
             if (what == "Fire") {
-                UnityEngine.GameObject fire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)30, this.transform.rotation);
+                UnityEngine.GameObject fire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * 30, this.transform.rotation);
                 fire.name = "Fire";
                 fire.rigidbody.AddForce(dirDirX * 10);
                 hitFXAudioObject.PlayOneShot(sfx[4]);
@@ -565,9 +565,9 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 }
                 OpponentHitControllerLite(true);
             }
-            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)30, fixRot);
-            if (what == "FryingPan") UnityEngine.GameObject.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
-            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)30, fixRot);
+            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * 30, fixRot);
+            if (what == "FryingPan") UnityEngine.GameObject.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * 40, this.transform.rotation);
+            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * 30, fixRot);
         } else {
             if (battery > 10) battery = 10;
             if (what == "TNT") {
@@ -576,13 +576,13 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             }
             if (what == "NOS") StartCoroutine_Auto(UseWeaponNos(7));
             if (what == "Bomb") {
-                UnityEngine.GameObject bomb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos + this.transform.up * (float)4, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
+                UnityEngine.GameObject bomb = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], dropPos + this.transform.up * 4, UnityEngine.Quaternion.Euler(0, transform.rotation.eulerAngles.y + 180, 0));
                 bomb.rigidbody.AddForce(UnityEngine.Vector3.back * 10);
                 bomb.name = "BigBomb";
                 hitFXAudioObject.PlayOneShot(sfx[3]);
             }
             if (what == "Cooldown") {
-                UnityEngine.GameObject nuke = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)25, this.transform.rotation);
+                UnityEngine.GameObject nuke = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * 25, this.transform.rotation);
                 nuke.gameObject.name = "NK_Nuke";
                 ((OnColliderDamage)(nuke.GetComponent(typeof(OnColliderDamage)))).ChasingYou(gm, false);
             }
@@ -649,11 +649,11 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 }
                 OpponentHitControllerLite(true);
             }
-            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)40, fixRot);
+            if (what == "Oil") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * 40, fixRot);
             if (what == "FryingPan") {
-                UnityEngine.GameObject pan = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * (float)40, this.transform.rotation);
+                UnityEngine.GameObject pan = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], this.transform.position + this.transform.forward * 40, this.transform.rotation);
             }
-            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * (float)40, fixRot);
+            if (what == "Glue") UnityEngine.Object.Instantiate(gm.weaponPrefab[weaponId], afterCarPoint + -this.transform.forward * 40, fixRot);
         }
     }
     public virtual void GotHitBy(string what) {
@@ -672,7 +672,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.Quaternion eulerRot;
         if (!hitSpot.audio) {
             hitSpot.AddComponent(typeof(UnityEngine.AudioSource));
-            hitSpot.audio.minDistance = (float)10;
+            hitSpot.audio.minDistance = 10;
             hitSpot.transform.rotation = currentRotation;
             hitSpot.transform.position = originPosition;
         }
