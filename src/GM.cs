@@ -130,7 +130,7 @@ public partial class GM:MonoBehaviour
 	private WheelAligment[] wheelController ;	
 	private AudioListener camListener;
 	private CoreGUI crg;
-	private Camera csc;
+	private Camera cutSceneCam;
 
 	private AudioClip awakeMusic;
 	private GameObject musicier;
@@ -210,11 +210,11 @@ public partial class GM:MonoBehaviour
 		if (PlayerPrefs.HasKey("chrchl"))	 playedChallenges=PlayerPrefsX.GetBoolArray("chrchl"); else PlayerPrefsX.SetBoolArray("chrchl",playedChallenges);
 		floats = PlayerPrefsX.GetFloatArray("fxl");
 		if (!GameObject.Find("RadioSource")) {
-			GameObject rdsr = new GameObject("RadioSource"); rdsr.AddComponent(typeof(AudioSource)); }
+			GameObject radioSource = new GameObject("RadioSource"); radioSource.AddComponent(typeof(AudioSource)); }
 
 		if (sceneType!=GameType.Portal) {
 			mainCamera = (SmoothFollow) Camera.main.GetComponent(typeof(SmoothFollow));
-			csc=((Camera) (GameObject.Find("CutSceneCam").camera ));	
+			cutSceneCam=((Camera) (GameObject.Find("CutSceneCam").camera ));	
 			camListener =(AudioListener) mainCamera.gameObject.GetComponent(typeof(AudioListener));
 			camListener.enabled=false;					
 			crg = (CoreGUI) FindObjectOfType(typeof(CoreGUI));
@@ -230,9 +230,9 @@ public partial class GM:MonoBehaviour
 			if (PlayerPrefs.HasKey("chinf")) {
 				charInfo=PlayerPrefsX.GetIntArray("chinf");					
 				unlockedTracks=PlayerPrefsX.GetBoolArray("chrtrx");										
-				GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-				mainCamera.target=g1.transform.FindChild("AudioPosser");
-				((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
+				GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+				mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+				((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
 				for (int j=0;j<initPosition.Length-1;j++) {
 					counter++;	
 					if (j != charInfo [0]) Instantiate (opponentPrefab [j], initPosition [counter].position + Vector3.up * 10, Quaternion.Euler(awakeRotator));
@@ -257,14 +257,14 @@ public partial class GM:MonoBehaviour
 		if (sceneType==GameType.Boss) {
 			if (PlayerPrefs.HasKey("chinf")) {
 				charInfo=PlayerPrefsX.GetIntArray("chinf");					
-				GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [1].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-				mainCamera.target=g1.transform.FindChild("AudioPosser");
-				((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
-				GameObject g2= (GameObject)Instantiate (opponentPrefab [levelId], initPosition [0].position + Vector3.up * 10, Quaternion.Euler(awakeRotator));
-				((AIKart)g2.GetComponent(typeof(AIKart))).bossWeapons=bossWeapons;
-				((AIKart)g2.GetComponent(typeof(AIKart))).throwRate=throwRate;
-				((AIKart)g2.GetComponent(typeof(AIKart))).isBoss=true;
-				((AIKart)g2.GetComponent(typeof(AIKart))).battery=bossBattery;
+				GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [1].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+				mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+				((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
+				GameObject bossKart= (GameObject)Instantiate (opponentPrefab [levelId], initPosition [0].position + Vector3.up * 10, Quaternion.Euler(awakeRotator));
+				((AIKart)bossKart.GetComponent(typeof(AIKart))).bossWeapons=bossWeapons;
+				((AIKart)bossKart.GetComponent(typeof(AIKart))).throwRate=throwRate;
+				((AIKart)bossKart.GetComponent(typeof(AIKart))).isBoss=true;
+				((AIKart)bossKart.GetComponent(typeof(AIKart))).battery=bossBattery;
 			}			
 			opponents = (AIKart[]) FindObjectsOfType(typeof(AIKart));
 			player  = (Kart) FindObjectOfType(typeof(Kart));
@@ -300,9 +300,9 @@ public partial class GM:MonoBehaviour
 
 
 		if (sceneType==GameType.Arcade) {
-			GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [charInfo[5]-1].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-			mainCamera.target=g1.transform.FindChild("AudioPosser");
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
+			GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [charInfo[5]-1].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+			mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+			((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
 			lapCount=charInfo[2];
 			for (int j=0;j<charInfo[5]-1;j++) {
 				counter++;	
@@ -322,9 +322,9 @@ public partial class GM:MonoBehaviour
 
 		if (sceneType==GameType.Drift) {
 				
-			GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [3].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-			mainCamera.target=g1.transform.FindChild("AudioPosser");
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
+			GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [3].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+			mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+			((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
 			lapCount=charInfo[2];
 			charInfo[5]=Mathf.Clamp(charInfo[5],2,4);
 			for (int j=0;j<charInfo[5]-1;j++) {
@@ -354,9 +354,9 @@ public partial class GM:MonoBehaviour
 		if (sceneType==GameType.TimeTrial) {
 			if (PlayerPrefs.HasKey("chrac")) {
 				charInfo=PlayerPrefsX.GetIntArray("chrac");
-				GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition[0].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-				mainCamera.target=g1.transform.FindChild("AudioPosser");
-				((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
+				GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition[0].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+				mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+				((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[1]);
 				lapCount=charInfo[2];
 				Destroy(GameObject.Find("Pickupable"));
 				crg.isTimeTrial=true;
@@ -414,8 +414,8 @@ public partial class GM:MonoBehaviour
 			}
 		}
 						
-		TextMesh[] txm = (TextMesh[]) FindObjectsOfType(typeof(TextMesh));
-		foreach (TextMesh te in txm) if (te.name=="LCD") te.text="0";
+		TextMesh[] textMeshes = (TextMesh[]) FindObjectsOfType(typeof(TextMesh));
+		foreach (TextMesh te in textMeshes) if (te.name=="LCD") te.text="0";
 		if (floats[3]<1) {
 			Light[] ligth = (Light[])FindObjectsOfType(typeof(Light));
 			foreach (Light l in ligth) if (l.type==LightType.Directional) l.shadows=LightShadows.None;
@@ -476,9 +476,9 @@ public partial class GM:MonoBehaviour
 	public virtual void InitPlayerPosition(string wut) {
 		if (wut=="Alone" && PlayerPrefs.HasKey("chinf")) {
 			charInfo=PlayerPrefsX.GetIntArray("chinf");
-			GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [0].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-			mainCamera.target=g1.transform.FindChild("AudioPosser");
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(0);
+			GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [0].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+			mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+			((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(0);
 			lapCount=chlinfo[2];
 			Destroy(GameObject.Find("Pickupable"));
 			crg.isTimeTrial=true;
@@ -496,10 +496,10 @@ public partial class GM:MonoBehaviour
 			
 		if (wut=="Together") {		
 			charInfo=PlayerPrefsX.GetIntArray("chinf");
-			GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-			mainCamera.target=g1.transform.FindChild("AudioPosser");
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);			
+			GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+			mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+			((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
+			((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);			
 			lapCount=chlinfo[2];
 			for (int j=0;j<initPosition.Length-1;j++) {
 				counter++;	
@@ -518,9 +518,9 @@ public partial class GM:MonoBehaviour
 		}
 		if (wut=="Bozz") {
 			charInfo=PlayerPrefsX.GetIntArray("chinf");
-			GameObject g1= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-			mainCamera.target=g1.transform.FindChild("AudioPosser");
-			((Kart)g1.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
+			GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [7].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+			mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+			((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
 			lapCount=chlinfo[2];
 			for (int j=8;j<14;j++) {
 				counter++;	
@@ -542,9 +542,9 @@ public partial class GM:MonoBehaviour
 		if (wut=="Robz" || wut =="Vertex") {
 			if (PlayerPrefs.HasKey("chinf")) {
 				charInfo=PlayerPrefsX.GetIntArray("chinf");
-				GameObject g2= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [1].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
-				mainCamera.target=g2.transform.FindChild("AudioPosser");
-				((Kart)g2.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
+				GameObject playerKart= (GameObject)Instantiate (playerPrefab [charInfo[0]], initPosition [1].position + Vector3.up * 5, Quaternion.Euler(awakeRotator));
+				mainCamera.target=playerKart.transform.FindChild("AudioPosser");
+				((Kart)playerKart.GetComponent(typeof(Kart))).SetThePowerUp(charInfo[4]);
 				int charId=0;
 				if (wut=="Robz") {
 						if (levelId < 5 ) charId = 8;
@@ -553,8 +553,8 @@ public partial class GM:MonoBehaviour
 						if (levelId > 20 && levelId < 25 ) charId = 12;						if (levelId > 25 ) charId = Random.Range(8,12);
 				}
 				if (wut=="Vertex") charId=13;
-					GameObject g1= (GameObject)Instantiate (opponentPrefab[charId], initPosition [0].position + Vector3.up * 10, Quaternion.Euler(awakeRotator));
-				if (wut=="Robz")				((AIKart)g1.GetComponent(typeof(AIKart))).InitJerkiness(aiJerkiness);	
+					GameObject rivalKart= (GameObject)Instantiate (opponentPrefab[charId], initPosition [0].position + Vector3.up * 10, Quaternion.Euler(awakeRotator));
+				if (wut=="Robz")				((AIKart)rivalKart.GetComponent(typeof(AIKart))).InitJerkiness(aiJerkiness);	
 			}
 			lapCount=chlinfo[2];
 			opponents = (AIKart[]) FindObjectsOfType(typeof(AIKart));
@@ -602,10 +602,10 @@ public partial class GM:MonoBehaviour
 			}
 
 
-		if (csc) {
+		if (cutSceneCam) {
 			if (Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown(KeyCode.Escape) || Input.GetKeyDown (KeyCode.JoystickButton3))
-			if (csc.animation.isPlaying && !IsInvoking("StartCounting") && !isInvoked) StartCoroutine("StartCounting");
-			if (!csc.animation.isPlaying && !IsInvoking("StartCounting") && !isInvoked) StartCoroutine("StartCounting");				
+			if (cutSceneCam.animation.isPlaying && !IsInvoking("StartCounting") && !isInvoked) StartCoroutine("StartCounting");
+			if (!cutSceneCam.animation.isPlaying && !IsInvoking("StartCounting") && !isInvoked) StartCoroutine("StartCounting");				
 		}		
 	
 	
@@ -848,19 +848,19 @@ public partial class GM:MonoBehaviour
 		isInvoked =true;				
 		yield return new WaitForSeconds(0.5f);	
 		if (!theFader) theFader =  (GameObject) dt.DrawCapturedFader();
-		Quaternion reuler = Quaternion.Euler (player.transform.rotation.eulerAngles.x, player.transform.rotation.eulerAngles.y+180, player.transform.rotation.eulerAngles.z );
+		Quaternion robboRotation = Quaternion.Euler (player.transform.rotation.eulerAngles.x, player.transform.rotation.eulerAngles.y+180, player.transform.rotation.eulerAngles.z );
 		GameObject roboto=null;
 		Renderer robotoRenderer=null;
 		if (!GameObject.Find("Robbo4Start(Clone)")) {		
 			Vector3 playerPoz = player.transform.TransformPoint(player.preferredRoboto);
-			roboto=(GameObject)Instantiate (robboStarter, playerPoz, reuler);	
+			roboto=(GameObject)Instantiate (robboStarter, playerPoz, robboRotation);	
 			robotoRenderer=(Renderer)( roboto.transform.Find("Root/RHand/Traffic Light_01")).GetComponent(typeof(Renderer));
 			roboto.renderer.material.SetTexture("_Cube",reflection);
 		}		
 		yield return new WaitForSeconds (0.1f);
 		if (cutSceneEnabler.Length>0)
 		foreach (GameObject g in cutSceneEnabler) g.SetActive(!g.active);
-		Destroy (csc.gameObject);
+		Destroy (cutSceneCam.gameObject);
 		b [0] = true;
 		camListener.enabled=true;
 		
@@ -870,12 +870,12 @@ public partial class GM:MonoBehaviour
 		
 		yield return new WaitForSeconds (0.8f);		
 		
-		GameObject g2=null;
+		GameObject launcher=null;
 		if (!GameObject.Find("GOLauncherEX(Clone") && goLauncherCounter==0)	{
 			goLauncherCounter=1;
-			g2=(GameObject)Instantiate (goLauncher, transform.position, Quaternion.Euler (transform.rotation.eulerAngles.x+-90, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
-				g2.transform.parent=transform;
-				g2.transform.position=new Vector3(transform.localPosition.x,transform.localPosition.y-8,transform.localPosition.z);
+			launcher=(GameObject)Instantiate (goLauncher, transform.position, Quaternion.Euler (transform.rotation.eulerAngles.x+-90, transform.rotation.eulerAngles.y, transform.rotation.eulerAngles.z));
+				launcher.transform.parent=transform;
+				launcher.transform.position=new Vector3(transform.localPosition.x,transform.localPosition.y-8,transform.localPosition.z);
 		}
 		
 		robotoRenderer.material.SetTexture("_Illum",robboTextures[0]);
@@ -891,7 +891,7 @@ public partial class GM:MonoBehaviour
 		started = true;
 		startTime = Time.timeSinceLevelLoad;	
 		curTime -= startTime;
-		currentTexture=g2;
+		currentTexture=launcher;
 		currentTexture.renderer.enabled=true;
 		animating=true;
 		
@@ -907,7 +907,7 @@ public partial class GM:MonoBehaviour
 		yield return new WaitForSeconds (2);		
 		animating=false;			
 		currentTexture=null;
-		Destroy( g2.gameObject);
+		Destroy( launcher.gameObject);
 	}
 	
 	public virtual IEnumerator Finished(bool won) {
@@ -1087,16 +1087,16 @@ public partial class GM:MonoBehaviour
 	public virtual IEnumerator FinalLap() {
 		yield return new WaitForSeconds (1);						
 		if (startLines[0].transform.FindChild("InteractiveCloth")) {
-			ClothRenderer srtscl = (ClothRenderer)((ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer)));
-			srtscl.material.mainTexture = finishTexture;
+			ClothRenderer startCloth = (ClothRenderer)((ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer)));
+			startCloth.material.mainTexture = finishTexture;
 		} else {
-			Vector3 srtpst = startLines[0].transform.position;
-			Quaternion srtrtr = startLines[0].transform.rotation;
-			Vector3 srtsclz = startLines[0].transform.localScale;
+			Vector3 startPos = startLines[0].transform.position;
+			Quaternion startRot = startLines[0].transform.rotation;
+			Vector3 startScale = startLines[0].transform.localScale;
 			Destroy(startLines[0]);					
-			GameObject fnsh = (GameObject)Instantiate(startLines[1],srtpst,srtrtr);
-			fnsh.transform.localScale=srtsclz;
-			fnsh.transform.position=srtpst;
+			GameObject finishLine = (GameObject)Instantiate(startLines[1],startPos,startRot);
+			finishLine.transform.localScale=startScale;
+			finishLine.transform.position=startPos;
 		}
 		
 		isFinalLap=true;	
@@ -1122,16 +1122,16 @@ public partial class GM:MonoBehaviour
 			
 			
 			if (startLines[0].transform.FindChild("InteractiveCloth")) {
-				ClothRenderer srtscl = (ClothRenderer)((ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer)));
-				srtscl.material.mainTexture = finishTexture;
+				ClothRenderer startCloth = (ClothRenderer)((ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer)));
+				startCloth.material.mainTexture = finishTexture;
 			} else {
-				Vector3 srtpst = startLines[0].transform.position;
-				Quaternion srtrtr = startLines[0].transform.rotation;
-				Vector3 srtsclz = startLines[0].transform.localScale;
+				Vector3 startPos = startLines[0].transform.position;
+				Quaternion startRot = startLines[0].transform.rotation;
+				Vector3 startScale = startLines[0].transform.localScale;
 				Destroy(startLines[0]);					
-				GameObject fnsh = (GameObject)Instantiate(startLines[1],srtpst,srtrtr);
-				fnsh.transform.localScale=srtsclz;
-				fnsh.transform.position=srtpst;
+				GameObject finishLine = (GameObject)Instantiate(startLines[1],startPos,startRot);
+				finishLine.transform.localScale=startScale;
+				finishLine.transform.position=startPos;
 			}
 			
 			
