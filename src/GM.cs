@@ -214,7 +214,7 @@ public partial class GM:MonoBehaviour
 
 		if (sceneType!=GameType.Portal) {
 			mainCamera = (SmoothFollow) Camera.main.GetComponent(typeof(SmoothFollow));
-			cutSceneCam=((Camera) (GameObject.Find("CutSceneCam").camera ));	
+			cutSceneCam=GameObject.Find("CutSceneCam").camera;	
 			camListener =(AudioListener) mainCamera.gameObject.GetComponent(typeof(AudioListener));
 			camListener.enabled=false;					
 			crg = (CoreGUI) FindObjectOfType(typeof(CoreGUI));
@@ -406,7 +406,7 @@ public partial class GM:MonoBehaviour
 		if (nightMode) reflection=nightReflection;
 		if (reflection) {
 			Renderer[] rndrs;
-			rndrs = (Renderer[])FindObjectsOfType (typeof(Renderer)) as Renderer[];
+			rndrs = (Renderer[])FindObjectsOfType (typeof(Renderer));
 			foreach(Renderer rn in rndrs)
 			{
 				if (rn.material.shader==Shader.Find("Self-Illumin/Reflective") || rn.material.shader==Shader.Find("Glass Reflective")) rn.material.SetTexture("_Cube",reflection);
@@ -847,7 +847,7 @@ public partial class GM:MonoBehaviour
 	public virtual  IEnumerator  StartCounting() {	
 		isInvoked =true;				
 		yield return new WaitForSeconds(0.5f);	
-		if (!theFader) theFader =  (GameObject) dt.DrawCapturedFader();
+		if (!theFader) theFader =  dt.DrawCapturedFader();
 		Quaternion robboRotation = Quaternion.Euler (player.transform.rotation.eulerAngles.x, player.transform.rotation.eulerAngles.y+180, player.transform.rotation.eulerAngles.z );
 		GameObject roboto=null;
 		Renderer robotoRenderer=null;
@@ -1087,7 +1087,7 @@ public partial class GM:MonoBehaviour
 	public virtual IEnumerator FinalLap() {
 		yield return new WaitForSeconds (1);						
 		if (startLines[0].transform.FindChild("InteractiveCloth")) {
-			ClothRenderer startCloth = (ClothRenderer)((ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer)));
+			ClothRenderer startCloth = (ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer));
 			startCloth.material.mainTexture = finishTexture;
 		} else {
 			Vector3 startPos = startLines[0].transform.position;
@@ -1122,7 +1122,7 @@ public partial class GM:MonoBehaviour
 			
 			
 			if (startLines[0].transform.FindChild("InteractiveCloth")) {
-				ClothRenderer startCloth = (ClothRenderer)((ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer)));
+				ClothRenderer startCloth = (ClothRenderer)startLines[0].transform.FindChild("InteractiveCloth").GetComponent(typeof(ClothRenderer));
 				startCloth.material.mainTexture = finishTexture;
 			} else {
 				Vector3 startPos = startLines[0].transform.position;
