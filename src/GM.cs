@@ -715,14 +715,14 @@ public partial class GM:MonoBehaviour
 			}//else
 	}
 	public virtual void ShowTimez(int id) {
-		float[] _lapTimers = new float[lapTimers.Length];
-		for (int i=1;i<_lapTimers.Length;i++) { 		
-			_lapTimers[i]=lapTimers[i];			
-			_lapTimers[i]-=lapTimers[i-1]; 			
+		float[] lapDurations = new float[lapTimers.Length];
+		for (int i=1;i<lapDurations.Length;i++) { 		
+			lapDurations[i]=lapTimers[i];			
+			lapDurations[i]-=lapTimers[i-1]; 			
 		}
 		scroller=GUILayout.BeginScrollView(scroller);
 		for (int i=1;i<lapTimers.Length;i++)  {
-			GUILayout.Label("Lap " +  i.ToString() + " : " + GetTimeString(_lapTimers[i]));
+			GUILayout.Label("Lap " +  i.ToString() + " : " + GetTimeString(lapDurations[i]));
 		}
 		GUILayout.Label("Total : " + GetTimeString(timer) );
 		GUILayout.EndScrollView ();
