@@ -87,13 +87,13 @@ public class CoreGUI : MonoBehaviour
 	/// Time of the last wrong-way sound minus one frame; the start value of -1 lets the first
 	/// warning play at once.
 	/// </summary>
-	private float minz;
+	private float wrongWaySoundTime;
 	private float lastRankUpdated;
 	private float lastWrongWayAnimator;
 	/// <summary>
 	/// Y positions of the time-trial lap lines, 25 pixels apart.
 	/// </summary>
-	private int[] forvarcounter;
+	private int[] lapLineY;
 	/// <summary>
 	/// rotateMe is true while the roulette spins; stopRotate is true once it has settled.
 	/// </summary>
@@ -112,10 +112,10 @@ public class CoreGUI : MonoBehaviour
 		this.rankers = new int[8];
 		this.wrRect = new LTRect(Screen.width / 2 - 500f, Screen.height / 2 + 64f, 1000f, 1000f);
 		this.toRect = new LTRect(Screen.width / 2 - 400f, Screen.height / 2 - 64f, 1000f, 1000f);
-		this.minz = -1f;
+		this.wrongWaySoundTime = -1f;
 		this.lastRankUpdated = -1f;
 		this.lastWrongWayAnimator = -1f;
-		this.forvarcounter = new int[11];
+		this.lapLineY = new int[11];
 	}
 	
 	public virtual void Awake()
@@ -194,16 +194,16 @@ public class CoreGUI : MonoBehaviour
 	/// </summary>
 	public virtual void InitForvarCounter()
 	{
-		this.forvarcounter[0] = 25;
-		this.forvarcounter[1] = 50;
-		this.forvarcounter[2] = 75;
-		this.forvarcounter[3] = 100;
-		this.forvarcounter[4] = 125;
-		this.forvarcounter[5] = 150;
-		this.forvarcounter[6] = 175;
-		this.forvarcounter[7] = 200;
-		this.forvarcounter[8] = 225;
-		this.forvarcounter[9] = 250;
+		this.lapLineY[0] = 25;
+		this.lapLineY[1] = 50;
+		this.lapLineY[2] = 75;
+		this.lapLineY[3] = 100;
+		this.lapLineY[4] = 125;
+		this.lapLineY[5] = 150;
+		this.lapLineY[6] = 175;
+		this.lapLineY[7] = 200;
+		this.lapLineY[8] = 225;
+		this.lapLineY[9] = 250;
 	}
 	
 	/// <summary>
@@ -411,7 +411,7 @@ public class CoreGUI : MonoBehaviour
 				else 
 				{
 					// Rebuilds the Y table if its first slot has been cleared to zero.
-					if (this.forvarcounter[0] == 0)
+					if (this.lapLineY[0] == 0)
 					{
 						this.InitForvarCounter();
 					}
@@ -428,7 +428,7 @@ public class CoreGUI : MonoBehaviour
 					{
 						if (this.lapPassed[lap])
 						{
-							ShadowAndOutline.DrawOutline(new UnityEngine.Rect(25f, this.forvarcounter[lap], 1000f, 1000f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Lap ", (lap + 1).ToString()), " : "), GM.GetTimeString(this.gm.lapTimers[lap + 1])), this.skin.GetStyle("Speed"), Color.white, new Color(0.2f, 0.6f, 0.6f), 2);
+							ShadowAndOutline.DrawOutline(new UnityEngine.Rect(25f, this.lapLineY[lap], 1000f, 1000f), RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Lap ", (lap + 1).ToString()), " : "), GM.GetTimeString(this.gm.lapTimers[lap + 1])), this.skin.GetStyle("Speed"), Color.white, new Color(0.2f, 0.6f, 0.6f), 2);
 						}
 					}
 				}
@@ -515,20 +515,20 @@ public class CoreGUI : MonoBehaviour
 			{
 				this.Invoke("StopRandoming", 3f);
 			}
-			// If the sound plays at t=10.00 with deltaTime 0.02, minz becomes 9.98, and the next
+			// If the sound plays at t=10.00 with deltaTime 0.02, wrongWaySoundTime becomes 9.98, and the next
 			// sound waits for the first frame with t above 10.98.
-			if (isWrongWay == true && Time.time - 1f > this.minz)
+			if (isWrongWay == true && Time.time - 1f > this.wrongWaySoundTime)
 			{
-				this.minz = Time.time - Time.deltaTime;
+				this.wrongWaySoundTime = Time.time - Time.deltaTime;
 				this.audioSrc.PlayOneShot(this.sfx[2]);
 			}
 		}
 		// The time-trial repeat uses the same timing. If the block above already played this
-		// frame, minz has just moved forward, so this test fails and the sound does not play
+		// frame, wrongWaySoundTime has just moved forward, so this test fails and the sound does not play
 		// twice.
-		if (isTimeTrial == true && isWrongWay == true && Time.time - 1f > this.minz)
+		if (isTimeTrial == true && isWrongWay == true && Time.time - 1f > this.wrongWaySoundTime)
 		{
-			this.minz = Time.time - Time.deltaTime;
+			this.wrongWaySoundTime = Time.time - Time.deltaTime;
 			this.audioSrc.PlayOneShot(this.sfx[2]);
 		}
 	}
