@@ -60,7 +60,7 @@ public class Waypoint : MonoBehaviour
 	/// True for each carId found by InitPlayers; SortMeUp copies only these cars into the lap
 	/// tables.
 	/// </summary>
-	private bool[]  absentChecker = new bool[40];
+	private bool[]  carPresent = new bool[40];
 	/// <summary>
 	/// Set once a car has passed this checkpoint on a given lap, so entering the trigger again on
 	/// the same lap adds no second count.
@@ -103,9 +103,9 @@ public class Waypoint : MonoBehaviour
 		// All checkpoints share one AudioSource on a GameObject named AS, which the first Start to
 		// run creates.
 		if(!GameObject.Find("AS")){
-			var asg = new GameObject("AS");
-			asg.AddComponent(typeof(AudioSource));
-			audioSrc = asg.audio;
+			var audioHolder = new GameObject("AS");
+			audioHolder.AddComponent(typeof(AudioSource));
+			audioSrc = audioHolder.audio;
 		}else{
 			audioSrc = GameObject.Find("AS").audio;
 		}
@@ -118,15 +118,15 @@ public class Waypoint : MonoBehaviour
 	
 	public IEnumerator InitPlayers (){
 		// Waits half a second so that karts spawned at scene start exist before the lookup; until
-		// then absentChecker is all false and SortMeUp copies no distances.
+		// then carPresent is all false and SortMeUp copies no distances.
 		yield return new WaitForSeconds (0.5f);
 		player = (Kart) FindObjectOfType(typeof(Kart));
 		karts = (UnityScript.Lang.Array)(System.Array)FindObjectsOfType(typeof(AIKart));
 		karts.Add(player);
 		enteringStatus = new bool[karts.length];
-		for(var abcs = 0; abcs < karts.length; abcs++){
+		for(var i = 0; i < karts.length; i++){
 			// Each entry is cast to its own type, Kart or AIKart, to read its carId.
-			absentChecker[karts[abcs] is Kart ? ((Kart) karts[abcs]).carId : ((AIKart) karts[abcs]).carId] = true;
+			carPresent[karts[i] is Kart ? ((Kart) karts[i]).carId : ((AIKart) karts[i]).carId] = true;
 		}
 	}
 
@@ -168,8 +168,8 @@ public class Waypoint : MonoBehaviour
 	public void SortMeUp ( int lap  ){
 		if(lap == 1){
 			var laps1 = 0;
-			for(var l1 = 0; l1 < absentChecker.Length; l1++){
-				if(absentChecker[l1]){
+			for(var l1 = 0; l1 < carPresent.Length; l1++){
+				if(carPresent[l1]){
 					laps1 = laps1+1;
 					// Present cars fill slots 1, 2, 3 and so on in carId order, leaving slot 0
 					// outside the sort.
@@ -186,8 +186,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 2){
 			var laps2 = 0;
-			for(var l2 = 0; l2 < absentChecker.Length; l2++){
-				if(absentChecker[l2]){
+			for(var l2 = 0; l2 < carPresent.Length; l2++){
+				if(carPresent[l2]){
 					laps2 = laps2+1;
 					lap2[laps2] = pl2[l2];
 				}
@@ -198,8 +198,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 3){
 			var laps3 = 0;
-			for(var l3 = 0; l3 < absentChecker.Length; l3++){
-				if(absentChecker[l3]){
+			for(var l3 = 0; l3 < carPresent.Length; l3++){
+				if(carPresent[l3]){
 					laps3 = laps3+1;
 					lap3[laps3] = pl3[l3];
 				}
@@ -210,8 +210,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 4){
 			var laps4 = 0;
-			for(var l4 = 0; l4 < absentChecker.Length; l4++){
-				if(absentChecker[l4]){
+			for(var l4 = 0; l4 < carPresent.Length; l4++){
+				if(carPresent[l4]){
 					laps4 = laps4+1;
 					lap4[laps4] = pl4[l4];
 				}
@@ -222,8 +222,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 5){
 			var laps5 = 0;
-			for(var l5 = 0; l5 < absentChecker.Length; l5++){
-				if(absentChecker[l5]){
+			for(var l5 = 0; l5 < carPresent.Length; l5++){
+				if(carPresent[l5]){
 					laps5 = laps5+1;
 					lap5[laps5] = pl5[l5];
 				}
@@ -234,8 +234,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 6){
 			var laps6 = 0;
-			for(var l6 = 0; l6 < absentChecker.Length; l6++){
-				if(absentChecker[l6]){
+			for(var l6 = 0; l6 < carPresent.Length; l6++){
+				if(carPresent[l6]){
 					laps6 = laps6+1;
 					lap6[laps6] = pl6[l6];
 				}
@@ -246,8 +246,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 7){
 			var laps7 = 0;
-			for(var l7 = 0; l7 < absentChecker.Length; l7++){
-				if(absentChecker[l7]){
+			for(var l7 = 0; l7 < carPresent.Length; l7++){
+				if(carPresent[l7]){
 					laps7 = laps7+1;
 					lap7[laps7] = pl7[l7];
 				}
@@ -258,8 +258,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 8){
 			var laps8 = 0;
-			for(var l8 = 0; l8 < absentChecker.Length; l8++){
-				if(absentChecker[l8]){
+			for(var l8 = 0; l8 < carPresent.Length; l8++){
+				if(carPresent[l8]){
 					laps8 = laps8+1;
 					lap8[laps8] = pl8[l8];
 				}
@@ -270,8 +270,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 9){
 			var laps9 = 0;
-			for(var l9 = 0; l9 < absentChecker.Length; l9++){
-				if(absentChecker[l9]){
+			for(var l9 = 0; l9 < carPresent.Length; l9++){
+				if(carPresent[l9]){
 					laps9 = laps9+1;
 					lap9[laps9] = pl9[l9];
 				}
@@ -282,8 +282,8 @@ public class Waypoint : MonoBehaviour
 		}
 		if(lap == 10){
 			var laps10 = 0;
-			for(var l10 = 0; l10 < absentChecker.Length; l10++){
-				if(absentChecker[l10]){
+			for(var l10 = 0; l10 < carPresent.Length; l10++){
+				if(carPresent[l10]){
 					laps10 = laps10+1;
 					lap10[laps10] = pl10[l10];
 				}
