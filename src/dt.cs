@@ -15,18 +15,18 @@ public class dt : MonoBehaviour
 	float[] floats = new float[10];
 	InteractiveCloth[] clothes;
 	Color col;
-	LTRect[] rex = new LTRect[10];
+	LTRect[] windowRects = new LTRect[10];
 	
 	CoreGUI crg;
 	Kart player;
-	AIKart[] aiz;
+	AIKart[] opponents;
 	GM gm;
-	MouseLook ml;
-	Minimap mm;
+	MouseLook mouseLook;
+	Minimap minimap;
 	AudioSource musicAudioController;
 	Vector2 scroller;
-	Light[] drct;
-	Projector[] prjct;
+	Light[] lights;
+	Projector[] projectors;
 	
 	int enableShadow=1;
 	
@@ -38,23 +38,23 @@ public class dt : MonoBehaviour
 	public void Awake()
 	{
 		if(Camera.main.GetComponent(typeof(MouseLook)))
-			ml = (MouseLook)Camera.main.GetComponent(typeof(MouseLook));
+			mouseLook = (MouseLook)Camera.main.GetComponent(typeof(MouseLook));
 	}
 	
 	public void Start()
 	{
-		rex[0] = new LTRect(Screen.width/2-125, Screen.height/2-100, 300, 225);
-		rex[1] = new LTRect(-300, Screen.height/2-100, 0, 0);
+		windowRects[0] = new LTRect(Screen.width/2-125, Screen.height/2-100, 300, 225);
+		windowRects[1] = new LTRect(-300, Screen.height/2-100, 0, 0);
 		
 		clothes = (InteractiveCloth[])FindObjectsOfType(typeof(InteractiveCloth));
-		mm = (Minimap)FindObjectOfType(typeof(Minimap));
-		aiz = (AIKart[])FindObjectsOfType(typeof(AIKart));
+		minimap = (Minimap)FindObjectOfType(typeof(Minimap));
+		opponents = (AIKart[])FindObjectsOfType(typeof(AIKart));
 		gm = (GM)FindObjectOfType(typeof(GM));
 		crg = (CoreGUI)FindObjectOfType(typeof(CoreGUI));
 		musicAudioController = transform.FindChild("Musicer").audio;
 		
-		drct = (Light[])FindObjectsOfType(typeof(Light));
-		prjct = (Projector[])FindObjectsOfType(typeof(Projector));
+		lights = (Light[])FindObjectsOfType(typeof(Light));
+		projectors = (Projector[])FindObjectsOfType(typeof(Projector));
 		
 		Screen.lockCursor = true;
 		Screen.showCursor = false;
@@ -94,11 +94,11 @@ public class dt : MonoBehaviour
 				Screen.lockCursor =   false;
 				Screen.showCursor = true;
 				Time.timeScale = 0;
-				mm.enabled = false;
+				minimap.enabled = false;
 				
 				animateMePlz = true;
 				
-				ml.enabled = false;
+				mouseLook.enabled = false;
 				EnaMePlz(false);
 			}
 		}
@@ -204,7 +204,7 @@ public class dt : MonoBehaviour
 			booleans[b] = false;
 		
 		player.enabled= true;
-		mm.enabled = true;
+		minimap.enabled = true;
 		EnaMePlz(true);
 		Time.timeScale = 1;
 		AudioListener.pause = false;
@@ -217,17 +217,17 @@ public class dt : MonoBehaviour
 		Screen.showCursor = false;
 		
 		
-		ml.enabled = true;
-		mm.enabled = true;
+		mouseLook.enabled = true;
+		minimap.enabled = true;
 		
-		rex[1] = new LTRect(-300, Screen.height/2-100, 0, 0);
+		windowRects[1] = new LTRect(-300, Screen.height/2-100, 0, 0);
 	}
 	
 	public void EnaMePlz(bool enabling)
 	{
 		clothes = (InteractiveCloth[])FindObjectsOfType(typeof(InteractiveCloth));
 		
-		foreach(AIKart ai in aiz)
+		foreach(AIKart ai in opponents)
 			ai.enabled = enabling;
 		
 		foreach(InteractiveCloth ic in clothes)
@@ -254,19 +254,19 @@ public class dt : MonoBehaviour
 	{
 		if(floats[3] < 1)
 		{
-			foreach(Light l in drct)
+			foreach(Light l in lights)
 			{
 				if(l.type == LightType.Directional)
 					l.shadows = LightShadows.None;
 			}
-			foreach(Projector p in prjct)
+			foreach(Projector p in projectors)
 			{
 				p.gameObject.SetActive(true);
 			}
 		}
 		else
 		{
-			foreach(Light l in drct)
+			foreach(Light l in lights)
 			{
 				if(l.type == LightType.Directional)
 					l.shadows = LightShadows.Hard;
@@ -285,14 +285,14 @@ public class dt : MonoBehaviour
 		GUI.skin = skin;
 		if(booleans[0] == true)
 		{
-			if( !LeanTween.isTweening(rex[1]) )
+			if( !LeanTween.isTweening(windowRects[1]) )
 			{
-				LeanTween.scale(rex[1], new Vector2(rex[0].rect.width, rex[0].rect.height), 1, new Hashtable(){{"delay",.25f},{"ease",new System.Func<float, float, float, float>(LeanTween.easeInOutExpo)},{"useEstimatedTime",true}});
-				LeanTween.move(rex[1], new Vector2(rex[0].rect.x - rex[0].rect.width*.1f, rex[0].rect.y - rex[0].rect.height*.1f), 1, new Hashtable(){{"delay",.25f},{"ease",new System.Func<float, float, float, float>(LeanTween.easeInOutExpo)},{"useEstimatedTime",true}});
+				LeanTween.scale(windowRects[1], new Vector2(windowRects[0].rect.width, windowRects[0].rect.height), 1, new Hashtable(){{"delay",.25f},{"ease",new System.Func<float, float, float, float>(LeanTween.easeInOutExpo)},{"useEstimatedTime",true}});
+				LeanTween.move(windowRects[1], new Vector2(windowRects[0].rect.x - windowRects[0].rect.width*.1f, windowRects[0].rect.y - windowRects[0].rect.height*.1f), 1, new Hashtable(){{"delay",.25f},{"ease",new System.Func<float, float, float, float>(LeanTween.easeInOutExpo)},{"useEstimatedTime",true}});
 			}
 			
 			if(booleans[3])
-				GUILayout.Window(1, rex[1].rect, PauseMenu, "Paused");
+				GUILayout.Window(1, windowRects[1].rect, PauseMenu, "Paused");
 			if(booleans[2])
 				GUILayout.Window(1, new Rect(Screen.width/2 - 75, Screen.height/2-75, 200, 130), ExitGame, "Are you sure ?");
 			if(booleans[1])
@@ -419,7 +419,7 @@ public class dt : MonoBehaviour
 		if(GUILayout.Button("Yes"))
 		{
 			UnPauseMe();
-			mm.enabled = false;
+			minimap.enabled = false;
 			crg.enabled =false;
 			
 			col.a = 1;
