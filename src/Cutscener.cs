@@ -19,8 +19,8 @@ public class Cutscener : MonoBehaviour {
 	private GUITexture txtr;
 
 	public virtual void Start () {
-		var txtr2 = new GameObject("TXT");
-		txtr2.AddComponent(typeof(GUITexture));
+		var textureObject = new GameObject("TXT");
+		textureObject.AddComponent(typeof(GUITexture));
 		txtr = GameObject.Find("TXT").guiTexture;
 		DisplayFade();
 		Screen.showCursor = true;

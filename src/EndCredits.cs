@@ -11,8 +11,8 @@ public class EndCredits : MonoBehaviour {
 
 	public virtual void Start () {
         if(reflection) {
-			var array = (Renderer[])FindObjectsOfType(typeof(Renderer));
-			foreach(Renderer r in array) {
+			var renderers = (Renderer[])FindObjectsOfType(typeof(Renderer));
+			foreach(Renderer r in renderers) {
 				if(r.material.shader == Shader.Find ("Self-Illumin/Reflective")  || r.material.shader == Shader.Find ("Glass Reflective"))r.material.SetTexture("_Cube", reflection);
 				foreach(Material m in r.materials) if(m.shader == Shader.Find ("Reflective/Diffuse") || m.shader == Shader.Find ("Glass Reflective")) m.SetTexture ("_Cube", reflection);
 			}

@@ -11,7 +11,7 @@ public class LevelLoadFade : MonoBehaviour {
 	private bool fadeOut;
 	private string lvl;
 	private dt pm;
-	private Kart ply;
+	private Kart player;
 	private AIKart[] opponents;
 
 	public virtual void Awake() {
@@ -62,10 +62,10 @@ public class LevelLoadFade : MonoBehaviour {
 		Screen.lockCursor = true;
 		Screen.showCursor = false;
 		pm = (dt)FindObjectOfType(typeof(dt));
-		ply = (Kart)FindObjectOfType(typeof(Kart));
+		player = (Kart)FindObjectOfType(typeof(Kart));
 		opponents = (AIKart[])FindObjectsOfType(typeof(AIKart));
 		if (pm) pm.enabled = false;
-		if (ply) ply.enabled = false;
+		if (player) player.enabled = false;
 		foreach (AIKart o in opponents) o.enabled = false;
 	}
 	
