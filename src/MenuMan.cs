@@ -236,10 +236,10 @@ public void Awake ()
 
 public void SetUpLights (bool turnOn)
 {
-	foreach(Light i in halloweenLights) {
+	foreach(Light light in halloweenLights) {
 	
-	if (i.name == "HALLIGHT") {
-		if (turnOn) {i.intensity = 1.0f;} else {i.intensity = 0.2f;}
+	if (light.name == "HALLIGHT") {
+		if (turnOn) {light.intensity = 1.0f;} else {light.intensity = 0.2f;}
 }
 }
 }
@@ -271,7 +271,7 @@ public void ProcessLoadedAchievements (IAchievement[] achievements) {
         else
             Debug.Log("Got " + achievements.Length + " achievements "+gameObject.name);
             
-        foreach (string x in achievementPrefs) if (x != "null") ReAchievement(x);
+        foreach (string achievement in achievementPrefs) if (achievement != "null") ReAchievement(achievement);
 }
 
 public static void ReAchievement(string idx) {
@@ -382,10 +382,10 @@ public void OnGUI()
 {
 	GUI.skin = skin;
 	
-	var ddAlpha = 0.9f;
-	var thised = GUI.color;
-	thised.a = ddAlpha;
-	GUI.color = thised;
+	var alpha = 0.9f;
+	var guiColor = GUI.color;
+	guiColor.a = alpha;
+	GUI.color = guiColor;
 	
 	qualityLevel = QualitySettings.GetQualityLevel();
 	
@@ -891,9 +891,9 @@ public void LateUpdate ()
 		if (theFader.guiTexture.color.a > 0)
 		{
 			var f = theFader.guiTexture.color.a - Time.deltaTime / 1.5f;
-			var i = theFader.guiTexture.color;
-			i.a = f;
-			theFader.guiTexture.color = i;
+			var color = theFader.guiTexture.color;
+			color.a = f;
+			theFader.guiTexture.color = color;
 		}
 		else Destroy(theFader);
 	}
@@ -1386,12 +1386,12 @@ public GameObject FadeWhite (Color col, bool fadeAll)
     var myTexture = new Texture2D(1, 1);
     myTexture.SetPixel(0, 0, col);
     myTexture.Apply();
-  	var lol = new GameObject ("Sader");
-    lol.AddComponent<GUITexture>();
-    lol.transform.position = new Vector3(0.5f, 0.5f, 1000);
-    lol.guiTexture.texture = myTexture;
+  	var fader = new GameObject ("Sader");
+    fader.AddComponent<GUITexture>();
+    fader.transform.position = new Vector3(0.5f, 0.5f, 1000);
+    fader.guiTexture.texture = myTexture;
 
-    StartCoroutine(DoFade(lol, 0.6f, fadeAll));
+    StartCoroutine(DoFade(fader, 0.6f, fadeAll));
     return null;
 }
 
