@@ -1397,10 +1397,8 @@ public GameObject FadeWhite (Color col, bool fadeAll)
 
 public IEnumerator DoFade (GameObject obj, float fadeLength, bool fadeAll)
 {
-	var i = 0;
- 	
  	var c = obj.guiTexture.color;
-	c.a = i;
+	c.a = 0;
 	obj.guiTexture.color = c;
     float time = 0;
  
@@ -1416,10 +1414,9 @@ public IEnumerator DoFade (GameObject obj, float fadeLength, bool fadeAll)
         yield return null;
     }
     
-    var r = 1;
     var t = obj.guiTexture.color;
 	
-	t.a = r;
+	t.a = 1;
 	obj.guiTexture.color = t;
     yield return null;
     
@@ -1439,10 +1436,8 @@ public IEnumerator DoFade (GameObject obj, float fadeLength, bool fadeAll)
         yield return null;
     }
  	
- 	var o = 0;
- 	
  	var q = obj.guiTexture.color;
-	q.a = o;
+	q.a = 0;
 	obj.guiTexture.color = q;
     yield return null;
  
