@@ -7,7 +7,7 @@ public class LevelLoadFade : MonoBehaviour {
 	
 	public Texture2D[] loadingTextures = new Texture2D[8];
 	private bool fading;
-	private bool hasVoked;
+	private bool levelLoadStarted;
 	private bool fadeOut;
 	private string lvl;
 	private dt pm;
@@ -76,24 +76,24 @@ public class LevelLoadFade : MonoBehaviour {
 			guiTexture.color = color;
 			AudioListener.volume -= Time.deltaTime / 2;
 		}
-		if (!(guiTexture.color.a <= 1) && !hasVoked && fading) {
+		if (!(guiTexture.color.a <= 1) && !levelLoadStarted && fading) {
 			Application.LoadLevel(lvl);	
-			hasVoked = true;
+			levelLoadStarted = true;
 			fading = false;
 			if (FindObjectOfType(typeof(dt))) ((dt)FindObjectOfType(typeof(dt))).enabled = false;
 			if (FindObjectOfType(typeof(Kart))) ((Kart)FindObjectOfType(typeof(Kart))).enabled = false;
 		}
-		if (fadeOut && hasVoked) {
+		if (fadeOut && levelLoadStarted) {
 			Color color = guiTexture.color;
 			color.a = guiTexture.color.a - Time.deltaTime;
 			guiTexture.color = color;
 			AudioListener.volume += Time.deltaTime;
 		}
-		if (!(guiTexture.color.a >= 0.1f) && hasVoked) Destroy(gameObject);
+		if (!(guiTexture.color.a >= 0.1f) && levelLoadStarted) Destroy(gameObject);
 	}
 	
 	public virtual void OnLevelWasLoaded(int i) {
-		if (hasVoked) {
+		if (levelLoadStarted) {
 			fadeOut = true;
 			AudioListener.volume = 0;
 		}
