@@ -26,8 +26,8 @@ public class PetrMoneybag : MonoBehaviour {
 	private bool showText;
 	private bool isAnimating;
 	private bool isRico;
-	private LTRect[] rex = new LTRect[10];
-	private bool[] b = new bool[10];
+	private LTRect[] windowRects = new LTRect[10];
+	private bool[] showWindow = new bool[10];
 	private string word;
 	private string textTyped;
 	private Vector2 scroller;
@@ -36,11 +36,11 @@ public class PetrMoneybag : MonoBehaviour {
 	private dt pm;
 	private GM gm;
 	private MouseLook cam;
-	private float minz = -1f;
+	private float lastTextureSwap = -1f;
 	private int curSpec;
 	private int curPow;
 	private float[] engineFactors = new float[20] ;
-	private bool[] unlchr = new bool[30];
+	private bool[] unlockedCars = new bool[30];
 	private bool[] ownedSpecials = new bool [20];
 	private bool[] ownedSpecialsInArcade = new bool [20];
 	private bool[] ownedPowerUps = new bool [20];
@@ -53,7 +53,7 @@ public class PetrMoneybag : MonoBehaviour {
 		cam = (Camera.main.GetComponent(typeof(MouseLook))) as MouseLook;
 		_anim = GetComponent(typeof(Animator)) as Animator;
 		playerPos = ply.transform.FindChild("AudioPosser").position;
-		unlchr = PlayerPrefsX.GetBoolArray ("chrbnx");
+		unlockedCars = PlayerPrefsX.GetBoolArray ("chrbnx");
 		word = textToSay;
 		InitRect();
 		InitFactor();
@@ -84,12 +84,12 @@ public class PetrMoneybag : MonoBehaviour {
 	}
 
 	public virtual void InitRect () {
-		rex[0] = new LTRect(Screen.width/2,Screen.height/2,0,0);
-		rex[1] = new LTRect(Screen.width/2,Screen.height/2,0,0);
-		rex[2] = new LTRect(Screen.width/2,Screen.height/2,0,0);
-		rex[3] = new LTRect(Screen.width/2-150,Screen.height/2-125,250,300);
-		rex[4] = new LTRect(Screen.width/2-225,Screen.height/2-125,450,275);
-		rex[5] = new LTRect(Screen.width/2-200,Screen.height/2-125,200,275);
+		windowRects[0] = new LTRect(Screen.width/2,Screen.height/2,0,0);
+		windowRects[1] = new LTRect(Screen.width/2,Screen.height/2,0,0);
+		windowRects[2] = new LTRect(Screen.width/2,Screen.height/2,0,0);
+		windowRects[3] = new LTRect(Screen.width/2-150,Screen.height/2-125,250,300);
+		windowRects[4] = new LTRect(Screen.width/2-225,Screen.height/2-125,450,275);
+		windowRects[5] = new LTRect(Screen.width/2-200,Screen.height/2-125,200,275);
 	}
 
 	public virtual void InitFactor () {
@@ -147,9 +147,9 @@ public class PetrMoneybag : MonoBehaviour {
 		if (isTalking && 
 		    ! show && 
 		    talkingTextures.Length > 0 &&
-		    Time.time - talkingAnimationRate > minz) {
+		    Time.time - talkingAnimationRate > lastTextureSwap) {
 
-			minz = Time.time - Time.deltaTime;
+			lastTextureSwap = Time.time - Time.deltaTime;
 
 			renderer.material.mainTexture = talkingTextures[Random.Range(0, talkingTextures.Length)];
 		}
@@ -201,19 +201,19 @@ public class PetrMoneybag : MonoBehaviour {
 		if (isTalking)
 			GUILayout.Window(0, new Rect(Screen.width / 2 - 250, Screen.height - 150, 500, 150), TalkNow, "Peter");
 
-		if (b[0]) {
-			GUILayout.Window(0, rex[0].rect, ShowSpecials, "Rechargeable Powerups");
-			if (!LeanTween.isTweening(rex[0] )) {
-				LeanTween.scale( rex[0], new Vector2(rex[3].rect.width, rex[3].rect.height ), 1f ).setEase(LeanTweenType.easeOutQuad) ;
-				LeanTween.move( rex[0], new Vector2(rex[3].rect.x-rex[3].rect.width*0.1f, rex[3].rect.y-rex[3].rect.height*0.1f) , 1f ).setEase(LeanTweenType.easeOutQuad) ;
+		if (showWindow[0]) {
+			GUILayout.Window(0, windowRects[0].rect, ShowSpecials, "Rechargeable Powerups");
+			if (!LeanTween.isTweening(windowRects[0] )) {
+				LeanTween.scale( windowRects[0], new Vector2(windowRects[3].rect.width, windowRects[3].rect.height ), 1f ).setEase(LeanTweenType.easeOutQuad) ;
+				LeanTween.move( windowRects[0], new Vector2(windowRects[3].rect.x-windowRects[3].rect.width*0.1f, windowRects[3].rect.y-windowRects[3].rect.height*0.1f) , 1f ).setEase(LeanTweenType.easeOutQuad) ;
 			}
 		}
 
-		if (b[1]) {
-			GUILayout.Window(0, rex[1].rect, ShowEngine, "Upgrade Engines");
-			if (!LeanTween.isTweening(rex[1] )) {
-				LeanTween.scale( rex[1], new Vector2(rex[4].rect.width, rex[4].rect.height ), 1f ).setEase(LeanTweenType.easeOutQuad) ;
-				LeanTween.move( rex[1], new Vector2(rex[4].rect.x-rex[4].rect.width*0.1f, rex[4].rect.y-rex[4].rect.height*0.1f) , 1f ).setEase(LeanTweenType.easeOutQuad) ;
+		if (showWindow[1]) {
+			GUILayout.Window(0, windowRects[1].rect, ShowEngine, "Upgrade Engines");
+			if (!LeanTween.isTweening(windowRects[1] )) {
+				LeanTween.scale( windowRects[1], new Vector2(windowRects[4].rect.width, windowRects[4].rect.height ), 1f ).setEase(LeanTweenType.easeOutQuad) ;
+				LeanTween.move( windowRects[1], new Vector2(windowRects[4].rect.x-windowRects[4].rect.width*0.1f, windowRects[4].rect.y-windowRects[4].rect.height*0.1f) , 1f ).setEase(LeanTweenType.easeOutQuad) ;
 			}
 		}
 	}
@@ -223,13 +223,13 @@ public class PetrMoneybag : MonoBehaviour {
 		GUILayout.Label(textTyped);
 		if (show) {
 			if (GUILayout.Button("Rechargeable Powerups")) {
-				b[0] = true;
+				showWindow[0] = true;
 				isTalking = false;
 				show = false;
 				AudioSource.PlayClipAtPoint ( sfx[3] , transform.position );
 			}
 			if (GUILayout.Button("Upgrade Engine")) {
-				b[1] = true;
+				showWindow[1] = true;
 				isTalking = false;
 				show = false;
 				AudioSource.PlayClipAtPoint ( sfx[3] , transform.position );
@@ -248,7 +248,7 @@ public class PetrMoneybag : MonoBehaviour {
 				}
 			}	
 			//Rico
-			if (Application.loadedLevelName == "s32_portal" && !unlchr[14] )
+			if (Application.loadedLevelName == "s32_portal" && !unlockedCars[14] )
 				if (GUILayout.Button("Release Rico Phalanx @ $10,000")) {
 					if (gm.charInfo[2] >= 10000) {
 						isTalking = true;
@@ -514,9 +514,9 @@ public class PetrMoneybag : MonoBehaviour {
 	#endregion
 
 	public virtual void DestroyMe () {
-		b[0] = false;
-		b[1] = false;
-		b[2] = false;
+		showWindow[0] = false;
+		showWindow[1] = false;
+		showWindow[2] = false;
 		show = false;
 		                       
 		Screen.lockCursor = true;
@@ -537,9 +537,9 @@ public class PetrMoneybag : MonoBehaviour {
 	}
 
 	public virtual void ReturnMe () {
-		b[0] = false;
-		b[1] = false;
-		b[2] = false;
+		showWindow[0] = false;
+		showWindow[1] = false;
+		showWindow[2] = false;
 		show = true;
 		isTalking = true;
 
