@@ -113,7 +113,7 @@ public class PortalManager : MonoBehaviour
 
 	private bool playNow = true;
 
-	private Kart rs;
+	private Kart player;
 
 	private CoreGUI crg;
 
@@ -139,9 +139,9 @@ public class PortalManager : MonoBehaviour
 
 	private AudioListener camListener;
 
-	private bool[] unlchz = new bool[40];
+	private bool[] playedChallenges = new bool[40];
 
-	private bool[] unlchr = new bool[20];
+	private bool[] unlockedCars = new bool[20];
 
 	private bool isChallengeMode;
 
@@ -174,36 +174,36 @@ public class PortalManager : MonoBehaviour
 		}
 		if (PlayerPrefs.HasKey("chrchl"))
 		{
-			unlchz = PlayerPrefsX.GetBoolArray("chrchl");
+			playedChallenges = PlayerPrefsX.GetBoolArray("chrchl");
 		}
 		else
 		{
-			PlayerPrefsX.SetBoolArray("chrchl", unlchz);
+			PlayerPrefsX.SetBoolArray("chrchl", playedChallenges);
 		}
-		unlchr = PlayerPrefsX.GetBoolArray("chrbnx");
+		unlockedCars = PlayerPrefsX.GetBoolArray("chrbnx");
 		PlayerPrefs.DeleteKey("chrchx");
 		PlayerPrefs.DeleteKey("chrchm");
 		PlayerPrefs.DeleteKey("chrcooh");
 		if (isMainManager && !GameObject.FindWithTag("Player"))
 		{
-			Vector3 a = portalPosition.position;
+			Vector3 spawnPosition = portalPosition.position;
 			if (PlayerPrefs.HasKey("altv"))
 			{
-				a = alternativePosition.position;
+				spawnPosition = alternativePosition.position;
 			}
 			if ((bool)endAnimation.GetComponent(typeof(LiteAnimation)))
 			{
 				((Behaviour)(LiteAnimation)endAnimation.GetComponent(typeof(LiteAnimation))).enabled = false;
 			}
-			GameObject gameObject = UnityEngine.Object.Instantiate(kartPrefab[charInfo[0]], a, portalPosition.rotation) as GameObject;
-			rs = (Kart)gameObject.GetComponent(typeof(Kart));
-			SendKRT((Kart)gameObject.GetComponent(typeof(Kart)));
+			GameObject kartObject = UnityEngine.Object.Instantiate(kartPrefab[charInfo[0]], spawnPosition, portalPosition.rotation) as GameObject;
+			player = (Kart)kartObject.GetComponent(typeof(Kart));
+			SendKRT((Kart)kartObject.GetComponent(typeof(Kart)));
 			if (instancePlayer)
 			{
 				LiteAnimation[] array = lac;
 				foreach (LiteAnimation liteAnimation in array)
 				{
-					liteAnimation.ply = ((Component)rs).transform;
+					liteAnimation.ply = ((Component)player).transform;
 				}
 			}
 			UnityEngine.Object.Destroy(FindObjectOfType(typeof(Ranker)));
@@ -244,11 +244,11 @@ public class PortalManager : MonoBehaviour
 				playable = false;
 				played = true;
 			}
-			if (!unlchz[portalId] && charInfo[5] >= 6 && portalId != 30)
+			if (!playedChallenges[portalId] && charInfo[5] >= 6 && portalId != 30)
 			{
 				isChallengeMode = true;
 			}
-			if (unlchz[portalId])
+			if (playedChallenges[portalId])
 			{
 				isChallengeMode = true;
 				LockPortal(true);
@@ -259,7 +259,7 @@ public class PortalManager : MonoBehaviour
 			textToDisplay.SetActive(false);
 			if (typez == Challenges.Hummingbird)
 			{
-				if (unlchz[0] && unlchz[5] && unlchz[12] && unlchz[18] && unlchz[24])
+				if (playedChallenges[0] && playedChallenges[5] && playedChallenges[12] && playedChallenges[18] && playedChallenges[24])
 				{
 					LockPortal(false);
 				}
@@ -270,7 +270,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (typez == Challenges.GreenDiamond)
 			{
-				if (unlchz[1] && unlchz[7] && unlchz[11] && unlchz[16] && unlchz[26])
+				if (playedChallenges[1] && playedChallenges[7] && playedChallenges[11] && playedChallenges[16] && playedChallenges[26])
 				{
 					LockPortal(false);
 				}
@@ -281,7 +281,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (typez == Challenges.Flow)
 			{
-				if (unlchz[2] && unlchz[8] && unlchz[19] && unlchz[23] && unlchz[27])
+				if (playedChallenges[2] && playedChallenges[8] && playedChallenges[19] && playedChallenges[23] && playedChallenges[27])
 				{
 					LockPortal(false);
 				}
@@ -292,7 +292,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (typez == Challenges.Firefly)
 			{
-				if (unlchz[3] && unlchz[6] && unlchz[10] && unlchz[15] && unlchz[20])
+				if (playedChallenges[3] && playedChallenges[6] && playedChallenges[10] && playedChallenges[15] && playedChallenges[20])
 				{
 					LockPortal(false);
 				}
@@ -303,7 +303,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (typez == Challenges.Blu)
 			{
-				if (unlchz[4] && unlchz[9] && unlchz[14] && unlchz[22] && unlchz[25])
+				if (playedChallenges[4] && playedChallenges[9] && playedChallenges[14] && playedChallenges[22] && playedChallenges[25])
 				{
 					LockPortal(false);
 				}
@@ -314,7 +314,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (typez == Challenges.Shappire)
 			{
-				if (unlchz[13] && unlchz[17] && unlchz[21] && unlchz[28] && unlchz[29])
+				if (playedChallenges[13] && playedChallenges[17] && playedChallenges[21] && playedChallenges[28] && playedChallenges[29])
 				{
 					LockPortal(false);
 				}
@@ -323,7 +323,7 @@ public class PortalManager : MonoBehaviour
 					LockPortal(true);
 				}
 			}
-			if (unlchr[portalId])
+			if (unlockedCars[portalId])
 			{
 				LockPortal(true);
 			}
@@ -370,7 +370,7 @@ public class PortalManager : MonoBehaviour
 	{
 		if (isMainManager)
 		{
-			cam.target = ((Component)rs).transform.FindChild("AudioPosser");
+			cam.target = ((Component)player).transform.FindChild("AudioPosser");
 			if (PlayerPrefs.HasKey("altv"))
 			{
 				StartCoroutine(PlayAlternativeAnimation());
@@ -403,12 +403,12 @@ public class PortalManager : MonoBehaviour
 					alreadyEntered = true;
 				}
 			}
-			if (!unlchz[portalId] && isChallengeMode)
+			if (!playedChallenges[portalId] && isChallengeMode)
 			{
 				showHint = true;
 				textToDisplay.SetActive(true);
 			}
-			if (isChampionship && !unlchr[portalId] && championshipUnlocked)
+			if (isChampionship && !unlockedCars[portalId] && championshipUnlocked)
 			{
 				showHint = true;
 				textToDisplay.SetActive(true);
@@ -460,7 +460,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (isChallengeMode)
 			{
-				if (unlchz[portalId])
+				if (playedChallenges[portalId])
 				{
 					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 100, Screen.height - 50, 1500f, 1500f), "No more races for you!", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
 				}
@@ -471,7 +471,7 @@ public class PortalManager : MonoBehaviour
 			}
 			if (isChampionship)
 			{
-				if (unlchr[portalId])
+				if (unlockedCars[portalId])
 				{
 					ShadowAndOutline.DrawOutline(new Rect(Screen.width / 2 - 100, Screen.height - 50, 1500f, 1500f), "No more races for you!", skin.GetStyle("OutlinedDesc"), Color.white, Color.black, 2f);
 				}
@@ -518,11 +518,11 @@ public class PortalManager : MonoBehaviour
 			((Behaviour)minimap).enabled = false;
 			if (!instancePlayer)
 			{
-				((Component)rs).gameObject.SetActive(false);
+				((Component)player).gameObject.SetActive(false);
 			}
 			else
 			{
-				((Behaviour)rs).enabled = false;
+				((Behaviour)player).enabled = false;
 			}
 			((Component)awakeCutScene).gameObject.SetActive(true);
 			((Component)awakeAudioSource).gameObject.SetActive(true);
@@ -534,8 +534,8 @@ public class PortalManager : MonoBehaviour
 			((Behaviour)pm).enabled = true;
 			((Behaviour)crg).enabled = true;
 			((Behaviour)minimap).enabled = true;
-			((Component)rs).gameObject.SetActive(true);
-			((Behaviour)rs).enabled = true;
+			((Component)player).gameObject.SetActive(true);
+			((Behaviour)player).enabled = true;
 			if (lac.Length > 0)
 			{
 				LiteAnimation[] array = lac;
@@ -577,11 +577,11 @@ public class PortalManager : MonoBehaviour
 			ReEnableThem();
 			if (!instancePlayer)
 			{
-				((Component)rs).gameObject.SetActive(false);
+				((Component)player).gameObject.SetActive(false);
 			}
 			else
 			{
-				((Behaviour)rs).enabled = false;
+				((Behaviour)player).enabled = false;
 			}
 			((Component)endCutScene).gameObject.SetActive(true);
 			((Component)endAudioSource).gameObject.SetActive(true);
@@ -613,11 +613,11 @@ public class PortalManager : MonoBehaviour
 		}
 		if (!awakeInstance)
 		{
-			((Component)rs).gameObject.SetActive(false);
+			((Component)player).gameObject.SetActive(false);
 		}
 		else
 		{
-			((Behaviour)rs).enabled = false;
+			((Behaviour)player).enabled = false;
 		}
 		((Component)alternativeCutScene).gameObject.SetActive(true);
 		((Component)alternativeAudioSource).gameObject.SetActive(true);
@@ -634,8 +634,8 @@ public class PortalManager : MonoBehaviour
 		((Behaviour)pm).enabled = true;
 		((Behaviour)crg).enabled = true;
 		((Behaviour)minimap).enabled = true;
-		((Component)rs).gameObject.SetActive(true);
-		((Behaviour)rs).enabled = true;
+		((Component)player).gameObject.SetActive(true);
+		((Behaviour)player).enabled = true;
 		if (lac.Length > 0)
 		{
 			LiteAnimation[] array2 = lac;
@@ -658,12 +658,12 @@ public class PortalManager : MonoBehaviour
 		((Behaviour)pm).enabled = false;
 		((Behaviour)crg).enabled = false;
 		((Behaviour)minimap).enabled = false;
-		((Animator)((Component)rs).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
-		((Behaviour)rs).enabled = false;
+		((Animator)((Component)player).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
+		((Behaviour)player).enabled = false;
 		yield return new WaitForSeconds(animationForBoss.animation.clip.length);
 		crg.show = false;
 		((Behaviour)pm).enabled = false;
-		((Behaviour)rs).enabled = false;
+		((Behaviour)player).enabled = false;
 		Screen.lockCursor = false;
 		Screen.showCursor = true;
 		((Behaviour)minimap).enabled = false;
@@ -674,7 +674,7 @@ public class PortalManager : MonoBehaviour
 
 	public virtual IEnumerator EndBoss()
 	{
-		AnimationController anim8 = (AnimationController)loseBossController.GetComponentInChildren(typeof(AnimationController));
+		AnimationController loseController = (AnimationController)loseBossController.GetComponentInChildren(typeof(AnimationController));
 		loseBossController.gameObject.SetActive(true);
 		((Behaviour)camListener).enabled = false;
 		((Behaviour)gm).enabled = false;
@@ -682,14 +682,14 @@ public class PortalManager : MonoBehaviour
 		((Behaviour)pm).enabled = false;
 		((Behaviour)crg).enabled = false;
 		((Behaviour)minimap).enabled = false;
-		((Animator)((Component)rs).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
-		((Behaviour)rs).enabled = false;
+		((Animator)((Component)player).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
+		((Behaviour)player).enabled = false;
 		yield return new WaitForSeconds(loseBossController.animation.clip.length);
 		Screen.lockCursor = false;
 		Screen.showCursor = true;
 		((Behaviour)minimap).enabled = false;
 		showHint = false;
-		anim8.TalkNow(false);
+		loseController.TalkNow(false);
 		yield return 0;
 	}
 
@@ -726,14 +726,14 @@ public class PortalManager : MonoBehaviour
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
 			((Behaviour)pm).enabled = false;
-			((Behaviour)rs).enabled = false;
+			((Behaviour)player).enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
 			((Behaviour)minimap).enabled = false;
 			showHint = false;
 			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
 		}
-		if (showHint && isChallengeMode && !unlchz[portalId])
+		if (showHint && isChallengeMode && !playedChallenges[portalId])
 		{
 			if (typez == Challenges.Hummingbird)
 			{
@@ -763,14 +763,14 @@ public class PortalManager : MonoBehaviour
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
 			((Behaviour)pm).enabled = false;
-			((Behaviour)rs).enabled = false;
+			((Behaviour)player).enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
 			((Behaviour)minimap).enabled = false;
 			showHint = false;
 			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
 		}
-		if (showHint && isChampionship && !unlchr[portalId])
+		if (showHint && isChampionship && !unlockedCars[portalId])
 		{
 			if (typez == Challenges.Hummingbird)
 			{
@@ -801,7 +801,7 @@ public class PortalManager : MonoBehaviour
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
 			((Behaviour)pm).enabled = false;
-			((Behaviour)rs).enabled = false;
+			((Behaviour)player).enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
 			((Behaviour)minimap).enabled = false;
@@ -820,7 +820,7 @@ public class PortalManager : MonoBehaviour
 
 	public virtual void SetRS(Kart rtk)
 	{
-		rs = rtk;
+		player = rtk;
 	}
 
 	public virtual void Main()
