@@ -203,7 +203,7 @@ public class PortalManager : MonoBehaviour
 				LiteAnimation[] array = lac;
 				foreach (LiteAnimation liteAnimation in array)
 				{
-					liteAnimation.ply = ((Component)player).transform;
+					liteAnimation.ply = player.transform;
 				}
 			}
 			UnityEngine.Object.Destroy(FindObjectOfType(typeof(Ranker)));
@@ -370,7 +370,7 @@ public class PortalManager : MonoBehaviour
 	{
 		if (isMainManager)
 		{
-			cam.target = ((Component)player).transform.FindChild("AudioPosser");
+			cam.target = player.transform.FindChild("AudioPosser");
 			if (PlayerPrefs.HasKey("altv"))
 			{
 				StartCoroutine(PlayAlternativeAnimation());
@@ -518,11 +518,11 @@ public class PortalManager : MonoBehaviour
 			((Behaviour)minimap).enabled = false;
 			if (!instancePlayer)
 			{
-				((Component)player).gameObject.SetActive(false);
+				player.gameObject.SetActive(false);
 			}
 			else
 			{
-				((Behaviour)player).enabled = false;
+				player.enabled = false;
 			}
 			((Component)awakeCutScene).gameObject.SetActive(true);
 			((Component)awakeAudioSource).gameObject.SetActive(true);
@@ -534,8 +534,8 @@ public class PortalManager : MonoBehaviour
 			((Behaviour)pm).enabled = true;
 			((Behaviour)crg).enabled = true;
 			((Behaviour)minimap).enabled = true;
-			((Component)player).gameObject.SetActive(true);
-			((Behaviour)player).enabled = true;
+			player.gameObject.SetActive(true);
+			player.enabled = true;
 			if (lac.Length > 0)
 			{
 				LiteAnimation[] array = lac;
@@ -577,11 +577,11 @@ public class PortalManager : MonoBehaviour
 			ReEnableThem();
 			if (!instancePlayer)
 			{
-				((Component)player).gameObject.SetActive(false);
+				player.gameObject.SetActive(false);
 			}
 			else
 			{
-				((Behaviour)player).enabled = false;
+				player.enabled = false;
 			}
 			((Component)endCutScene).gameObject.SetActive(true);
 			((Component)endAudioSource).gameObject.SetActive(true);
@@ -613,11 +613,11 @@ public class PortalManager : MonoBehaviour
 		}
 		if (!awakeInstance)
 		{
-			((Component)player).gameObject.SetActive(false);
+			player.gameObject.SetActive(false);
 		}
 		else
 		{
-			((Behaviour)player).enabled = false;
+			player.enabled = false;
 		}
 		((Component)alternativeCutScene).gameObject.SetActive(true);
 		((Component)alternativeAudioSource).gameObject.SetActive(true);
@@ -634,8 +634,8 @@ public class PortalManager : MonoBehaviour
 		((Behaviour)pm).enabled = true;
 		((Behaviour)crg).enabled = true;
 		((Behaviour)minimap).enabled = true;
-		((Component)player).gameObject.SetActive(true);
-		((Behaviour)player).enabled = true;
+		player.gameObject.SetActive(true);
+		player.enabled = true;
 		if (lac.Length > 0)
 		{
 			LiteAnimation[] array2 = lac;
@@ -658,12 +658,12 @@ public class PortalManager : MonoBehaviour
 		((Behaviour)pm).enabled = false;
 		((Behaviour)crg).enabled = false;
 		((Behaviour)minimap).enabled = false;
-		((Animator)((Component)player).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
-		((Behaviour)player).enabled = false;
+		((Animator)player.GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
+		player.enabled = false;
 		yield return new WaitForSeconds(animationForBoss.animation.clip.length);
 		crg.show = false;
 		((Behaviour)pm).enabled = false;
-		((Behaviour)player).enabled = false;
+		player.enabled = false;
 		Screen.lockCursor = false;
 		Screen.showCursor = true;
 		((Behaviour)minimap).enabled = false;
@@ -682,8 +682,8 @@ public class PortalManager : MonoBehaviour
 		((Behaviour)pm).enabled = false;
 		((Behaviour)crg).enabled = false;
 		((Behaviour)minimap).enabled = false;
-		((Animator)((Component)player).GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
-		((Behaviour)player).enabled = false;
+		((Animator)player.GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
+		player.enabled = false;
 		yield return new WaitForSeconds(loseBossController.animation.clip.length);
 		Screen.lockCursor = false;
 		Screen.showCursor = true;
@@ -726,7 +726,7 @@ public class PortalManager : MonoBehaviour
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
 			((Behaviour)pm).enabled = false;
-			((Behaviour)player).enabled = false;
+			player.enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
 			((Behaviour)minimap).enabled = false;
@@ -763,7 +763,7 @@ public class PortalManager : MonoBehaviour
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
 			((Behaviour)pm).enabled = false;
-			((Behaviour)player).enabled = false;
+			player.enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
 			((Behaviour)minimap).enabled = false;
@@ -801,7 +801,7 @@ public class PortalManager : MonoBehaviour
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
 			((Behaviour)pm).enabled = false;
-			((Behaviour)player).enabled = false;
+			player.enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
 			((Behaviour)minimap).enabled = false;
