@@ -19,24 +19,24 @@ public class InteractiveNPC : MonoBehaviour
 	private bool showTalker;
 	private Vector2 scroller;
 	private bool isTalking;
-	private bool[] unlchr = new bool[20];
-	private bool[] unltrx = new bool[40];
+	private bool[] unlockedCars = new bool[20];
+	private bool[] unlockedTracks = new bool[40];
 	private Animator anim;
 
 	public virtual void Start()
 	{
-		this.unlchr = PlayerPrefsX.GetBoolArray("chrbnx");
-		this.unltrx = PlayerPrefsX.GetBoolArray("chrtrx");
+		this.unlockedCars = PlayerPrefsX.GetBoolArray("chrbnx");
+		this.unlockedTracks = PlayerPrefsX.GetBoolArray("chrtrx");
 		this.anim = (Animator)this.GetComponent(typeof(Animator));
 		this.word = this.talking;
-		if (this.unlchr[this.playerId])
+		if (this.unlockedCars[this.playerId])
 		{
 			this.gameObject.SetActive(false);
 		}
-		if (!this.unltrx[30] && Application.loadedLevelName == "s32_portal")
+		if (!this.unlockedTracks[30] && Application.loadedLevelName == "s32_portal")
 		{
-			this.unltrx[30] = true;
-			PlayerPrefsX.SetBoolArray("chrtrx", this.unltrx);
+			this.unlockedTracks[30] = true;
+			PlayerPrefsX.SetBoolArray("chrtrx", this.unlockedTracks);
 		}
 	}
 

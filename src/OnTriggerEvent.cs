@@ -42,8 +42,8 @@ public class OnTriggerEvent : MonoBehaviour
 	public GUISkin skin;
 
 	private Kart ply;
-	private PortalManager pmz;
-	private MenuMan mmg;
+	private PortalManager portalManager;
+	private MenuMan menuMan;
 	
 	private bool showText;
 	private bool invoked;
@@ -53,7 +53,7 @@ public class OnTriggerEvent : MonoBehaviour
 	/// Anchored 150 px left of center and 50 px above the bottom, using the screen size when the
 	/// component is created.
 	/// </summary>
-	private Rect rex = new Rect(Screen.width/2 - 150, Screen.height-50, 1500, 1500);
+	private Rect hintRect = new Rect(Screen.width/2 - 150, Screen.height-50, 1500, 1500);
 
 	// Get our player karts, matchmaking if found.	
 	public void Start()
@@ -61,10 +61,10 @@ public class OnTriggerEvent : MonoBehaviour
 		ply = (Kart)FindObjectOfType(typeof(Kart));
 		// Match and MainMenu zones need a parent that carries the matching manager.
 		if(eventType == Evenner.Match)
-	  	pmz = (PortalManager)transform.parent.GetComponent(typeof(PortalManager));
+	  	portalManager = (PortalManager)transform.parent.GetComponent(typeof(PortalManager));
 	  	
 		if(eventType == Evenner.MainMenu)
-	  	mmg = (MenuMan)transform.parent.GetComponent(typeof(MenuMan));
+	  	menuMan = (MenuMan)transform.parent.GetComponent(typeof(MenuMan));
 	}
 
 	public void OnTriggerEnter (Collider col)
@@ -80,13 +80,13 @@ public class OnTriggerEvent : MonoBehaviour
 			
 			// Beginning Matchups
 			if (eventType == Evenner.Match)
-			pmz.StartRace();
+			portalManager.StartRace();
 			
 			if (eventType == Evenner.Enabler)
 			EnableMe();
 			
 			if (eventType == Evenner.MainMenu)
-			StartCoroutine(mmg.StartNow());
+			StartCoroutine(menuMan.StartNow());
 			
 			if (eventType == Evenner.Mover){
 			// Mover teleports to the first entry of objectsToEnable, so that entry must be set.
@@ -120,7 +120,7 @@ public class OnTriggerEvent : MonoBehaviour
 	{
 		GUI.skin = skin;
 		if(showText)
-		ShadowAndOutline.DrawOutline(rex,textToWrite,skin.GetStyle("OutlinedDesc"),Color.white, Color.black, 2);
+		ShadowAndOutline.DrawOutline(hintRect,textToWrite,skin.GetStyle("OutlinedDesc"),Color.white, Color.black, 2);
 	}
 	
 	public void LateUpdate()
