@@ -12,15 +12,15 @@ public class Instantiator : MonoBehaviour
 	public bool manual = true;
 	public bool yolo = true;
 	public float[] rate = new float[] { 0f, 10f };
-	private float minz = -1f;
+	private float lastSpawnTime = -1f;
 
 	public virtual void LateUpdate()
 	{
 		if (this.randomTime && !this.manual)
 		{
-			if (!(Time.time - UnityEngine.Random.Range(this.rate[0], this.rate[1]) <= this.minz))
+			if (!(Time.time - UnityEngine.Random.Range(this.rate[0], this.rate[1]) <= this.lastSpawnTime))
 			{
-				this.minz = Time.time - Time.deltaTime;
+				this.lastSpawnTime = Time.time - Time.deltaTime;
 				
 				UnityEngine.Object.Instantiate(this.objToClone[UnityEngine.Random.Range(0, this.objToClone.Length)], base.transform.position, base.transform.rotation);
 				if (this.yolo)
@@ -29,9 +29,9 @@ public class Instantiator : MonoBehaviour
 				}
 			}
 		}
-		else if (!this.randomTime && !this.manual && !(Time.time - this.rate[0] <= this.minz))
+		else if (!this.randomTime && !this.manual && !(Time.time - this.rate[0] <= this.lastSpawnTime))
 		{
-			this.minz = Time.time - Time.deltaTime;
+			this.lastSpawnTime = Time.time - Time.deltaTime;
 			UnityEngine.Object.Instantiate(this.objToClone[UnityEngine.Random.Range(0, this.objToClone.Length)], base.transform.position, base.transform.rotation);
 			if (this.yolo)
 			{

@@ -1,7 +1,7 @@
 /*
  * Plays a random clip whenever the source is idle and enough time has passed since the last start:
  * interval[0] seconds, or in random mode a span between interval[0] and interval[1] drawn again
- * each frame. minz holds the last start time, and its starting value of -1 lets the first clip
+ * each frame. lastPlayTime holds the last start time, and its starting value of -1 lets the first clip
  * play at once.
  */
 using UnityEngine;
@@ -14,24 +14,24 @@ public class SoundMan : MonoBehaviour
 	public float[] interval;
 	public bool random;
 	
-	private float minz = -1.0f;
+	private float lastPlayTime = -1.0f;
 
 	public void LateUpdate () 
 	{
 		if(random)
 		{
-		if(Time.time - Random.Range(interval[0],interval[1])  > minz && !audio.isPlaying)
+		if(Time.time - Random.Range(interval[0],interval[1])  > lastPlayTime && !audio.isPlaying)
 		{
-		minz = (Time.time - Time.deltaTime);
+		lastPlayTime = (Time.time - Time.deltaTime);
 		audio.clip = sounds[Random.Range(0, sounds.Length)];
 		audio.Play();
 		}
 
 		} else {
 		
-		if(Time.time - interval[0]  > minz && !audio.isPlaying)
+		if(Time.time - interval[0]  > lastPlayTime && !audio.isPlaying)
 		{
-		minz = (Time.time - Time.deltaTime);
+		lastPlayTime = (Time.time - Time.deltaTime);
 		audio.clip = sounds[Random.Range(0, sounds.Length)];
 		audio.Play();
 		}

@@ -22,7 +22,7 @@ public class Wireframe : MonoBehaviour
     private Shader awakeMat;
     private Shader[] awakeMats;
     private Material[] materialz;
-    private float minz = -1; 
+    private float lastGlitchToggle = -1; 
     
     void Start()
     {
@@ -152,9 +152,9 @@ public class Wireframe : MonoBehaviour
                             materialz[i].shader = awakeMats[i];
             }
             //random glitcher
-            else if (Time.time - Random.Range(glitchRate[0], glitchRate[1]) > minz)
+            else if (Time.time - Random.Range(glitchRate[0], glitchRate[1]) > lastGlitchToggle)
             {
-                minz = Time.time - Time.deltaTime;
+                lastGlitchToggle = Time.time - Time.deltaTime;
 
                 hadGlitch = !hadGlitch;
                 if (hadGlitch)
