@@ -58,14 +58,14 @@ public class LiteAnimation : MonoBehaviour
 	public void FreezePlayer(int freeze)
 	{
 		// Any non-zero value makes the player's rigidbody kinematic; 0 hands it back to physics.
-		bool fas = false;
+		bool kinematic = false;
 		
 		if(freeze == 0)
-		fas=false;
+		kinematic=false;
 		else
-		fas=true;
+		kinematic=true;
 		
-		ply.rigidbody.isKinematic = fas;
+		ply.rigidbody.isKinematic = kinematic;
 	}
 	
 	public void UpdatePositionAgressively(int index)
