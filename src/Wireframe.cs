@@ -17,10 +17,10 @@ public class Wireframe : MonoBehaviour
     private UnityScript.Lang.Array linesArray;
     private Material lineMaterial;
     private MeshRenderer meshRenderer;
-    private Shader glitchMat;
+    private Shader glitchShader;
     private bool hadGlitch;
-    private Shader awakeMat;
-    private Shader[] awakeMats;
+    private Shader awakeShader;
+    private Shader[] awakeShaders;
     private Material[] materialz;
     private float lastGlitchToggle = -1; 
     
@@ -61,13 +61,13 @@ public class Wireframe : MonoBehaviour
             if(allMaterials)
             {
                 materialz = GetComponent<Renderer>().materials;
-                awakeMats = new Shader[materialz.Length];
+                awakeShaders = new Shader[materialz.Length];
                 for(int i = 0; i < materialz.Length; i++)
-                    awakeMats[i] = materialz[i].shader;
+                    awakeShaders[i] = materialz[i].shader;
             }
-            awakeMat = GetComponent<Renderer>().material.shader;
-            glitchMat = Shader.Find("FX/Glitch");
-            GetComponent<Renderer>().material.shader = glitchMat;
+            awakeShader = GetComponent<Renderer>().material.shader;
+            glitchShader = Shader.Find("FX/Glitch");
+            GetComponent<Renderer>().material.shader = glitchShader;
         }
     }
 
@@ -132,7 +132,7 @@ public class Wireframe : MonoBehaviour
                     {
                         GetComponent<Renderer>().material.SetFloat("_Amount", Random.Range(-1f, 1f));
                         GetComponent<Renderer>().material.SetVector("_Clipper",new Vector4(Random.Range(-1f, 1f), Random.Range(1f, 8f), Random.Range(.4f, 0.8f), 0));
-                        GetComponent<Renderer>().material.shader = glitchMat;
+                        GetComponent<Renderer>().material.shader = glitchShader;
                     }
                     else
                     {
@@ -140,16 +140,16 @@ public class Wireframe : MonoBehaviour
                         {
                             i.SetFloat("_Amount", Random.Range(-1f, 1f));
                             i.SetVector("_Clipper", new Vector4(Random.Range(-1f, 1f), Random.Range(1f, 8f), Random.Range(.4f, 0.8f), 0));
-                            i.shader = glitchMat;
+                            i.shader = glitchShader;
                         }
                     }
                 }
                 else
                     if (!allMaterials)
-                        GetComponent<Renderer>().material.shader = awakeMat;
+                        GetComponent<Renderer>().material.shader = awakeShader;
                     else
                         for(int i = 0; i < materialz.Length; i++)
-                            materialz[i].shader = awakeMats[i];
+                            materialz[i].shader = awakeShaders[i];
             }
             //random glitcher
             else if (Time.time - Random.Range(glitchRate[0], glitchRate[1]) > lastGlitchToggle)
@@ -159,16 +159,16 @@ public class Wireframe : MonoBehaviour
                 hadGlitch = !hadGlitch;
                 if (hadGlitch)
                     if(!allMaterials)
-                        GetComponent<Renderer>().material.shader = glitchMat;
+                        GetComponent<Renderer>().material.shader = glitchShader;
                     else
                         foreach(Material i in materialz)
-                            i.shader = glitchMat;
+                            i.shader = glitchShader;
                 else
                     if (!allMaterials)
-                        GetComponent<Renderer>().material.shader = awakeMat;
+                        GetComponent<Renderer>().material.shader = awakeShader;
                     else
                         for(int i = 0; i < materialz.Length; i++)
-                            materialz[i].shader = awakeMats[i];
+                            materialz[i].shader = awakeShaders[i];
 
             }
         }
