@@ -245,10 +245,10 @@ public class AnimationController : MonoBehaviour
 		isMoving = false;
 		
 		if (mouth) {
-	    	float a = Random.Range (y0, y0 + 10);
-	 		Vector3 b = mouth.transform.position;
-	 		b.y = a;
-	 		mouth.transform.position = b;
+	    	float mouthY = Random.Range (y0, y0 + 10);
+	 		Vector3 mouthPos = mouth.transform.position;
+	 		mouthPos.y = mouthY;
+	 		mouth.transform.position = mouthPos;
 		}
 		
 		// Swaps to a random talking texture at most once per animationRate seconds while typing.
