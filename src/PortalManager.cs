@@ -544,7 +544,7 @@ public class PortalManager : MonoBehaviour
 					((Behaviour)liteAnimation).enabled = true;
 				}
 			}
-			if (((Array)disableAfterEnd).Length > 0)
+			if (disableAfterEnd.Length > 0)
 			{
 				GameObject[] array2 = disableAfterEnd;
 				foreach (GameObject gameObject in array2)
@@ -561,7 +561,7 @@ public class PortalManager : MonoBehaviour
 		}
 		else
 		{
-			if (((Array)disableAfterEnd).Length > 0)
+			if (disableAfterEnd.Length > 0)
 			{
 				GameObject[] array3 = disableAfterEnd;
 				foreach (GameObject gameObject2 in array3)
