@@ -1,5 +1,5 @@
 /*
- * Jobs C1–C10 from a career as the menu saves it (M8: `chinf`, with the menu's first-run `fxl`,
+ * From a career as the menu saves it (`chinf`, with the menu's first-run `fxl`,
  * `chrbnx`, `chrtrx`, `chrspx` and `chachv`): the portal hubs and the story, boss, challenge and
  * championship races they load, the story pages and the credits; then PortalManager's portal
  * states, and GM.Finished's career rules (story losses, each challenge's rule, championship points).
@@ -35,7 +35,7 @@ public class CareerTests
 	static PortalManager Portal(string name) => (PortalManager)GameObject.Find(name).GetComponent(typeof(PortalManager));
 
 	[Fact]
-	public void C1_ArrivalSpawnsTheKartPlaysTheCutsceneThenShowsTheCareer()
+	public void ArrivalSpawnsTheKartPlaysTheCutsceneThenShowsTheCareer()
 	{
 		Career("sac_portal", 6, 250, 1, character: 4);
 		Host.Do("wait 0.5");
@@ -58,7 +58,7 @@ public class CareerTests
 	static int[] Info() => PlayerPrefsX.GetIntArray("chinf");
 
 	[Fact]
-	public void C2_AStoryRaceWonGivesATrophyMoneyAndMarksThePortalPlayed()
+	public void AStoryRaceWonGivesATrophyMoneyAndMarksThePortalPlayed()
 	{
 		Career("sft_portal", 0, 0, 0);
 		Join("Portal1");
@@ -71,7 +71,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C3_TheBossRaceLostIsOfferedAgainAndWonGivesATicketMoneyAndFlags()
+	public void TheBossRaceLostIsOfferedAgainAndWonGivesATicketMoneyAndFlags()
 	{
 		Career("sft_portal", 5, 0, 0);
 		Host.Do("wait 9", "click Go Ahead!", "wait 3", "key Space", "wait 4");
@@ -90,7 +90,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C4_WithSixTicketsAPortalIsAChallengeThatLocksOnceDone()
+	public void WithSixTicketsAPortalIsAChallengeThatLocksOnceDone()
 	{
 		Career("sft_portal", 30, 500, 6);
 		Join("Portal1");
@@ -104,7 +104,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C5_TheChampionshipRacesItsFiveTracksAndEnoughPointsUnlockItsCharacter()
+	public void TheChampionshipRacesItsFiveTracksAndEnoughPointsUnlockItsCharacter()
 	{
 		Career("sac_portal", 30, 0, 6, more: () => PlayerPrefsX.SetBoolArray("chrchl", Flags(1, 7, 11, 16, 26)));
 		Join("Championship");
@@ -122,7 +122,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C6_WithItsTicketsTheTransporterPlaysTheExitAndLoadsTheNextWorld()
+	public void WithItsTicketsTheTransporterPlaysTheExitAndLoadsTheNextWorld()
 	{
 		Career("sft_portal", 0, 0, 1);
 		Host.Do("wait 3.5", "enter Transporter", "key E", "wait 5");
@@ -133,7 +133,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C7_PeterSellsOnlyWhatTheMoneyPaysFor()
+	public void PeterSellsOnlyWhatTheMoneyPaysFor()
 	{
 		Career("sft_portal", 0, 3000, 0);
 		Host.Do("wait 3.5", "enter Peter", "key E", "wait 4", "click Upgrade Engine", "wait 0.02");
@@ -151,7 +151,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C7_InTheLastWorldPeterSellsTheFlashdriveAndReleasesRico()
+	public void InTheLastWorldPeterSellsTheFlashdriveAndReleasesRico()
 	{
 		Career("s32_portal", 30, 30000, 6);
 		Host.Do("wait 3.5", "enter Peter", "key E", "wait 4", "click Buy Flashdrive of Wisdom @ $20,000");
@@ -164,7 +164,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C8_KyleTypesHisTextThenGoAheadLoadsHisDestinationUntilHeIsUnlocked()
+	public void KyleTypesHisTextThenGoAheadLoadsHisDestinationUntilHeIsUnlocked()
 	{
 		Career("sft_portal", 0, 0, 0);
 		Host.Do("wait 3.5", "enter Kyle", "key E", "wait 0.5", "key E", "wait 5");
@@ -178,7 +178,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C9_StoryPagesTurnAndTheLastPageReturnsToTheFirstHub()
+	public void StoryPagesTurnAndTheLastPageReturnsToTheFirstHub()
 	{
 		Career("Awake", 0, 0, 0);
 		for (int i = 0; i < 6; i++) Host.Do("key RightArrow", "wait 0.3");
@@ -190,7 +190,7 @@ public class CareerTests
 	}
 
 	[Fact]
-	public void C10_TheLastTransporterLeadsToTheCreditsWhichReturnToTheS64Hub()
+	public void TheLastTransporterLeadsToTheCreditsWhichReturnToTheS64Hub()
 	{
 		Career("s32_portal", 30, 0, 7);
 		Host.Do("wait 3.5", "enter Transporter", "key E", "wait 5");

@@ -1,5 +1,5 @@
 /*
- * Jobs I1–I7 on the example's track scenes: weapon boxes and the weapons fired, specials, hits,
+ * On the example's track scenes: weapon boxes and the weapons fired, specials, hits,
  * the AI karts' driving, pickups, the booster pad and the trigger zones; then the rules they rest
  * on: Pickupable per type, OnColliderDamage per explosion type, GotHitBy's names, UseWeapon by
  * battery, each special, and the boss's throws. Random.seed picks the weapon a box gives (5: Bomb,
@@ -39,7 +39,7 @@ public class ItemTests
 	static string[] Weapons() => Objects().Select(d => d.name).ToArray();
 
 	[Fact]
-	public void I1_ABoxGivesAWeaponThatEFiresStrongerAtAFullBatteryAndTheBoxComesBack()
+	public void ABoxGivesAWeaponThatEFiresStrongerAtAFullBatteryAndTheBoxComesBack()
 	{
 		Race("sft_td", Arcade);
 		UnityEngine.Random.seed = 5;
@@ -63,7 +63,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void I2_QFiresTheSpecialOnlyOnceTheBarIsFull()
+	public void QFiresTheSpecialOnlyOnceTheBarIsFull()
 	{
 		Race("sft_td", Arcade);
 		Host.Do("key Q", "wait 44", "key Q");
@@ -74,7 +74,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void I3_TntSticksToTheKartItTouchesCountsDownAndThrowsItUp()
+	public void TntSticksToTheKartItTouchesCountsDownAndThrowsItUp()
 	{
 		Race("sft_td", Arcade);
 		UnityEngine.Random.seed = 14;
@@ -107,7 +107,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void I4_OpponentsSteerBurnNitroFireWhatTheyTakeUseTheirSpecialAndRespawn()
+	public void OpponentsSteerBurnNitroFireWhatTheyTakeUseTheirSpecialAndRespawn()
 	{
 		Race("sft_td", Arcade);
 		WheelCollider wheel = Of<WheelCollider>("AI_Kart0(Clone)/Wheel0");
@@ -130,7 +130,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void I5_PickupsGiveNitroBatteryMoneyAndDiamonds()
+	public void PickupsGiveNitroBatteryMoneyAndDiamonds()
 	{
 		Race("sft_td", null, Career);
 		Kart kart = Of<Kart>("Kart0(Clone)");
@@ -145,7 +145,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void I6_TheBoosterPadGivesNitroToTheKartThatEnters()
+	public void TheBoosterPadGivesNitroToTheKartThatEnters()
 	{
 		Race("sft_td", Arcade);
 		AIKart ai = Of<AIKart>("AI_Kart0(Clone)");
@@ -157,7 +157,7 @@ public class ItemTests
 	}
 
 	[Fact]
-	public void I7_ZonesRespawnTeleportToggleAndHintOnce()
+	public void ZonesRespawnTeleportToggleAndHintOnce()
 	{
 		Race("sft_td", Arcade);
 		Host.Do("enter MoverZone");

@@ -1,5 +1,5 @@
 /*
- * Jobs M1–M9: the menu hub (scene Main), driven by the example's commands as typed.
+ * The menu hub (scene Main), driven by the example's commands as typed.
  */
 using System.Linq;
 using StandIn;
@@ -21,7 +21,7 @@ public class MenuTests
 	static bool Shown(string text) => HostGui.LastFrameTexts.Any(t => t.Contains(text));
 
 	[Fact]
-	public void M1_SettingsSaveWritesTheQualityAndReturnDoesNot()
+	public void SettingsSaveWritesTheQualityAndReturnDoesNot()
 	{
 		Settings("click Increase", "click Save");
 		Assert.Equal(4f, PlayerPrefsX.GetFloatArray("fxl")[1]);
@@ -31,7 +31,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M2_InformationShowsEachTabAndReturnsToSettings()
+	public void InformationShowsEachTabAndReturnsToSettings()
 	{
 		Settings("click Information", "click Help");
 		Assert.True(Shown("[Space] to handbrake"));
@@ -45,7 +45,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M3_DeleteUserDataAsksThenDeletesTheSaveAndQuits()
+	public void DeleteUserDataAsksThenDeletesTheSaveAndQuits()
 	{
 		Settings("click Delete User Data", "click No", "wait 0.02");
 		Assert.True(Shown("Quality"));
@@ -57,7 +57,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M4_MusicPlayerPicksPlaysAndStops()
+	public void MusicPlayerPicksPlaysAndStops()
 	{
 		Settings("click Musics", "click >>", "click Song 2");
 		Assert.Equal("Sound: music1", Engine.Log.Last(l => l.StartsWith("Sound: music")));
@@ -69,7 +69,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M5_ExitAsksNoPutsTheKartBackAndYesQuits()
+	public void ExitAsksNoPutsTheKartBackAndYesQuits()
 	{
 		Hub("enter ExitPortal", "wait 1", "click No");
 		Kart kart = (Kart)Object.FindObjectOfType(typeof(Kart));
@@ -81,7 +81,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M6_ArcadeSkipsLockedCharactersSavesTheChoiceAndLoadsTheTrack()
+	public void ArcadeSkipsLockedCharactersSavesTheChoiceAndLoadsTheTrack()
 	{
 		// The second start, which counts the tracks that the first saved.
 		Hub();
@@ -99,7 +99,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M7_TimeTrialSavesModeOneAndLoadsTheTrack()
+	public void TimeTrialSavesModeOneAndLoadsTheTrack()
 	{
 		Hub("enter TimeTrialPortal", "wait 1", "key Return", "wait 2.5", "axis Horizontal 1", "wait 0.2", "axis Horizontal 0", "key Return", "wait 4");
 		Assert.Equal(1, PlayerPrefsX.GetIntArray("chrac")[3]);
@@ -108,7 +108,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M8_CareerStartsWithACharacterThenGoesToTheSavedPortal()
+	public void CareerStartsWithACharacterThenGoesToTheSavedPortal()
 	{
 		Hub("enter StartPortal", "wait 1", "axis Horizontal -1", "wait 0.2", "axis Horizontal 0", "key Return", "wait 3");
 		int[] info = PlayerPrefsX.GetIntArray("chinf");
@@ -123,7 +123,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void M9_CarViewOrbitsAndCloses()
+	public void CarViewOrbitsAndCloses()
 	{
 		Hub("enter ArcadePortal", "wait 1", "key Alpha3");
 		GameObject camera = GameObject.Find("Main Camera");

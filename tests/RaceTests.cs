@@ -1,5 +1,5 @@
 /*
- * Jobs R1–R8 on the example's track scenes, started with the prefs the menus leave (Main's fxl,
+ * Races on the example's track scenes, started with the prefs the menus leave (Main's fxl,
  * chrbnx and chachv, the arcade chooser's chrac and nhtmd, a career's chinf); then the rules the
  * race rests on: lap counting and ranks, GM.Finished's rewards and unlocks, CoreGUI's roulette
  * and recharge.
@@ -36,7 +36,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R1_ArcadeRaceCountsDownOnceLapsFinishesAndQuitsToMain()
+	public void ArcadeRaceCountsDownOnceLapsFinishesAndQuitsToMain()
 	{
 		Race("sft_td", new[] { 3, 0, 2, 0, 2, 4 }, skip: false);
 		Assert.True(Host.Logged("GUI: Track 1") && Host.Logged("GUI: 1 / 2"));
@@ -52,7 +52,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R2_TimeTrialListsEachLapAloneWithoutPowerUps()
+	public void TimeTrialListsEachLapAloneWithoutPowerUps()
 	{
 		Race("sac_gc", new[] { 5, 0, 2, 1, 2, 4 });
 		Assert.Contains("opponents = []", Host.Inspect("Main Camera"));
@@ -66,7 +66,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R3_DriftScoresSidewaysSpeedAndOverAHundredThousandUnlocksKyle()
+	public void DriftScoresSidewaysSpeedAndOverAHundredThousandUnlocksKyle()
 	{
 		Race("sft_cvr", new[] { 2, 0, 1, 2, 2, 4 });
 		Assert.True(Host.Logged("GUI: Gold : 5000 | Silver : 3000 | Bronze : 1500"));
@@ -83,7 +83,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R4_AxesDriveTheFrontWheelsAndKeysBrakeRespawnSwitchLookAndBurnNitro()
+	public void AxesDriveTheFrontWheelsAndKeysBrakeRespawnSwitchLookAndBurnNitro()
 	{
 		Race("sft_rr", new[] { 3, 0, 3, 0, 2, 4 });
 		Host.Do("axis Vertical 1", "axis Horizontal 1", "hold Space", "wait 0.1");
@@ -105,7 +105,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R5_HudShowsLapTimeSpeedBatteryNitroAndWrongWay()
+	public void HudShowsLapTimeSpeedBatteryNitroAndWrongWay()
 	{
 		Race("sft_td", new[] { 3, 0, 3, 0, 2, 4 });
 		Host.Do("velocity 0 0 20", "wait 0.1");
@@ -121,7 +121,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R6_PauseStopsTimeOffersSettingsAndAsksBeforeLeaving()
+	public void PauseStopsTimeOffersSettingsAndAsksBeforeLeaving()
 	{
 		Race("sft_td", null, Career);
 		Host.Do("key Escape", "wait 0.5");
@@ -143,7 +143,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R7_ScreenshotWritesOnePictureASecondAndFlashes()
+	public void ScreenshotWritesOnePictureASecondAndFlashes()
 	{
 		Race("sft_td", new[] { 3, 0, 3, 0, 2, 4 });
 		int before = Directory.Exists("DCIM") ? Directory.GetFiles("DCIM").Length : 0;
@@ -155,7 +155,7 @@ public class RaceTests
 	}
 
 	[Fact]
-	public void R8_NightModeSoundsTheNightAndLightsTheCars()
+	public void NightModeSoundsTheNightAndLightsTheCars()
 	{
 		Race("sft_td", new[] { 3, 0, 3, 0, 2, 4 }, null, true);
 		Assert.True(Host.Logged("Sound: crickets"));

@@ -1,5 +1,5 @@
 /*
- * The pure rules the jobs rest on: time strings, weapon ids, recharge times, power-up names, the
+ * The pure rules the game rests on: time strings, weapon ids, recharge times, power-up names, the
  * night-mode tracks and the stage and level names.
  */
 using Xunit;

@@ -1,5 +1,5 @@
 /*
- * Jobs S1–S11: the scenery and effect scripts where the scenes place them, in a race track
+ * The scenery and effect scripts where the scenes place them, in a race track
  * (arcade prefs as the menu saves them) or in the first portal hub (a career), driven by frames and
  * by `send` in place of animation events.
  */
@@ -42,7 +42,7 @@ public class SceneryTests
 	static string Shader(string name) => GameObject.Find(name).renderer.material.shader.name;
 
 	[Fact]
-	public void S1_ObjectRotatorSpinsAndBobs()
+	public void ObjectRotatorSpinsAndBobs()
 	{
 		Track();
 		Transform coin = GameObject.Find("GoldCoin").transform;
@@ -53,7 +53,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S2_PortalWavesAndWaterScrollTheirTextures()
+	public void PortalWavesAndWaterScrollTheirTextures()
 	{
 		Hub();
 		Host.Do("wait 0.5");
@@ -66,7 +66,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S3_WireframeDrawsLinesAndTheSignGlitches()
+	public void WireframeDrawsLinesAndTheSignGlitches()
 	{
 		Track();
 		Host.Do("wait 0.1");
@@ -85,7 +85,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S4_EffectsFadeSwitchOffAndBurstOnTime()
+	public void EffectsFadeSwitchOffAndBurstOnTime()
 	{
 		Track();
 		Host.Do("wait 1.5");
@@ -101,7 +101,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S5_TheSpawnerDropsABoulderEveryFourSeconds()
+	public void TheSpawnerDropsABoulderEveryFourSeconds()
 	{
 		Track();
 		Host.Do("wait 3.5");
@@ -114,7 +114,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S6_AmbienceKeepsPlayingClips()
+	public void AmbienceKeepsPlayingClips()
 	{
 		Hub();
 		Host.Do("wait 20");
@@ -123,7 +123,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S7_TheHintShowsOnShowTimeThenFadesAway()
+	public void TheHintShowsOnShowTimeThenFadesAway()
 	{
 		Hub();
 		Assert.False(Host.Logged("Sound: hint0"));
@@ -137,7 +137,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S8_TheLiftMovesParentsFreezesAndCarriesThePlayer()
+	public void TheLiftMovesParentsFreezesAndCarriesThePlayer()
 	{
 		Hub();
 		Host.Do("send Lift MovePlayer 0", "send Lift FreezePlayer 1", "send Lift SetChild 0");
@@ -149,7 +149,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S9_TheCharacterKartDrivesToItsWaypointSpeaksAndMovesToAPlace()
+	public void TheCharacterKartDrivesToItsWaypointSpeaksAndMovesToAPlace()
 	{
 		Hub();
 		Assert.Contains("brakeTorque = 5000", Host.Inspect("CharacterKart/Wheel0"));
@@ -174,7 +174,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S10_DiscsFollowTheKartsAndMarkThePortals()
+	public void DiscsFollowTheKartsAndMarkThePortals()
 	{
 		Hub(2);
 		string[] marks = UnityEngine.Object.FindObjectsOfType(typeof(MeshRenderer)).Cast<MeshRenderer>()
@@ -188,7 +188,7 @@ public class SceneryTests
 	}
 
 	[Fact]
-	public void S11_EveryLevelChangeFadesOutAndIn()
+	public void EveryLevelChangeFadesOutAndIn()
 	{
 		Hub();
 		Host.Do("enter Portal1", "enter Portal1/Match", "wait 1");
