@@ -1,5 +1,5 @@
 /*
- * The scenery and effects a scene file holds besides the game's own scripts (jobs S1–S11), one
+ * The scenery and effects a scene file holds besides the game's own scripts, one
  * builder per scene kind. Every race track: water (WaterMover), a wireframe tower and a glitching
  * sign (Wireframe), start effects that KillYou fades away, switches off or blows up into sparks on
  * time, and a spawner (Instantiator) dropping a short-lived boulder on a timer. Every portal hub:

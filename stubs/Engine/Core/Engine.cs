@@ -17,7 +17,7 @@ namespace StandIn
         // Called with a level name to create that scene's objects; Awake/OnEnable of what it creates run after it returns.
         public static Action<string> SceneBuilder;
 
-        // The player log: Debug.Log/print lines, "Error: ..." lines, "Loaded level: X", and A2's "Sound:"/"GUI:" lines.
+        // The player log: Debug.Log/print lines, "Error: ..." lines, "Loaded level: X", and the "Sound:"/"GUI:" lines.
         public static List<string> Log = new List<string>();
         public static event Action<string> Logged;
         public static bool QuitRequested;
