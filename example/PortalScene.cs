@@ -20,26 +20,26 @@ public static class PortalScene
 
 	public static void Build(string level)
 	{
-		int k = System.Array.IndexOf(stages, level.Substring(0, 3));
-		string boss = k < 6 ? GM.ReturnWinnerName((Challenges)k) : null;
+		int stage = System.Array.IndexOf(stages, level.Substring(0, 3));
+		string boss = stage < 6 ? GM.ReturnWinnerName((Challenges)stage) : null;
 
 		GameObject cam = Parts.Camera(new Vector3(0, 5, -10), Parts.Clip(level + "_music", 60));
 
 		// Race portals; the first is the main manager, so its Awake spawns the kart before the rest wake.
-		int first = k < 6 ? 5 * k : 30, count = k < 6 ? 5 : 1;
+		int first = stage < 6 ? 5 * stage : 30, count = stage < 6 ? 5 : 1;
 		PortalManager main = null;
 		for (int j = 0; j < count; j++)
 		{
 			int id = first + j;
 			PortalManager portal = Portal("Portal" + (j + 1), new Vector3(20 * j, 0, 30), TrackScene.Tracks[id], id, id);
 			portal.typez = (Challenges)(id < 30 ? challengeOf[id] - '0' : 0);
-			portal.challengeData[1] = k + 2;
+			portal.challengeData[1] = stage + 2;
 			portal.challengeData[2] = 3;
 			if (j == 0) main = portal;
 		}
 		main.isMainManager = true;
-		main.mainPortalId = k;
-		main.requiredTicket = k < 6 ? k + 1 : 0;
+		main.mainPortalId = stage;
+		main.requiredTicket = stage < 6 ? stage + 1 : 0;
 		main.kartPrefab = new GameObject[20];
 		for (int i = 0; i < 20; i++) main.kartPrefab[i] = Karts.Player(i);
 		main.portalPosition = Parts.Obj("Spawn").transform;
@@ -54,19 +54,19 @@ public static class PortalScene
 		main.enableAlternative = true;
 		Exit(main, exit);
 
-		if (k < 6)
+		if (stage < 6)
 		{
 			// The championship races the five tracks whose challenges open it, then returns here.
-			PortalManager champ = Portal("Championship", new Vector3(-20, 0, 30), null, 8 + k, 0);
+			PortalManager champ = Portal("Championship", new Vector3(-20, 0, 30), null, 8 + stage, 0);
 			champ.isChampionship = true;
-			champ.typez = (Challenges)k;
+			champ.typez = (Challenges)stage;
 			champ.championshipLevels = new string[6];
 			for (int id = 0, n = 0; id < 30; id++)
-				if (challengeOf[id] - '0' == k) champ.championshipLevels[n++] = TrackScene.Tracks[id];
+				if (challengeOf[id] - '0' == stage) champ.championshipLevels[n++] = TrackScene.Tracks[id];
 			champ.championshipLevels[5] = level;
 			champ.portalDestination = champ.championshipLevels[0];
 			champ.championshipData[2] = 400;
-			for (int i = 0; i < 5; i++) { champ.championshipData[4 + i] = 3; champ.championshipData[9 + i] = k + 3; }
+			for (int i = 0; i < 5; i++) { champ.championshipData[4 + i] = 3; champ.championshipData[9 + i] = stage + 3; }
 
 			GameObject bossKart = Parts.Obj("Boss", null, new Vector3(0, 0, 60));
 			bossKart.Mesh();
@@ -74,24 +74,24 @@ public static class PortalScene
 			bossKart.Add<AudioSource>();
 			PortalManager bossPortal = bossKart.Add<PortalManager>();
 			bossPortal.isBossLevel = true;
-			bossPortal.requiredThropies = 5 * k + 5;
-			bossPortal.requiredTicket = k + 1;
+			bossPortal.requiredThropies = 5 * stage + 5;
+			bossPortal.requiredTicket = stage + 1;
 			bossPortal.transporterDescription = boss;
 			bossPortal.skin = Parts.Skin;
 			bossPortal.animationForBoss = Cutscene("BossCutscene", 2);
 			AnimationController talk = bossPortal.animatorController = bossKart.Add<AnimationController>();
 			talk.myName = boss;
 			talk.chat = "So you beat every race here. Let's see you beat me!";
-			talk.portalDestination = stages[k] + "_boss";
+			talk.portalDestination = stages[stage] + "_boss";
 			talk.sounds = Parts.Clips(boss + "_voice", 2);
 			talk.talkingTextures = new Texture[0];
 			talk.skin = Parts.Skin;
 			main.bossObject = bossKart;
 		}
 
-		Transporter("Transporter", -20, k + 1, k < 6 ? stages[k + 1] + "_portal" : "Credits", k < 6 ? MenuMan.StageStringTable(5 * k + 5) : "the End", exit).alternativePortal = k == 6;
+		Transporter("Transporter", -20, stage + 1, stage < 6 ? stages[stage + 1] + "_portal" : "Credits", stage < 6 ? MenuMan.StageStringTable(5 * stage + 5) : "the End", exit).alternativePortal = stage == 6;
 		// The way back, to the earlier worlds' challenges and championships.
-		if (k > 0) Transporter("TransporterBack", -40, k, stages[k - 1] + "_portal", MenuMan.StageStringTable(5 * k - 5), exit);
+		if (stage > 0) Transporter("TransporterBack", -40, stage, stages[stage - 1] + "_portal", MenuMan.StageStringTable(5 * stage - 5), exit);
 
 		GameObject gmObject = Parts.Obj("GM");
 		GM gm = gmObject.Add<GM>();

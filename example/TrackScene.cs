@@ -33,7 +33,7 @@ public static class TrackScene
 
 		GameObject cam = Parts.Camera(new Vector3(0, 5, -60), Parts.Clip("race_music", 90));
 		GM gm = cam.Add<GM>();
-		CoreGUI crg = cam.Add<CoreGUI>();
+		CoreGUI hud = cam.Add<CoreGUI>();
 		dt pause = cam.Add<dt>();
 		Minimap map = cam.Add<Minimap>();
 
@@ -155,16 +155,16 @@ public static class TrackScene
 		gm.nightSound = nightSound;
 		gm.skidParticle = gm.skidParticle2 = explosion;
 
-		crg.skin = pause.skin = Parts.Skin;
-		crg.pickupableTexture = Parts.Texs("pickup", 20);
-		crg.rechargeableTexture = Parts.Texs("special", 17);
-		crg.avatars = Parts.Texs("avatar", 20);
-		crg.textures = Parts.Texs("hud", 14);
-		crg.rankTextures = Parts.Texs("rank", 8);
-		crg.sfx = Parts.Clips("hud_sfx", 4);
-		crg.powerUpTime = 30;
-		crg.show = true;
-		crg.levelId = levelId;
+		hud.skin = pause.skin = Parts.Skin;
+		hud.pickupableTexture = Parts.Texs("pickup", 20);
+		hud.rechargeableTexture = Parts.Texs("special", 17);
+		hud.avatars = Parts.Texs("avatar", 20);
+		hud.textures = Parts.Texs("hud", 14);
+		hud.rankTextures = Parts.Texs("rank", 8);
+		hud.sfx = Parts.Clips("hud_sfx", 4);
+		hud.powerUpTime = 30;
+		hud.show = true;
+		hud.levelId = levelId;
 		pause.portalName = gm.portalName;
 		pause.isCareerMode = true;
 		pause.textures = Parts.Texs("pause", 2);
