@@ -30,8 +30,7 @@ public static class Karts
 			wheel.Add<WheelAligment>();
 			wheelMeshes[i] = Parts.Obj("WheelMesh" + i, wheel).transform;
 		}
-		GameObject body = Parts.Obj("Body", root);
-		Renderer bodyMesh = body.Mesh();
+		Renderer bodyMesh = Parts.Obj("Body", root).Mesh();
 		Renderer steer = Parts.Obj("Steer", root, new Vector3(0, 1, 0.5f)).Mesh();
 		Parts.Obj("LCD", steer.gameObject).Add<TextMesh>();
 		GameObject nos = Parts.Obj("NOS", root, new Vector3(0, 0, -2));

@@ -93,8 +93,7 @@ public static class PortalScene
 		// The way back, to the earlier worlds' challenges and championships.
 		if (stage > 0) Transporter("TransporterBack", -40, stage, stages[stage - 1] + "_portal", MenuMan.StageStringTable(5 * stage - 5), exit);
 
-		GameObject gmObject = Parts.Obj("GM");
-		GM gm = gmObject.Add<GM>();
+		GM gm = Parts.Obj("GM").Add<GM>();
 		gm.sceneType = GameType.Portal;
 		gm.portalName = level;
 		gm.skin = Parts.Skin;

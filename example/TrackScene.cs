@@ -70,8 +70,7 @@ public static class TrackScene
 		GameObject nightSound = Parts.Obj("NightSound");
 		nightSound.Add<AudioSource>().clip = Parts.Clip("crickets", 30);
 		nightSound.SetActive(false);
-		GameObject radar = Parts.Obj("RadarCam", null, new Vector3(100, 300, 0));
-		map.radarCam = radar.Add<Camera>();
+		map.radarCam = Parts.Obj("RadarCam", null, new Vector3(100, 300, 0)).Add<Camera>();
 		map.discObject = disc;
 		map.playerTextures = Parts.Texs("disc", 20);
 
