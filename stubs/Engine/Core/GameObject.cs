@@ -91,7 +91,6 @@ namespace UnityEngine
         // Sets activeSelf on this object and every descendant.
         public void SetActiveRecursively(bool state)
         {
-            bool was = activeInHierarchy;
             var all = new List<GameObject>();
             Collect(all);
             var before = new List<bool>();
