@@ -12,7 +12,7 @@ namespace UnityScript.Lang
         internal Array(IEnumerable items) { foreach (object o in items) InnerList.Add(o); }
 
         // (UnityScript.Lang.Array)someBuiltinArray copies its elements.
-        public static explicit operator Array(System.Array builtin) => builtin == null ? null : new Array((IEnumerable)builtin);
+        public static explicit operator Array(System.Array builtin) => builtin == null ? null : new Array(builtin);
 
         public int length => Count;
 
