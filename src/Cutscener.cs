@@ -14,7 +14,7 @@ public class Cutscener : MonoBehaviour {
 	private bool showGUI;
 	private bool fadeOut;
 	private int frame;
-	private float minz = -1;
+	private float lastPageTurn = -1;
 
 	private GUITexture txtr;
 
@@ -37,12 +37,12 @@ public class Cutscener : MonoBehaviour {
 	}
 
 	public virtual void LateUpdate () {
-		if (Input.GetKeyDown(KeyCode.LeftArrow) && !(Time.time-0.25f <= minz) && frame > 0) {
-			minz = Time.time-Time.deltaTime;
+		if (Input.GetKeyDown(KeyCode.LeftArrow) && !(Time.time-0.25f <= lastPageTurn) && frame > 0) {
+			lastPageTurn = Time.time-Time.deltaTime;
 			frame--;
 			audio.PlayOneShot(sfx[UnityEngine.Random.Range(0,sfx.Length)]);
-		} else if (Input.GetKeyDown(KeyCode.RightArrow) && !(Time.time-0.25f <= minz) && frame < frames.Length-1) {
-			minz = Time.time-Time.deltaTime;
+		} else if (Input.GetKeyDown(KeyCode.RightArrow) && !(Time.time-0.25f <= lastPageTurn) && frame < frames.Length-1) {
+			lastPageTurn = Time.time-Time.deltaTime;
 			frame++;
 			audio.PlayOneShot(sfx[UnityEngine.Random.Range(0,sfx.Length)]);
 		}

@@ -154,7 +154,7 @@ public partial class GM:MonoBehaviour
 	
 	private bool isInvoked =false;
 	private bool justGotAchievement ;
-	private bool[] unlchr = new bool[30];
+	private bool[] unlockedCars = new bool[30];
 	private int[] chlinfo = new int[30];
 	private int[] championshipData = new int[30];
 	private string[] championshipChart = new string[10];
@@ -437,7 +437,7 @@ public partial class GM:MonoBehaviour
 		}		
 		
 		
-		unlchr=PlayerPrefsX.GetBoolArray("chrbnx");	
+		unlockedCars=PlayerPrefsX.GetBoolArray("chrbnx");	
 		if (LumosSocialGUI.currentUser!=null) Social.localUser.Authenticate (ProcessAuthentication);
 
 		rexs [0] = new LTRect (Screen.width / 2 - 300, -300, 1000, 1000);
@@ -676,7 +676,7 @@ public partial class GM:MonoBehaviour
 			GUI.DrawTexture(new Rect(50,50,150,150),crg.rankTextures[player.currentRank-1]);
 				if (sceneType==GameType.Drift) {
 					ShadowAndOutline.DrawOutline(new Rect(Screen.width/3-500,Screen.height-230,1500,1500), "Drift score : " + player.driftScore.ToString("f0"), skin.GetStyle("OutlinedCentr"), Color.white, Color.black, 2);
-					if (player.driftScore>100000 && !unlchr[19]) ShadowAndOutline.DrawOutline( new Rect(Screen.width/3-200,Screen.height-250,1500,1500),  "CONGRATULATION! YOU JUST BEAT KYLE'S CHALLENGE!", skin.GetStyle("OutlinedCentr"), Color.white, Color.black, 2);
+					if (player.driftScore>100000 && !unlockedCars[19]) ShadowAndOutline.DrawOutline( new Rect(Screen.width/3-200,Screen.height-250,1500,1500),  "CONGRATULATION! YOU JUST BEAT KYLE'S CHALLENGE!", skin.GetStyle("OutlinedCentr"), Color.white, Color.black, 2);
 				}//sceneType==GameType.Drift
 			}//sceneType!=GameType.TimeTrial
 		}//b[1] || b[2]
@@ -948,8 +948,8 @@ public partial class GM:MonoBehaviour
 				if (player.currentRank==8) championshipData[0]+=16;
 				if (portalName=="sft_portal" || portalName=="Main" || portalName=="sac_portal" || portalName=="shh_portal" || portalName=="stj_portal" || portalName=="spn_portal" || portalName=="s64_portal") {
 					if (championshipData[0]>=championshipData[2]) {
-						unlchr[championshipData[3]]=true;
-						PlayerPrefsX.SetBoolArray("chrbnx",unlchr);
+						unlockedCars[championshipData[3]]=true;
+						PlayerPrefsX.SetBoolArray("chrbnx",unlockedCars);
 						b[3]=true;
 						AudioSource.PlayClipAtPoint(sfx[8], transform.position);	
 					}		
@@ -986,7 +986,7 @@ public partial class GM:MonoBehaviour
 				charInfo[2]=(int)(charInfo[2] + (rewards * aiJerkiness * lapCount + player.driftScore/10)/10);
 				finalMoney=charInfo[2]-awakeMoney;
 				PlayerPrefsX.SetIntArray("chinf", charInfo); }				
-				if (player.driftScore>100000 && !unlchr[19]) { unlchr[19]=true;	PlayerPrefsX.SetBoolArray("chrbnx",unlchr); }				
+				if (player.driftScore>100000 && !unlockedCars[19]) { unlockedCars[19]=true;	PlayerPrefsX.SetBoolArray("chrbnx",unlockedCars); }				
 				if (player.driftScore>25000 && string.IsNullOrEmpty(achievementPrefs[12])) ProcessAchievement("d25");
 				if (player.driftScore>50000 && string.IsNullOrEmpty(achievementPrefs[13])) ProcessAchievement("d50");
 				if (player.driftScore>100000 && string.IsNullOrEmpty(achievementPrefs[14])) ProcessAchievement("d100");
@@ -1008,7 +1008,7 @@ public partial class GM:MonoBehaviour
 			if (!debugMode && sceneType!=GameType.TimeTrial && sceneType!=GameType.Arcade && sceneType != GameType.Drift) {
 				if (sceneType!=GameType.Boss && sceneType!=GameType.Challenge) {
 					if (unlockBoss)
-						{ unlchr[levelId]=true; PlayerPrefsX.SetBoolArray("chrbnx",unlchr);
+						{ unlockedCars[levelId]=true; PlayerPrefsX.SetBoolArray("chrbnx",unlockedCars);
 						if (levelId==14) ProcessAchievement("s1");
 						if (levelId==15) ProcessAchievement("s2");
 						if (levelId==16) ProcessAchievement("s3");
@@ -1026,8 +1026,8 @@ public partial class GM:MonoBehaviour
 				championshipData[0]+=100;
 				if (portalName=="sft_portal" || portalName=="Main" || portalName=="sac_portal" || portalName=="shh_portal" || portalName=="stj_portal" || portalName=="spn_portal" || portalName=="s64_portal") {
 					if (championshipData[0]>=championshipData[2]) {
-						unlchr[championshipData[3]]=true;
-						PlayerPrefsX.SetBoolArray("chrbnx",unlchr);
+						unlockedCars[championshipData[3]]=true;
+						PlayerPrefsX.SetBoolArray("chrbnx",unlockedCars);
 						b[3]=true;
 						AudioSource.PlayClipAtPoint(sfx[8], transform.position);	
 					}

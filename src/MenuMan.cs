@@ -96,7 +96,7 @@ private int curPlayer = 8;
 private int curDifficulity = 2;
 private int curMusic;
 private int curMode;
-private float minz = -1f;
+private float lastStepTime = -1f;
 
 private int megapixels = 1;
 private int enableShadow = 1;
@@ -1053,9 +1053,9 @@ public IEnumerator CharacterChewser (string from)
 		ReturnForMainState();
 	}
 	
-	if (Input.GetAxisRaw("Horizontal") > 0.9f && !(Time.time - 0.25f <= minz) && !booleans[10])
+	if (Input.GetAxisRaw("Horizontal") > 0.9f && !(Time.time - 0.25f <= lastStepTime) && !booleans[10])
 	{
-		minz = Time.time - Time.deltaTime;
+		lastStepTime = Time.time - Time.deltaTime;
 		curChar --;
 		audio.PlayOneShot(sfx[0]);
 		if (curChar < 0) 
@@ -1066,9 +1066,9 @@ public IEnumerator CharacterChewser (string from)
 		else characters[curChar + 1].SetActive(false);
 		
 	}
-	else if (Input.GetAxisRaw("Horizontal") < -0.9f && !(Time.time - 0.25f <= minz) && !booleans[10])
+	else if (Input.GetAxisRaw("Horizontal") < -0.9f && !(Time.time - 0.25f <= lastStepTime) && !booleans[10])
 	{
-		minz = Time.time - Time.deltaTime;
+		lastStepTime = Time.time - Time.deltaTime;
 		curChar ++;
 		audio.PlayOneShot(sfx[0]);
 		if (curChar > 19)
@@ -1135,17 +1135,17 @@ public void TrackChewser (string from)
 		Screen.lockCursor = true;
 	}
 	
-	if (Input.GetAxisRaw("Horizontal") > 0.9f && !(Time.time - 0.25f <= minz))
+	if (Input.GetAxisRaw("Horizontal") > 0.9f && !(Time.time - 0.25f <= lastStepTime))
 	{
-		minz = Time.time - Time.deltaTime;
+		lastStepTime = Time.time - Time.deltaTime;
 		curTrack ++;
 		audio.PlayOneShot(sfx[0]);
 		if (curTrack > playableTracks) curTrack = 0;
 		trackMesh.material.mainTexture = trackTextures[curTrack];
 	}
-	else if (Input.GetAxisRaw("Horizontal") < -0.9f && !(Time.time - 0.25f <= minz))
+	else if (Input.GetAxisRaw("Horizontal") < -0.9f && !(Time.time - 0.25f <= lastStepTime))
 	{
-		minz = Time.time - Time.deltaTime;
+		lastStepTime = Time.time - Time.deltaTime;
 		curTrack --;
 		audio.PlayOneShot(sfx[0]);
 		if (curTrack < 0) curTrack = playableTracks;
