@@ -152,13 +152,13 @@ public class PortalManager : MonoBehaviour
 		pet = (PetrMoneybag)FindObjectOfType(typeof(PetrMoneybag));
 		gm = (GM)FindObjectOfType(typeof(GM));
 		lac = (LiteAnimation[])FindObjectsOfType(typeof(LiteAnimation));
-		((Behaviour)pet).enabled = false;
-		((Behaviour)gm).enabled = false;
-		camListener = (AudioListener)((Component)Camera.main).GetComponent(typeof(AudioListener));
-		((Behaviour)camListener).enabled = false;
+		pet.enabled = false;
+		gm.enabled = false;
+		camListener = (AudioListener)Camera.main.GetComponent(typeof(AudioListener));
+		camListener.enabled = false;
 		foreach (LiteAnimation sceneAnimation in lac)
 		{
-			((Behaviour)sceneAnimation).enabled = false;
+			sceneAnimation.enabled = false;
 		}
 		if (PlayerPrefs.HasKey("chinf"))
 		{
@@ -191,9 +191,9 @@ public class PortalManager : MonoBehaviour
 			{
 				spawnPosition = alternativePosition.position;
 			}
-			if ((bool)endAnimation.GetComponent(typeof(LiteAnimation)))
+			if (endAnimation.GetComponent(typeof(LiteAnimation)))
 			{
-				((Behaviour)(LiteAnimation)endAnimation.GetComponent(typeof(LiteAnimation))).enabled = false;
+				((LiteAnimation)endAnimation.GetComponent(typeof(LiteAnimation))).enabled = false;
 			}
 			GameObject kartObject = UnityEngine.Object.Instantiate(kartPrefab[charInfo[0]], spawnPosition, portalPosition.rotation) as GameObject;
 			player = (Kart)kartObject.GetComponent(typeof(Kart));
@@ -227,8 +227,8 @@ public class PortalManager : MonoBehaviour
 			textToDisplay.SetActive(false);
 			if (charInfo[1] < requiredThropies)
 			{
-				Renderer renderer = ((Component)((Component)this).transform.FindChild("PortalWave")).renderer;
-				UnityEngine.Object.Destroy(((Component)renderer).GetComponent(typeof(UVMover)));
+				Renderer renderer = this.transform.FindChild("PortalWave").renderer;
+				UnityEngine.Object.Destroy(renderer.GetComponent(typeof(UVMover)));
 				renderer.material.mainTexture = lockedTexture;
 				renderer.material.shader = Shader.Find("Diffuse");
 				unlocked = false;
@@ -236,8 +236,8 @@ public class PortalManager : MonoBehaviour
 			}
 			if (playedTracks[portalId] && charInfo[5] < 6)
 			{
-				Renderer renderer2 = ((Component)((Component)this).transform.FindChild("PortalWave")).renderer;
-				UnityEngine.Object.Destroy(((Component)renderer2).GetComponent(typeof(UVMover)));
+				Renderer renderer2 = this.transform.FindChild("PortalWave").renderer;
+				UnityEngine.Object.Destroy(renderer2.GetComponent(typeof(UVMover)));
 				renderer2.material.mainTexture = lockedTexture;
 				renderer2.material.shader = Shader.Find("Diffuse");
 				unlocked = true;
@@ -346,22 +346,22 @@ public class PortalManager : MonoBehaviour
 			{
 				unlocked = false;
 				playable = false;
-				((Component)this).gameObject.SetActive(false);
+				this.gameObject.SetActive(false);
 			}
 			if (charInfo[1] == requiredThropies)
 			{
 				unlocked = true;
 				playable = true;
-				((Component)this).gameObject.SetActive(true);
-				_anim = (Animator)((Component)this).GetComponent(typeof(Animator));
+				this.gameObject.SetActive(true);
+				_anim = (Animator)this.GetComponent(typeof(Animator));
 			}
 			if (charInfo[5] >= requiredTicket)
 			{
 				unlocked = true;
 				playable = false;
-				((Component)this).gameObject.SetActive(true);
-				_anim = (Animator)((Component)this).GetComponent(typeof(Animator));
-				((Behaviour)this).enabled = false;
+				this.gameObject.SetActive(true);
+				_anim = (Animator)this.GetComponent(typeof(Animator));
+				this.enabled = false;
 			}
 		}
 	}
@@ -427,7 +427,7 @@ public class PortalManager : MonoBehaviour
 			cantEnter = false;
 			showHint = false;
 			alreadyEntered = false;
-			if ((bool)textToDisplay)
+			if (textToDisplay)
 			{
 				textToDisplay.SetActive(false);
 			}
@@ -495,8 +495,8 @@ public class PortalManager : MonoBehaviour
 	{
 		if (locked)
 		{
-			Renderer renderer = ((Component)((Component)this).transform.FindChild("PortalWave")).renderer;
-			UnityEngine.Object.Destroy(((Component)renderer).GetComponent(typeof(UVMover)));
+			Renderer renderer = this.transform.FindChild("PortalWave").renderer;
+			UnityEngine.Object.Destroy(renderer.GetComponent(typeof(UVMover)));
 			renderer.material.mainTexture = lockedTexture;
 			renderer.material.shader = Shader.Find("Diffuse");
 			unlocked = false;
@@ -513,9 +513,9 @@ public class PortalManager : MonoBehaviour
 		if (isAwake)
 		{
 			ReEnableThem();
-			((Behaviour)pm).enabled = false;
-			((Behaviour)crg).enabled = false;
-			((Behaviour)minimap).enabled = false;
+			pm.enabled = false;
+			crg.enabled = false;
+			minimap.enabled = false;
 			if (!instancePlayer)
 			{
 				player.gameObject.SetActive(false);
@@ -524,16 +524,16 @@ public class PortalManager : MonoBehaviour
 			{
 				player.enabled = false;
 			}
-			((Component)awakeCutScene).gameObject.SetActive(true);
-			((Component)awakeAudioSource).gameObject.SetActive(true);
+			awakeCutScene.gameObject.SetActive(true);
+			awakeAudioSource.gameObject.SetActive(true);
 			awakeAudioSource.Play();
 			yield return new WaitForSeconds(awakeAnimation.animation.clip.length);
-			((Behaviour)camListener).enabled = true;
-			((Behaviour)gm).enabled = true;
-			((Behaviour)pet).enabled = true;
-			((Behaviour)pm).enabled = true;
-			((Behaviour)crg).enabled = true;
-			((Behaviour)minimap).enabled = true;
+			camListener.enabled = true;
+			gm.enabled = true;
+			pet.enabled = true;
+			pm.enabled = true;
+			crg.enabled = true;
+			minimap.enabled = true;
 			player.gameObject.SetActive(true);
 			player.enabled = true;
 			if (lac.Length > 0)
@@ -541,7 +541,7 @@ public class PortalManager : MonoBehaviour
 				LiteAnimation[] array = lac;
 				foreach (LiteAnimation liteAnimation in array)
 				{
-					((Behaviour)liteAnimation).enabled = true;
+					liteAnimation.enabled = true;
 				}
 			}
 			if (disableAfterEnd.Length > 0)
@@ -552,7 +552,7 @@ public class PortalManager : MonoBehaviour
 					gameObject.SetActive(!gameObject.activeInHierarchy);
 				}
 			}
-			((Component)awakeCutScene).gameObject.SetActive(false);
+			awakeCutScene.gameObject.SetActive(false);
 			awakeAudioSource.Stop();
 			if (charInfo[5] < requiredTicket && charInfo[1] == ((PortalManager)bossObject.GetComponent(typeof(PortalManager))).requiredThropies)
 			{
@@ -569,10 +569,10 @@ public class PortalManager : MonoBehaviour
 					gameObject2.SetActive(!gameObject2.activeInHierarchy);
 				}
 			}
-			((Behaviour)pm).enabled = false;
-			((Behaviour)minimap).enabled = false;
-			((Behaviour)crg).enabled = false;
-			((Behaviour)camListener).enabled = false;
+			pm.enabled = false;
+			minimap.enabled = false;
+			crg.enabled = false;
+			camListener.enabled = false;
 			endAnimation.SetActive(true);
 			ReEnableThem();
 			if (!instancePlayer)
@@ -583,8 +583,8 @@ public class PortalManager : MonoBehaviour
 			{
 				player.enabled = false;
 			}
-			((Component)endCutScene).gameObject.SetActive(true);
-			((Component)endAudioSource).gameObject.SetActive(true);
+			endCutScene.gameObject.SetActive(true);
+			endAudioSource.gameObject.SetActive(true);
 			endAudioSource.Play();
 			endAnimation.animation.Play();
 			Screen.lockCursor = true;
@@ -604,9 +604,9 @@ public class PortalManager : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 		ReEnableThem();
-		((Behaviour)pm).enabled = false;
-		((Behaviour)crg).enabled = false;
-		((Behaviour)minimap).enabled = false;
+		pm.enabled = false;
+		crg.enabled = false;
+		minimap.enabled = false;
 		if (enableAlternative)
 		{
 			alternativeAnimation.SetActive(true);
@@ -619,8 +619,8 @@ public class PortalManager : MonoBehaviour
 		{
 			player.enabled = false;
 		}
-		((Component)alternativeCutScene).gameObject.SetActive(true);
-		((Component)alternativeAudioSource).gameObject.SetActive(true);
+		alternativeCutScene.gameObject.SetActive(true);
+		alternativeAudioSource.gameObject.SetActive(true);
 		alternativeAudioSource.Play();
 		yield return new WaitForSeconds(alternativeAnimation.animation.clip.length);
 		array = alternativeDisabler;
@@ -628,12 +628,12 @@ public class PortalManager : MonoBehaviour
 		{
 			gameObject2.SetActive(true);
 		}
-		((Behaviour)camListener).enabled = true;
-		((Behaviour)gm).enabled = true;
-		((Behaviour)pet).enabled = true;
-		((Behaviour)pm).enabled = true;
-		((Behaviour)crg).enabled = true;
-		((Behaviour)minimap).enabled = true;
+		camListener.enabled = true;
+		gm.enabled = true;
+		pet.enabled = true;
+		pm.enabled = true;
+		crg.enabled = true;
+		minimap.enabled = true;
 		player.gameObject.SetActive(true);
 		player.enabled = true;
 		if (lac.Length > 0)
@@ -641,32 +641,32 @@ public class PortalManager : MonoBehaviour
 			LiteAnimation[] array2 = lac;
 			foreach (LiteAnimation liteAnimation in array2)
 			{
-				((Behaviour)liteAnimation).enabled = true;
+				liteAnimation.enabled = true;
 			}
 		}
-		((Component)alternativeCutScene).gameObject.SetActive(false);
-		((Component)alternativeAudioSource).gameObject.SetActive(false);
+		alternativeCutScene.gameObject.SetActive(false);
+		alternativeAudioSource.gameObject.SetActive(false);
 		yield return 0;
 	}
 
 	public virtual IEnumerator StartBoss()
 	{
 		animationForBoss.gameObject.SetActive(true);
-		((Behaviour)camListener).enabled = false;
-		((Behaviour)gm).enabled = false;
-		((Behaviour)pet).enabled = false;
-		((Behaviour)pm).enabled = false;
-		((Behaviour)crg).enabled = false;
-		((Behaviour)minimap).enabled = false;
+		camListener.enabled = false;
+		gm.enabled = false;
+		pet.enabled = false;
+		pm.enabled = false;
+		crg.enabled = false;
+		minimap.enabled = false;
 		((Animator)player.GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
 		player.enabled = false;
 		yield return new WaitForSeconds(animationForBoss.animation.clip.length);
 		crg.show = false;
-		((Behaviour)pm).enabled = false;
+		pm.enabled = false;
 		player.enabled = false;
 		Screen.lockCursor = false;
 		Screen.showCursor = true;
-		((Behaviour)minimap).enabled = false;
+		minimap.enabled = false;
 		showHint = false;
 		animatorController.TalkNow(false);
 		yield return 0;
@@ -676,18 +676,18 @@ public class PortalManager : MonoBehaviour
 	{
 		AnimationController loseController = (AnimationController)loseBossController.GetComponentInChildren(typeof(AnimationController));
 		loseBossController.gameObject.SetActive(true);
-		((Behaviour)camListener).enabled = false;
-		((Behaviour)gm).enabled = false;
-		((Behaviour)pet).enabled = false;
-		((Behaviour)pm).enabled = false;
-		((Behaviour)crg).enabled = false;
-		((Behaviour)minimap).enabled = false;
+		camListener.enabled = false;
+		gm.enabled = false;
+		pet.enabled = false;
+		pm.enabled = false;
+		crg.enabled = false;
+		minimap.enabled = false;
 		((Animator)player.GetComponent(typeof(Animator))).SetFloat("Speed", 1f);
 		player.enabled = false;
 		yield return new WaitForSeconds(loseBossController.animation.clip.length);
 		Screen.lockCursor = false;
 		Screen.showCursor = true;
-		((Behaviour)minimap).enabled = false;
+		minimap.enabled = false;
 		showHint = false;
 		loseController.TalkNow(false);
 		yield return 0;
@@ -725,13 +725,13 @@ public class PortalManager : MonoBehaviour
 		{
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
-			((Behaviour)pm).enabled = false;
+			pm.enabled = false;
 			player.enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
-			((Behaviour)minimap).enabled = false;
+			minimap.enabled = false;
 			showHint = false;
-			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
+			AudioSource.PlayClipAtPoint(enterSFX[0], this.transform.position);
 		}
 		if (showHint && isChallengeMode && !playedChallenges[portalId])
 		{
@@ -762,13 +762,13 @@ public class PortalManager : MonoBehaviour
 			PlayerPrefsX.SetIntArray("chrchx", challengeData);
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
-			((Behaviour)pm).enabled = false;
+			pm.enabled = false;
 			player.enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
-			((Behaviour)minimap).enabled = false;
+			minimap.enabled = false;
 			showHint = false;
-			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
+			AudioSource.PlayClipAtPoint(enterSFX[0], this.transform.position);
 		}
 		if (showHint && isChampionship && !unlockedCars[portalId])
 		{
@@ -800,13 +800,13 @@ public class PortalManager : MonoBehaviour
 			PlayerPrefsX.SetStringArray("chrcooh", championshipLevels);
 			LevelLoadFade.FadeAndLoadLevel(portalDestination, Color.white, 0.5f);
 			crg.show = false;
-			((Behaviour)pm).enabled = false;
+			pm.enabled = false;
 			player.enabled = false;
 			Screen.lockCursor = true;
 			Screen.showCursor = false;
-			((Behaviour)minimap).enabled = false;
+			minimap.enabled = false;
 			showHint = false;
-			AudioSource.PlayClipAtPoint(enterSFX[0], ((Component)this).transform.position);
+			AudioSource.PlayClipAtPoint(enterSFX[0], this.transform.position);
 		}
 	}
 
