@@ -266,16 +266,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             UnityEngine.Vector3 relative = waypointContainer.transform.position - this.transform.position;
             UnityEngine.Quaternion lookerz = UnityEngine.Quaternion.LookRotation(relative);
             this.rigidbody.rotation = lookerz;
-            this.rigidbody.position = curwp.transform.position + new UnityEngine.Vector3((float)UnityEngine.Random.Range(10, 30), (float)10, (float)UnityEngine.Random.Range(10, 30));
+            this.rigidbody.position = curwp.transform.position + new UnityEngine.Vector3(UnityEngine.Random.Range(10, 30), 10, UnityEngine.Random.Range(10, 30));
             {
                 this.rigidbody.velocity = UnityEngine.Vector3.zero;
                 this.rigidbody.angularVelocity = UnityEngine.Vector3.zero;
             }
         } else {
-            this.transform.position = waypointContainer.transform.position + new UnityEngine.Vector3((float)UnityEngine.Random.Range(10, 30), (float)10, (float)UnityEngine.Random.Range(10, 30));
+            this.transform.position = waypointContainer.transform.position + new UnityEngine.Vector3(UnityEngine.Random.Range(10, 30), 10, UnityEngine.Random.Range(10, 30));
             this.transform.rotation = waypointContainer.transform.rotation;
         }
-        yield return new UnityEngine.WaitForSeconds((float)5);
+        yield return new UnityEngine.WaitForSeconds(5);
         respawnable = true;
         bodyMesh.enabled = true;
     }
@@ -345,13 +345,13 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 if (col.gameObject.GetComponent(typeof(AIKart))) ((AIKart)(col.gameObject.GetComponent(typeof(AIKart)))).PlantTNT(tntObj);
                 if (col.gameObject.GetComponent(typeof(Kart))) ((Kart)(col.gameObject.GetComponent(typeof(Kart)))).PlantTNT(tntObj);
                 tntObj.transform.parent = col.transform.root;
-                tntObj.transform.position = col.transform.position + col.transform.up * (float)4;
+                tntObj.transform.position = col.transform.position + col.transform.up * 4;
                 tntObj = null;
             }
         }
     }
     public virtual void GotNewWaypoint(UnityEngine.Transform newWay, UnityEngine.Quaternion newRot, Waypoint wpx, Waypoint curw) {
-        UnityEngine.Vector3 target = newWay.position + newWay.forward * (float)15;
+        UnityEngine.Vector3 target = newWay.position + newWay.forward * 15;
         target.x = target.x + UnityEngine.Random.Range(1, randomRetardness);
         wpObj.transform.position = target;
         wpObj.transform.rotation = newRot;
@@ -405,19 +405,19 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             UnityEngine.GameObject bigNitro = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[0], this.transform.position + -this.transform.forward * 20 + this.transform.up * 5, this.transform.rotation);
             bigNitro.name = "Nitro";
         }
-        if (type == "Dropbox") UnityEngine.Object.Instantiate(gm.rechargeablePrefab[1], this.transform.position + -this.transform.forward * (float)10 + UnityEngine.Vector3.up * (float)10, this.transform.rotation);
+        if (type == "Dropbox") UnityEngine.Object.Instantiate(gm.rechargeablePrefab[1], this.transform.position + -this.transform.forward * 10 + UnityEngine.Vector3.up * 10, this.transform.rotation);
         if (type == "Windy") {
             UnityEngine.AudioSource.PlayClipAtPoint(sfx[5], this.transform.position);
             StartCoroutine_Auto(UseWeaponNos(8));
             OpponentHitController(false);
-            yield return new UnityEngine.WaitForSeconds((float)5);
+            yield return new UnityEngine.WaitForSeconds(5);
             OpponentHitController(true);
         }
         if (type == "CubeTires") {
             int cx = 0;
             while (cx < otherPlayer.length) {
                 int ct = 0;
-                while (Boo.Lang.Runtime.RuntimeServices.ToBool((object)Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", (object)ct, (object)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(otherPlayer[cx], "wheels"), "length")))) {
+                while (Boo.Lang.Runtime.RuntimeServices.ToBool(Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_LessThan", ct, UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(otherPlayer[cx], "wheels"), "length")))) {
                     UnityEngine.GameObject cubeTire = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[2], (UnityEngine.Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(Boo.Lang.Runtime.RuntimeServices.GetSlice(otherPlayer[cx], "wheelRenderers", new object[] { ct }), "position"), UnityEngine.Quaternion.identity);
                     UnityEngine.Transform cubeTransform = cubeTire.transform;
                     object wheelTransform = UnityScript.Lang.UnityRuntimeServices.GetProperty(Boo.Lang.Runtime.RuntimeServices.GetSlice(otherPlayer[cx], "wheels", new object[] { ct }), "transform");
@@ -429,10 +429,10 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             }
             UnityEngine.AudioSource.PlayClipAtPoint(sfx[8], this.transform.position);
             OpponentHitController(false);
-            yield return new UnityEngine.WaitForSeconds((float)5);
+            yield return new UnityEngine.WaitForSeconds(5);
             OpponentHitController(true);
         }
-        if (type == "BigStickyCake") UnityEngine.Object.Instantiate(gm.rechargeablePrefab[3], this.transform.position + this.transform.up * (float)10 + -this.transform.forward * (float)15, this.transform.rotation);
+        if (type == "BigStickyCake") UnityEngine.Object.Instantiate(gm.rechargeablePrefab[3], this.transform.position + this.transform.up * 10 + -this.transform.forward * 15, this.transform.rotation);
         if (type == "TripleMissile") {
             hitFXAudioObject.PlayOneShot(sfx[4]);
             int[] missileOffsets = new int[] { -10, 0, 10 };
@@ -458,19 +458,19 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (type == "Blizzard") {
             System.Collections.IEnumerator blizzardEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
             while (blizzardEnumerator.MoveNext()) {
-                object bgr = (object)blizzardEnumerator.Current;
-                UnityEngine.Object.Instantiate(gm.rechargeablePrefab[6], (UnityEngine.Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(bgr, "transform"), "position"), (UnityEngine.Quaternion)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(bgr, "transform"), "rotation"));
-                UnityScript.Lang.UnityRuntimeServices.Update(blizzardEnumerator, (object)bgr);
+                object opponent = blizzardEnumerator.Current;
+                UnityEngine.Object.Instantiate(gm.rechargeablePrefab[6], (UnityEngine.Vector3)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(opponent, "transform"), "position"), (UnityEngine.Quaternion)UnityScript.Lang.UnityRuntimeServices.GetProperty(UnityScript.Lang.UnityRuntimeServices.GetProperty(opponent, "transform"), "rotation"));
+                UnityScript.Lang.UnityRuntimeServices.Update(blizzardEnumerator, opponent);
             }
         }
         if (type == "Mause") {
-            int mmp = 0;
-            while (mmp < 6) {
+            int i = 0;
+            while (i < 6) {
                 UnityEngine.GameObject mine = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[7], this.transform.position + -this.transform.forward * 30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitSphere.x * 40, 0, UnityEngine.Random.insideUnitSphere.z * 40), this.transform.rotation);
                 mine.gameObject.name = "Mines";
-                UnityEngine.GameObject mouse = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[8], this.transform.position + -this.transform.forward * (float)30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitCircle.x * 30, (float)0, (float)0), this.transform.rotation);
+                UnityEngine.GameObject mouse = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(gm.rechargeablePrefab[8], this.transform.position + -this.transform.forward * 30 + new UnityEngine.Vector3(UnityEngine.Random.insideUnitCircle.x * 30, 0, 0), this.transform.rotation);
                 mouse.gameObject.name = "mau5";
-                mmp++;
+                i++;
             }
         }
         if (type == "Nails") {
@@ -487,16 +487,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             UnityEngine.AudioSource.PlayClipAtPoint(sfx[9], this.transform.position);
             System.Collections.IEnumerator inverseOnEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
             while (inverseOnEnumerator.MoveNext()) {
-                object piai = (object)inverseOnEnumerator.Current;
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(piai, "inverseMode", (object)true);
-                UnityScript.Lang.UnityRuntimeServices.Update(inverseOnEnumerator, (object)piai);
+                object opponent = inverseOnEnumerator.Current;
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(opponent, "inverseMode", true);
+                UnityScript.Lang.UnityRuntimeServices.Update(inverseOnEnumerator, opponent);
             }
-            yield return new UnityEngine.WaitForSeconds((float)10);
+            yield return new UnityEngine.WaitForSeconds(10);
             System.Collections.IEnumerator inverseOffEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
             while (inverseOffEnumerator.MoveNext()) {
-                object plai = (object)inverseOffEnumerator.Current;
-                Boo.Lang.Runtime.RuntimeServices.SetProperty(plai, "inverseMode", (object)false);
-                UnityScript.Lang.UnityRuntimeServices.Update(inverseOffEnumerator, (object)plai);
+                object opponent = inverseOffEnumerator.Current;
+                Boo.Lang.Runtime.RuntimeServices.SetProperty(opponent, "inverseMode", false);
+                UnityScript.Lang.UnityRuntimeServices.Update(inverseOffEnumerator, opponent);
             }
         }
         if (type == "Cannon") {
@@ -507,7 +507,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         if (type == "EpicDash") StartCoroutine_Auto(UseWeaponNos(30));
     }
     public virtual IEnumerator UseWeapon(string what) {
-        UnityEngine.Vector3 dropPos = this.transform.position + -this.transform.forward * (float)20;
+        UnityEngine.Vector3 dropPos = this.transform.position + -this.transform.forward * 20;
         UnityEngine.Vector3 dirDirX = this.transform.forward;
         UnityEngine.Vector3 firingPos = this.transform.position + -this.transform.forward * 15;
         int weaponId = WeaponIDReturner(myWeapon, battery);
@@ -677,19 +677,19 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
             hitSpot.transform.position = originPosition;
         }
         if (likeWhat == "TNT") {
-            hitDirection = originPosition + UnityEngine.Vector3.up * (float)100;
+            hitDirection = originPosition + UnityEngine.Vector3.up * 100;
             this.transform.rotation = UnityEngine.Random.rotation;
             hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
-            yield return new UnityEngine.WaitForSeconds((float)1);
-            hitDirection = originPosition + UnityEngine.Vector3.up * (float)50;
+            yield return new UnityEngine.WaitForSeconds(1);
+            hitDirection = originPosition + UnityEngine.Vector3.up * 50;
             this.transform.rotation = UnityEngine.Random.rotation;
             hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
-            yield return new UnityEngine.WaitForSeconds((float)1);
-            hitDirection = originPosition + UnityEngine.Vector3.up * (float)25;
+            yield return new UnityEngine.WaitForSeconds(1);
+            hitDirection = originPosition + UnityEngine.Vector3.up * 25;
             this.transform.rotation = UnityEngine.Random.rotation;
             hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
-            yield return new UnityEngine.WaitForSeconds((float)1);
-            hitDirection = originPosition + UnityEngine.Vector3.up * (float)10;
+            yield return new UnityEngine.WaitForSeconds(1);
+            hitDirection = originPosition + UnityEngine.Vector3.up * 10;
             {
                 curEuler = currentRotation.eulerAngles;
                 eulerRot = this.transform.rotation;
@@ -697,7 +697,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
                 this.transform.rotation = eulerRot;
             }
 			hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
-            yield return new UnityEngine.WaitForSeconds((float)1);
+            yield return new UnityEngine.WaitForSeconds(1);
             hitSpot.audio.PlayOneShot(hitFX[UnityEngine.Random.Range(0, hitFX.Length)]);
             hitDirection = originPosition;
             gotHit = false;
@@ -714,7 +714,7 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         UnityEngine.Object.Destroy(tnt.rigidbody);
         UnityEngine.Object.Destroy(tnt.collider);
         tnt.transform.parent = this.transform;
-        tnt.transform.position = this.transform.position + this.transform.up * (float)tntOffset;
+        tnt.transform.position = this.transform.position + this.transform.up * tntOffset;
     }
     public virtual void ParkBrake(bool brake) {
         this.audio.pitch = 0.2f;
@@ -761,16 +761,16 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
     }
     public virtual void OpponentHitController(bool enable) {
         object opponent;
-        System.Collections.IEnumerator opponentEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator((object)otherPlayer);
+        System.Collections.IEnumerator opponentEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
         while (opponentEnumerator.MoveNext()) {
-            opponent = (object)opponentEnumerator.Current;
-            UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "ParkBrake", new object[] { (object)!enable }, typeof(UnityEngine.MonoBehaviour));
-            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, (object)opponent);
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(opponent, "enabled", (object)enable);
-            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, (object)opponent);
+            opponent = opponentEnumerator.Current;
+            UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "ParkBrake", new object[] { !enable }, typeof(UnityEngine.MonoBehaviour));
+            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, opponent);
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(opponent, "enabled", enable);
+            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, opponent);
             if (!enable) {
-                UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "EatMyBattery", new object[] { (object)5f }, typeof(UnityEngine.MonoBehaviour));
-                UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, (object)opponent);
+                UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "EatMyBattery", new object[] { 5f }, typeof(UnityEngine.MonoBehaviour));
+                UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, opponent);
             }
         }
     }
@@ -778,17 +778,17 @@ public partial class AIKart : UnityEngine.MonoBehaviour {
         object opponent;
         System.Collections.IEnumerator opponentEnumerator = UnityScript.Lang.UnityRuntimeServices.GetEnumerator(otherPlayer);
         while (opponentEnumerator.MoveNext()) {
-            opponent = (object)opponentEnumerator.Current;
-            UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "ParkBrake", new object[] { (object)!enable }, typeof(UnityEngine.MonoBehaviour));
-            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, (object)opponent);
+            opponent = opponentEnumerator.Current;
+            UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "ParkBrake", new object[] { !enable }, typeof(UnityEngine.MonoBehaviour));
+            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, opponent);
             bool kinematic = !enable;
             object opponentBody = UnityScript.Lang.UnityRuntimeServices.GetProperty(opponent, "rigidbody");
-            Boo.Lang.Runtime.RuntimeServices.SetProperty(opponentBody, "isKinematic", (object)kinematic);
+            Boo.Lang.Runtime.RuntimeServices.SetProperty(opponentBody, "isKinematic", kinematic);
             UnityScript.Lang.UnityRuntimeServices.PropagateValueTypeChanges(new UnityScript.Lang.UnityRuntimeServices.ValueTypeChange[] { new UnityScript.Lang.UnityRuntimeServices.MemberValueTypeChange(opponent, "rigidbody", opponentBody) });
-            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, (object)opponent);
+            UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, opponent);
             if (!enable) {
-                UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "EatMyBattery", new object[] { (object)5f }, typeof(UnityEngine.MonoBehaviour));
-                UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, (object)opponent);
+                UnityScript.Lang.UnityRuntimeServices.Invoke(opponent, "EatMyBattery", new object[] { 5f }, typeof(UnityEngine.MonoBehaviour));
+                UnityScript.Lang.UnityRuntimeServices.Update(opponentEnumerator, opponent);
             }
         }
     }
